@@ -1,0 +1,51 @@
+using UnityEngine;
+
+using Ralleno.Common;
+using Ralleno.Controllers;
+
+public class AvatarPreview : MonoBehaviour
+{
+	public GameObject AvatarDefault;
+	public GameObject AvatarTemporary;
+
+	private Transform _t;
+
+	public static AvatarPreview Instance{ get; private set; }
+
+	private void Awake()
+	{
+		if (Instance != null && Instance != this)
+		{
+			Object.Destroy(this.gameObject);
+		}else
+		{
+			Instance = this;
+		}
+	}
+
+	void Start ()
+	{
+		_t = GetComponent< Transform > ();
+	}
+
+	public AvatarDressingController GetTemporaryAvatar ()
+	{
+		if (AvatarTemporary != null)
+			Destroy (AvatarTemporary);
+
+		AvatarTemporary = Instantiate (AvatarDefault) as GameObject;
+		AvatarTemporary.name = "AvatarTemporary";
+
+		Transform t = AvatarTemporary.GetComponent< Transform > ();
+		t.SetParent (_t);
+		t.localPosition = new Vector3 (-76f, 76f, 10f);
+		
+		AvatarDressingController originDress = AvatarDefault.GetComponent< AvatarDressingController> ();
+		AvatarDressingController newDress = AvatarTemporary.GetComponent< AvatarDressingController> ();
+
+		newDress.AVATAR_ITEMS = originDress.AVATAR_ITEMS;
+		newDress.AVATAR_MAKEUP = originDress.AVATAR_MAKEUP;
+
+		return newDress;
+	}
+}

@@ -1,0 +1,7 @@
+using Ralleno.Controllers;
+using UnityEngine;
+
+public class ClosetMakeupItemView : MonoBehaviour
+{
+
+}

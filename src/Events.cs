@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class EventFloat : UnityEvent<float> {}
+public class EventBool : UnityEvent<bool> {}
+public class EventInt : UnityEvent<int> {}
+public class EventString : UnityEvent<int> {}
+
+public class Events
+{
+
+}

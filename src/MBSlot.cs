@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MBSlot : MonoBehaviour
+{
+    void Start()
+    {
+    }
+    
+    void Update()
+    {   
+    }
+}

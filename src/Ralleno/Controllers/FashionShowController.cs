@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using Ralleno.Screens;
+
+namespace Ralleno.Controllers
+{
+	public class FashionShowController : Singleton<FashionShowController>
+	{
+
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ralleno.Entities
+{
+    [Serializable]
+    public class Position
+    {
+        public int GridX { get; set; }
+        public int GridY { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine.Events;
+
+namespace Ralleno.Events
+{
+    public class UnityEventBool : UnityEvent<bool> {}
+}
