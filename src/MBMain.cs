@@ -10,7 +10,6 @@ using Ralleno.Common.Enums;
 using Ralleno.Entities.Catalog;
 using Ralleno.Controllers;
 using Ralleno.Entities;
-using Ralleno.Analytics;
 using Ralleno.Entities.User;
 using Avatar = Ralleno.Entities.User.Avatar;
 
@@ -260,7 +259,7 @@ public class MBMain : MonoBehaviour
  
     void LoadCollectionItems(MysteryBox data)
     {
-        var ids = data.ValueCollectionItem.Where(id => CatalogController.Instance.GetItem(id).Type == (int)CatalogItemType.Collection).ToList();
+        var ids = data.ValueCollectionItem.Where(id => CatalogController.Instance.GetItem(id).Type == (int)ItemType.Collection).ToList();
         
         for (int i=0;i<ids.Count;i++)
         {
@@ -282,7 +281,7 @@ public class MBMain : MonoBehaviour
 
     void LoadGuessResults(List<long> items)
     {
-        var ids = items.Where(id => CatalogController.Instance.GetItem(id).Type == (int)CatalogItemType.Collection).ToList();
+        var ids = items.Where(id => CatalogController.Instance.GetItem(id).Type == (int)ItemType.Collection).ToList();
 
         foreach(long itemId in ids)
         {
@@ -311,7 +310,7 @@ public class MBMain : MonoBehaviour
         foreach (var itemId in list)
         {
             var item = CatalogController.Instance.GetItem(itemId);
-            if (item.Type != (int)CatalogItemType.Collection)
+            if (item.Type != (int)ItemType.Collection)
                 continue;
 
             if(_collectionName == null)

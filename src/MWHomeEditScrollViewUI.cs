@@ -9,7 +9,6 @@ using Ralleno.Common.Enums;
 using Ralleno.Entities;
 using Ralleno.Entities.User;
 using Ralleno.Entities.Catalog;
-using Ralleno.Entities.Deserializers;
 using System.Collections.Generic;
 using System;
 using System.Linq;

@@ -5,11 +5,8 @@ using UnityEngine;
 
 using Ralleno.Common;
 using Ralleno.Common.Enums;
-using Ralleno.Common.Exceptions;
-using Ralleno.Common.Helpers;
 using Ralleno.Controllers;
 using Ralleno.Managers;
-using Ralleno.Common.Exceptions;
 using Ralleno.Entities;
 using Ralleno.Entities.Catalog;
 

@@ -3,7 +3,7 @@ namespace Ralleno.Common
     /// <summary>
     /// This class contains all the enums for this project
     /// </summary>
-    public class Enums
+    namespace Enums
     {
         public enum AssetBundleType
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Ralleno.Screens;
 
 namespace Ralleno.Controllers
 {

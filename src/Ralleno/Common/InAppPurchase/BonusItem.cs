@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using static Ralleno.Common.Enums;
+using Ralleno.Common.Enums;
 
 namespace Ralleno.Common.InAppPurchase
 {

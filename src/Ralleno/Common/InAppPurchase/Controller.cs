@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Enums;
+using Ralleno.Common.Enums;
 using Ralleno.Controllers;
 using Ralleno.Entities;
 using Ralleno.Helpers;
@@ -597,7 +597,7 @@ namespace Ralleno.Common.InAppPurchase
             return PurchaseProcessingResult.Complete;
         }
 
-        private void OnGiveProductToUserSuccess(User.Stats stats)
+        private void OnGiveProductToUserSuccess(Entities.User.Stats stats)
         {
             TransitionManager.Instance.BlockInput = false;
 
@@ -624,7 +624,7 @@ namespace Ralleno.Common.InAppPurchase
             Open(_activeTab);
         }
 
-        private void OnBuySpinsSuccess(User.Stats stats)
+        private void OnBuySpinsSuccess(Entities.User.Stats stats)
         {
             TransitionManager.Instance.BlockInput = false;
 
@@ -643,7 +643,7 @@ namespace Ralleno.Common.InAppPurchase
             ModalWindowManager.Instance.OpenInfo("Unable to buy spins", Resources.Load<Sprite>("Sprites/UI/Common/Icons/Spin"));
         }
 
-        private void OnBuyTokensSuccess(User.Stats stats)
+        private void OnBuyTokensSuccess(Entities.User.Stats stats)
         {
             TransitionManager.Instance.BlockInput = false;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ralleno.Common.Constants;
 using Newtonsoft.Json;
 using UnityEngine;
 

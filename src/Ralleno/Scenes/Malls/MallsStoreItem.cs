@@ -8,7 +8,6 @@ using Ralleno.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using ScrollSnap;
 using UnityEngine.Events;
 using Random = UnityEngine.Random;
 

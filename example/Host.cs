@@ -1,0 +1,156 @@
+// The host's input and output: typed commands stand in for touches, and `show` prints the screen as text.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class Host
+    {
+        /// <summary>Runs one typed command; false when it is not understood.</summary>
+        public static bool Run(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return true;
+            switch (parts[0])
+            {
+                case "click":
+                    if (parts.Length < 2) return false;
+                    Report(Click(string.Join(" ", parts.Skip(1))), parts);
+                    break;
+                case "drag":
+                    if (parts.Length < 4) return false;
+                    Report(Drag(string.Join(" ", parts.Skip(1).Take(parts.Length - 3)), Float(parts[parts.Length - 2]), Float(parts[parts.Length - 1])), parts);
+                    break;
+                case "wait":
+                    if (parts.Length < 2) return false;
+                    Player.Wait(Float(parts[1]));
+                    break;
+                case "load":
+                    if (parts.Length < 2) return false;
+                    UnityEngine.SceneManagement.SceneManager.LoadScene(parts[1]);
+                    break;
+                case "show":
+                    Console.Write(Screen());
+                    return true;
+                default:
+                    return false;
+            }
+            Player.Settle();
+            return true;
+        }
+
+        static float Float(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        static void Report(bool found, string[] parts)
+        {
+            if (!found) Console.WriteLine("no active object '" + string.Join(" ", parts.Skip(1)) + "' to " + parts[0]);
+        }
+
+        /// <summary>The active object of that name, or whose path ends with it (Parent/Child).</summary>
+        public static GameObject Find(string name)
+        {
+            return Player.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)));
+        }
+
+        static string Path(GameObject go)
+        {
+            var parent = go.transform.parent;
+            return parent == null ? go.name : Path(parent.gameObject) + "/" + go.name;
+        }
+
+        static PointerEventData Pointer(GameObject target, Vector2 position)
+        {
+            var data = new PointerEventData(EventSystem.current)
+            {
+                position = position,
+                pressPosition = position,
+                pointerPress = target,
+                pointerDrag = target,
+                pointerCurrentRaycast = new RaycastResult { gameObject = target, worldPosition = target.transform.position, screenPosition = position }
+            };
+            return data;
+        }
+
+        /// <summary>A tap: pointer down, up and click on the object (or the nearest parent that handles them).</summary>
+        public static bool Click(string name)
+        {
+            var target = Find(name);
+            if (target == null) return false;
+            var camera = Camera.main;
+            var position = camera != null ? (Vector2)camera.WorldToScreenPoint(target.transform.position) : Vector2.zero;
+            Player.Pointer(position, true);
+            var data = Pointer(target, position);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            Player.RunFrame();
+            Player.Pointer(position, false);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+            return true;
+        }
+
+        /// <summary>A drag from the object by (dx, dy) screen pixels over a few frames, then a drop where it ends.</summary>
+        public static bool Drag(string name, float dx, float dy)
+        {
+            var target = Find(name);
+            if (target == null) return false;
+            var start = Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(target.transform.position) : Vector2.zero;
+            const int steps = 6;
+            var step = new Vector2(dx, dy) / steps;
+            var data = Pointer(target, start);
+            Player.Pointer(start, true);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.initializePotentialDrag);
+            data.delta = step;
+            data.position = start + step;
+            data.dragging = true;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            for (int i = 1; i <= steps; i++)
+            {
+                data.position = start + step * i;
+                data.delta = step;
+                Player.Pointer(data.position, true);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+                Player.RunFrame();
+            }
+            Player.Pointer(data.position, false);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
+            data.dragging = false;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            return true;
+        }
+
+        /// <summary>The active objects of the screen, indented by depth, with their texts and pictures.</summary>
+        public static string Screen()
+        {
+            var text = new StringBuilder("== " + Player.ActiveScene + "\n");
+            foreach (var root in Player.SceneObjects().Where(go => go.transform.parent == null && go.activeInHierarchy))
+                Print(root, 0, text);
+            return text.ToString();
+        }
+
+        static void Print(GameObject go, int depth, StringBuilder text)
+        {
+            var line = new StringBuilder(new string(' ', depth * 2) + go.name);
+            var label = go.GetComponent<Text>();
+            if (label != null && label.text.Length > 0) line.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
+            var mesh = go.GetComponent<TextMesh>();
+            if (mesh != null && mesh.text.Length > 0) line.Append(" \"" + mesh.text + "\"");
+            var image = go.GetComponent<Image>();
+            if (image != null && image.sprite != null) line.Append(" [" + image.sprite.name + "]");
+            var sprite = go.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.sprite != null) line.Append(" [" + sprite.sprite.name + "]");
+            var toggle = go.GetComponent<Toggle>();
+            if (toggle != null) line.Append(toggle.isOn ? " (on)" : " (off)");
+            var button = go.GetComponent<Button>();
+            if (button != null && !button.interactable) line.Append(" (disabled)");
+            text.Append(line).Append('\n');
+            foreach (Transform child in go.transform)
+                if (child.gameObject.activeSelf) Print(child.gameObject, depth + 1, text);
+        }
+    }
+}

@@ -1,0 +1,160 @@
+// Stand-in for the Facebook SDK for Unity (sign-in). Init calls back at once; login succeeds as a stand-in player
+// whose id, token and friends come from settings; app requests, invites, shares and profile pictures answer as the
+// service would for that player and reach nothing outside the machine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+    public delegate void HideUnityDelegate(bool isUnityShown);
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public interface IResult
+    {
+        string Error { get; }
+        string RawResult { get; }
+        bool Cancelled { get; }
+        IDictionary<string, object> ResultDictionary { get; }
+    }
+
+    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface IAppRequestResult : IResult { string RequestID { get; } IEnumerable<string> To { get; } }
+    public interface IAppInviteResult : IResult { }
+    public interface IShareResult : IResult { string PostId { get; } }
+
+    class Result : ILoginResult, IAppRequestResult, IAppInviteResult, IShareResult
+    {
+        public string Error { get; set; }
+        public string RawResult { get; set; } = "";
+        public bool Cancelled { get; set; }
+        public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
+        public AccessToken AccessToken { get; set; }
+        public string RequestID { get; set; }
+        public IEnumerable<string> To { get; set; }
+        public string PostId { get; set; }
+    }
+
+    public class AccessToken
+    {
+        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+        {
+            TokenString = tokenString;
+            UserId = userId;
+            ExpirationTime = expirationTime;
+            Permissions = permissions;
+        }
+
+        public static AccessToken CurrentAccessToken { get; internal set; }
+        public string TokenString { get; }
+        public string UserId { get; }
+        public DateTime ExpirationTime { get; }
+        public IEnumerable<string> Permissions { get; }
+    }
+
+    public static class FB
+    {
+        /// <summary>Environment settings of the stand-in player: id, token, and friends' ids (comma-separated).</summary>
+        public const string UserIdSetting = "FACEBOOK_STANDIN_USER_ID";
+        public const string TokenSetting = "FACEBOOK_STANDIN_TOKEN";
+        public const string FriendsSetting = "FACEBOOK_STANDIN_FRIENDS";
+
+        /// <summary>What the stand-in was asked to show, for the host to read.</summary>
+        public static readonly List<string> Requests = new List<string>();
+
+        static string Setting(string name, string fallback)
+        {
+            var value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(value) ? fallback : value;
+        }
+
+        internal static string StandInUserId { get { return Setting(UserIdSetting, "100001"); } }
+        internal static string StandInToken { get { return Setting(TokenSetting, "fb-standin-token"); } }
+        internal static string[] StandInFriends { get { return Setting(FriendsSetting, "100002,100003,100004").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray(); } }
+
+        static string SessionFile { get { return Path.Combine(Application.persistentDataPath, "FacebookSession.txt"); } }
+
+        public static bool IsInitialized { get; private set; }
+        public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+        public static string AppId { get { return "stand-in"; } }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        {
+            IsInitialized = true;
+            // The SDK restores the session of an earlier start.
+            AccessToken.CurrentAccessToken = File.Exists(SessionFile) ? NewToken() : null;
+            onInitComplete?.Invoke();
+        }
+
+        static AccessToken NewToken()
+        {
+            return new AccessToken(StandInToken, StandInUserId, DateTime.UtcNow.AddDays(60), new[] { "public_profile", "user_friends" });
+        }
+
+        public static void ActivateApp() { }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            AccessToken.CurrentAccessToken = NewToken();
+            File.WriteAllText(SessionFile, StandInUserId);
+            Debug.Log("Facebook: logged in as " + StandInUserId);
+            callback?.Invoke(new Result { AccessToken = AccessToken.CurrentAccessToken, RawResult = "{\"user_id\":\"" + StandInUserId + "\"}" });
+        }
+
+        public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            LogInWithReadPermissions(permissions, callback);
+        }
+
+        public static void LogOut()
+        {
+            AccessToken.CurrentAccessToken = null;
+            if (File.Exists(SessionFile)) File.Delete(SessionFile);
+        }
+
+        /// <summary>The friend picker of the stand-in chooses every friend that the filters and exclusions allow.</summary>
+        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
+            int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+        {
+            var recipients = (to ?? StandInFriends).Except(excludeIds ?? new string[0]).ToList();
+            if (maxRecipients.HasValue) recipients = recipients.Take(maxRecipients.Value).ToList();
+            Requests.Add("AppRequest: " + message + " to " + string.Join(",", recipients) + " data " + data);
+            Debug.Log(Requests.Last());
+            var id = "request-" + Requests.Count;
+            callback?.Invoke(new Result
+            {
+                RequestID = id,
+                To = recipients,
+                RawResult = "{\"request\":\"" + id + "\",\"to\":\"" + string.Join(",", recipients) + "\"}",
+                Cancelled = recipients.Count == 0
+            });
+        }
+
+        public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+        {
+            Requests.Add("ShareLink: " + contentTitle + " - " + contentDescription);
+            Debug.Log(Requests.Last());
+            var id = StandInUserId + "_" + Requests.Count;
+            callback?.Invoke(new Result { PostId = id, RawResult = "{\"postId\":\"" + id + "\"}" });
+        }
+
+        public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "",
+            Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
+        {
+            ShareLink(link, linkName, linkDescription, picture, callback);
+        }
+
+        public static class Mobile
+        {
+            public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null)
+            {
+                Requests.Add("AppInvite: " + appLinkUrl);
+                Debug.Log(Requests.Last());
+                callback?.Invoke(new Result { RawResult = "{\"didComplete\":true}" });
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Rate Box plug-in: Show() logs that the rate dialogue would open.
+using UnityEngine;
+
+namespace PaperPlaneTools
+{
+    public class RateBox
+    {
+        static RateBox _instance;
+        public static RateBox Instance { get { return _instance ?? (_instance = new RateBox()); } }
+
+        /// <summary>How many times the box was asked to show, for the host to read.</summary>
+        public int Shown { get; private set; }
+
+        public void Show()
+        {
+            Shown++;
+            Debug.Log("RateBox: show");
+        }
+
+        public void ForceShow() { Show(); }
+    }
+}
