@@ -133,8 +133,18 @@ namespace Example
             return text.ToString();
         }
 
+        /// <summary>Whether the object or an active child shows something: a text, a picture or a button.</summary>
+        static bool Visible(GameObject go)
+        {
+            if (go.GetComponent<Graphic>() != null || go.GetComponent<TextMesh>() != null || go.GetComponent<SpriteRenderer>() != null) return true;
+            foreach (Transform child in go.transform)
+                if (child.gameObject.activeSelf && Visible(child.gameObject)) return true;
+            return false;
+        }
+
         static void Print(GameObject go, int depth, StringBuilder text)
         {
+            if (!Visible(go)) return;
             var line = new StringBuilder(new string(' ', depth * 2) + go.name);
             var label = go.GetComponent<Text>();
             if (label != null && label.text.Length > 0) line.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");

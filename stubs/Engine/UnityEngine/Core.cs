@@ -229,10 +229,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The asset at the path, or every sprite in the folder at the path and its subfolders.</summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
             var single = Load<T>(path);
-            return single == null ? new T[0] : new[] { single };
+            if (single != null) return new[] { single };
+            var folder = Path.Combine(Application.dataPath, "Resources", path);
+            if (!Directory.Exists(folder)) return new T[0];
+            return Directory.GetFiles(folder, "*.png", SearchOption.AllDirectories).OrderBy(f => f)
+                .Select(f => Load<T>(Path.GetRelativePath(Path.Combine(Application.dataPath, "Resources"), f).Replace('\\', '/').Replace(".png", "")))
+                .Where(a => a != null).ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets()

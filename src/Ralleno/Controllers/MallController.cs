@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Ralleno.Common;
+using Ralleno.Entities;
+using Ralleno.Managers;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Networking;
+
+namespace Ralleno.Controllers
+{
+    /// <summary>
+    /// Persistent holder of the malls the player can visit.
+    /// </summary>
+    public class MallController : MonoBehaviour
+    {
+        public static MallController Instance { get; private set; }
+
+        public List<Mall> Malls { get; private set; }
+
+        void Awake()
+        {
+            if (Instance != null && Instance != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
+
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+            Malls = new List<Mall>();
+        }
+
+        public void Get(UnityAction onSuccess)
+        {
+            var url = UrlManager.BuildApiUrl(UrlManager.Malls, new Dictionary<string, string>
+            {
+                {"userId", Auth.UserId.ToString()},
+                {"apiToken", Auth.AccessToken}
+            });
+
+            StartCoroutine(ServerRequest.Send(UnityWebRequest.Get(url), body =>
+            {
+                Malls = JsonConvert.DeserializeObject<Response>(body).data;
+                if (onSuccess != null) onSuccess();
+            }, null));
+        }
+
+        private class Response
+        {
+            public List<Mall> data;
+        }
+    }
+}
