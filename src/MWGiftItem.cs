@@ -17,6 +17,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 using IAppRequestResult = Facebook.Unity.IAppRequestResult;
+using Enums = Ralleno.Common.Enums;
 
 public class MWGiftItem : MonoBehaviour
 {

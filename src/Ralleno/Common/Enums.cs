@@ -60,7 +60,8 @@ namespace Ralleno.Common
             IdleInvisible,
             Processing,
             Successfull,
-            Failed
+            Failed,
+            InactiveBack = 6,
         }
 
         public enum StoreDecorSortingOrder
@@ -146,6 +147,13 @@ namespace Ralleno.Common
             STORAGE = 993,
             SCENES = 994,
             DELIVERY = 995,
+            HAIRSTYLE = 601,
+            EYE = 602,
+            HAT_JEWERLY = 522,
+            SHOES = 503,
+            SOCKS = 507,
+            STOCKINGS_SANDALS = 520,
+            MAKEUP_EYESHADOW = 607,
         }
 
         public enum ItemMainCategory
@@ -187,6 +195,8 @@ namespace Ralleno.Common
             EnergyItem = 9,
             KittyPart = 10,
             KittyClothing = 11,
+            MAKEUP = 8,
+            CHARACTER = 9,
         }
 
         public enum ItemKey
@@ -406,6 +416,13 @@ namespace Ralleno.Common
             SKIN_FOOT_LEFT_SIDE_HIGH = 622,
             SKIN_FOOT_RIGHT_SIDE_MEDIUM = 623,
             SKIN_FOOT_RIGHT_SIDE_HIGH = 624,
+            HAIR = 104,
+            EYE_WHITE_COLORED = 103,
+            EYE_COLOR__EYESHADOW__MAKEUP_EYE = 110,
+            IRIS = 111,
+            LEFT_LEG = 406,
+            FOOT_LIGHT_RIGHT = 410,
+            RIGHT_LEG = 418,
         }
 
         public enum AvatarSkeletonPart
@@ -511,7 +528,9 @@ namespace Ralleno.Common
         {
             None,
             MallDollars,
-            MallCredits
+            MallCredits,
+            GOLD = 1,
+            SILVER = 2,
         }
 
         public enum Swipe

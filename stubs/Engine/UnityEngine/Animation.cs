@@ -90,5 +90,9 @@ namespace UnityEngine
         public void Pause() { isPlaying = false; }
         public void Clear() { }
         public void Emit(int count) { }
+
+        public struct Particle { }
+
+        public void SetParticles(Particle[] particles, int size) { }
     }
 }

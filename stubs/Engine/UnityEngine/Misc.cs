@@ -77,6 +77,18 @@ namespace UnityEngine
         public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
+    public struct LayerMask
+    {
+        static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Cell" };
+
+        public int value;
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+        public static int NameToLayer(string layerName) { return Array.IndexOf(Names, layerName); }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < Names.Length ? Names[layer] : ""; }
+        public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l); }
+    }
+
     public static class JsonUtility
     {
         static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };

@@ -84,6 +84,7 @@ namespace UnityEngine
         public float GetFloat(string name) { return _properties.TryGetValue(name, out var v) ? (float)v : 0f; }
         public void SetInt(string name, int value) { _properties[name] = value; }
         public void SetTexture(string name, Texture value) { _properties[name] = value; }
+        public void SetTextureScale(string name, Vector2 value) { _properties[name + "_ST"] = value; }
         public bool HasProperty(string name) { return name == "_Color" || _properties.ContainsKey(name); }
     }
 

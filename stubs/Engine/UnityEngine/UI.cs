@@ -19,6 +19,7 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float planeDistance { get; set; } = 100f;
+        public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
         public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
         public static void ForceUpdateCanvases() { }
     }
@@ -220,7 +221,21 @@ namespace UnityEngine.UI
 
     public class MaskableGraphic : Graphic
     {
+        [Serializable]
+        public class CullStateChangedEvent : UnityEvent<bool> { }
+
         public bool maskable { get; set; } = true;
+        public CullStateChangedEvent onCullStateChanged { get; set; } = new CullStateChangedEvent();
+        public bool culled { get; private set; }
+
+        /// <summary>Culled when the clip rectangle is not valid; a RectMask2D above it clips with a valid one.</summary>
+        public virtual void Cull(Rect clipRect, bool validRect)
+        {
+            bool cull = !validRect || !clipRect.Overlaps(new Rect(transform.position.x + rectTransform.rect.x, transform.position.y + rectTransform.rect.y, rectTransform.rect.width, rectTransform.rect.height));
+            if (cull == culled) return;
+            culled = cull;
+            onCullStateChanged.Invoke(cull);
+        }
     }
 
     public class Image : MaskableGraphic

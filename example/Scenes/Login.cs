@@ -1,0 +1,81 @@
+// The Login scene (the first), the persistent managers it creates, and the camera every scene has.
+using Ralleno.Controllers;
+using Ralleno.Managers;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static partial class Scenes
+    {
+        /// <summary>The persistent managers and controllers; a scene that is loaded again makes duplicates that destroy themselves.</summary>
+        static void Persistent()
+        {
+            Build.Add<EventSystem>("EventSystem");
+
+            var transition = Build.Add<TransitionManager>("TransitionManager");
+            transition.gameObject.AddComponent<Canvas>();
+            transition.Blocker = Build.Image("Blocker", transition.transform).gameObject;
+            transition.InputBlocker = Build.Object("InputBlocker", transition.transform, false);
+            transition.LoadingAnimationObject = Build.Object("LoadingAnimation", transition.transform, false);
+            transition.Blocker.SetActive(false);
+
+            var sound = Build.Add<SoundManager>("SoundManager");
+            sound.EffectsSource = sound.gameObject.AddComponent<AudioSource>();
+            sound.MusicSource = sound.gameObject.AddComponent<AudioSource>();
+            sound.MusicSource.clip = new AudioClip { name = "Music" };
+            foreach (var field in typeof(SoundManager).GetFields())
+                if (field.FieldType == typeof(AudioClip)) field.SetValue(sound, new AudioClip { name = field.Name });
+
+            var task = Build.Add<TaskManager>("TaskManager");
+            task.TaskText = Build.Text("TaskText", task.transform);
+
+            Build.Add<MemoryManager>("MemoryManager");
+            Build.Add<UserController>("UserController");
+            Build.Add<GameController>("GameController");
+            Build.Add<MallController>("MallController");
+            Build.Add<FriendController>("FriendController");
+            Build.Add<NeighborController>("NeighborController");
+            Build.Add<CatalogController>("CatalogController");
+            Build.Add<CollectionController>("CollectionController");
+            Build.Add<AssetBundleLoader>("AssetBundleLoader");
+        }
+
+        static GameObject Camera()
+        {
+            var camera = Build.Add<Camera>("CAMERA_MAIN");
+            camera.tag = "MainCamera";
+            return camera.gameObject;
+        }
+
+        [Scene("Login")]
+        static void Login()
+        {
+            Persistent();
+            Camera();
+            var canvas = Build.Add<Canvas>("Canvas");
+            var controller = canvas.gameObject.AddComponent<Ralleno.Scenes.Login.Controller>();
+            controller.VersionChecker = canvas.gameObject.AddComponent<VersionChecker>();
+
+            controller.TransitionModePanel = Build.Object("TransitionModePanel", canvas.transform);
+            Build.Text("Text", controller.TransitionModePanel.transform, "Welcome");
+
+            controller.LoginModePanel = Build.Object("LoginModePanel", canvas.transform);
+            controller.ButtonFacebookLogin = Build.Button("ButtonFacebookLogin", controller.LoginModePanel.transform, "Log in with Facebook", controller.LogInViaFacebook).gameObject;
+            controller.ButtonPlayAsGuest = Build.Button("ButtonPlayAsGuest", controller.LoginModePanel.transform, "Play as Guest", controller.PlayAsGuest).gameObject;
+
+            controller.LoadingModePanel = Build.Object("LoadingModePanel", canvas.transform, false);
+            Build.Text("Text", controller.LoadingModePanel.transform, "Loading");
+            var indicator = Build.Add<Ralleno.Scenes.Login.Indicator>("Indicator", controller.LoadingModePanel.transform);
+            indicator.Dots = new[] { Build.Image("Dot1", indicator.transform), Build.Image("Dot2", indicator.transform), Build.Image("Dot3", indicator.transform) };
+        }
+
+        [Scene("Home")]
+        static void Home()
+        {
+            Camera();
+            Build.Text("HomePlaceholder", Build.Add<Canvas>("Canvas").transform, "Home");
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// SKELETON: the Closet issue completes it.
+public enum ClosetItemType
+{
+    None
+}

@@ -1,0 +1,5 @@
+// SKELETON: the Home store issue completes it.
+public interface IStockroomEntity
+{
+    void DragReferencePlaced();
+}

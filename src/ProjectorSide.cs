@@ -1,0 +1,5 @@
+public enum ProjectorSide
+{
+    Left,
+    Right
+}
