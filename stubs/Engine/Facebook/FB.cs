@@ -78,6 +78,14 @@ namespace Facebook.Unity
         static string SessionFile { get { return Path.Combine(Application.persistentDataPath, "FacebookSession.txt"); } }
 
         public static bool IsInitialized { get; private set; }
+
+        /// <summary>A new start of the program: the SDK is not initialised yet.</summary>
+        internal static void Reset()
+        {
+            IsInitialized = false;
+            AccessToken.CurrentAccessToken = null;
+            Requests.Clear();
+        }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
         public static string AppId { get { return "stand-in"; } }
 

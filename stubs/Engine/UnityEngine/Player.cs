@@ -149,6 +149,7 @@ namespace UnityEngine
             ActiveScene = "";
             Time.Reset();
             PlayerPrefs.Reload();
+            Facebook.Unity.FB.Reset();
             SceneManagement.SceneManager.ClearHandlers();
         }
 
