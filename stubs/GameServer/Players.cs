@@ -89,7 +89,25 @@ namespace GameServer
         readonly Dictionary<long, Player> _players = new();
         readonly Dictionary<string, Player> _guests = new();
 
-        public Players(Server server) { _server = server; }
+        readonly string _stateFile;
+
+        public Players(Server server, string stateFile)
+        {
+            _server = server;
+            _stateFile = stateFile;
+            if (_stateFile == null || !File.Exists(_stateFile)) return;
+            foreach (var player in Newtonsoft.Json.JsonConvert.DeserializeObject<List<Player>>(File.ReadAllText(_stateFile), Server.Json))
+            {
+                _players[player.Id] = player;
+                if (player.IsGuest) _guests[player.Email] = player;
+            }
+        }
+
+        /// <summary>Writes the players to the state file, when there is one.</summary>
+        public void Save()
+        {
+            if (_stateFile != null) File.WriteAllText(_stateFile, Newtonsoft.Json.JsonConvert.SerializeObject(_players.Values.ToList(), Server.Json));
+        }
 
         public IReadOnlyDictionary<long, Player> All { get { return _players; } }
         public Player this[long id] { get { return _players[id]; } }

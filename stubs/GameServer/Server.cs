@@ -54,6 +54,8 @@ namespace GameServer
     {
         public const string PortSetting = "GAME_SERVER_PORT";
         public const string FacebookTokenSetting = "FACEBOOK_STANDIN_TOKEN";
+        /// <summary>A file where the players are kept between starts; in memory only when unset.</summary>
+        public const string StateSetting = "GAME_SERVER_STATE";
         public const int DefaultPort = 5080;
 
         /// <summary>Entities serialised as the game reads them: settable properties only (no computed or engine values).</summary>
@@ -83,7 +85,7 @@ namespace GameServer
             var dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
             Data = Data.Load(Path.Combine(dir, "data.json"));
             Catalogue = new Catalogue(Catalogue.FindDatabase(dir), Data.CatalogPatches);
-            Players = new Players(this);
+            Players = new Players(this, Setting(StateSetting));
             FacebookToken = Setting(FacebookTokenSetting) ?? "fb-standin-token";
             UserApi.Map(this);
             StoreApi.Map(this);
@@ -162,7 +164,11 @@ namespace GameServer
             object answer;
             try
             {
-                lock (_lock) answer = Answer(context.Request);
+                lock (_lock)
+                {
+                    answer = Answer(context.Request);
+                    if (context.Request.HttpMethod == "POST") Players.Save();
+                }
             }
             catch (GameError e)
             {

@@ -87,9 +87,8 @@ namespace UnityEngine
             for (int i = 0; i < maxFrames && quiet < quietFrames; i++)
             {
                 bool busy = Busy;
-                RunFrame();
+                Frame();
                 quiet = busy || Busy ? 0 : quiet + 1;
-                if (busy) System.Threading.Thread.Sleep(1);
             }
         }
 
@@ -99,10 +98,17 @@ namespace UnityEngine
             for (int i = 0; i < maxFrames; i++)
             {
                 if (condition()) return true;
-                RunFrame();
-                if (i % 20 == 19) System.Threading.Thread.Sleep(1);
+                Frame();
             }
             return condition();
+        }
+
+        /// <summary>A frame; while a web transfer is on its way, the frame waits for it up to one frame's time, as a
+        /// player running in real time would.</summary>
+        static void Frame()
+        {
+            if (Transfer.InFlight > 0) Transfer.WaitForOne((int)(Time.Step * 1000));
+            RunFrame();
         }
 
         /// <summary>Runs frames for the given game time.</summary>

@@ -40,6 +40,11 @@ namespace UnityEngine
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         static int _inFlight;
 
+        static readonly System.Threading.AutoResetEvent _finished = new System.Threading.AutoResetEvent(false);
+
+        /// <summary>Blocks until a transfer finishes or the time runs out.</summary>
+        public static void WaitForOne(int milliseconds) { _finished.WaitOne(milliseconds); }
+
         /// <summary>How many transfers have not finished yet.</summary>
         public static int InFlight { get { return System.Threading.Volatile.Read(ref _inFlight); } }
 
@@ -89,6 +94,7 @@ namespace UnityEngine
                 {
                     done = true;
                     System.Threading.Interlocked.Decrement(ref _inFlight);
+                    _finished.Set();
                 }
             });
         }

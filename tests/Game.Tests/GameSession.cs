@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using Ralleno.Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A start of the program as a test sees it: the server stand-in in-process on a free port, the player's own
+    /// persistentDataPath, the example's scene builders, then Login.
+    /// </summary>
+    public sealed class GameSession : IDisposable
+    {
+        public GameServer.Server Server { get; }
+        public string DataPath { get; }
+
+        public GameSession(GameServer.Server server = null, string dataPath = null)
+        {
+            DataPath = dataPath ?? Directory.CreateTempSubdirectory("player-").FullName;
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathSetting, DataPath);
+            Server = server ?? GameServer.Server.Start();
+            Environment.SetEnvironmentVariable(UrlManager.ServerSetting, Server.Url);
+            NewStart();
+        }
+
+        /// <summary>The program starts again (same player data, same server): nothing of the last run is left in memory.</summary>
+        public void NewStart()
+        {
+            Player.Reset();
+            AssetBundleManager.ForceClean();
+            AssetBundleManager.CleanGlobalWaiting();
+            Example.Scenes.Register();
+            Player.LoadSceneNow(Example.Scenes.First);
+        }
+
+        /// <summary>Runs frames until the scene is loaded and nothing is pending.</summary>
+        public void RunUntilScene(string scene)
+        {
+            Assert.True(Player.RunUntil(() => Player.ActiveScene == scene && !Player.Busy), "scene " + scene + " did not load; now " + Player.ActiveScene + "\n" + string.Join("\n", Debug.Lines.Skip(Math.Max(0, Debug.Lines.Count - 15))));
+            Player.Settle();
+        }
+
+        public void Click(string name)
+        {
+            Assert.True(Host.Click(name), "no active object " + name);
+            Player.Settle();
+        }
+
+        public GameObject Find(string name) { return Host.Find(name); }
+
+        public string Screen { get { return Host.Screen(); } }
+
+        public GameServer.Player ServerPlayer { get { return Server.Players.All.Values.Single(); } }
+
+        public void Dispose()
+        {
+            Player.Reset();
+            Server.Stop();
+            Environment.SetEnvironmentVariable(UrlManager.ServerSetting, null);
+        }
+    }
+}
