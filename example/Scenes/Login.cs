@@ -40,6 +40,28 @@ namespace Example
             Build.Add<CatalogController>("CatalogController");
             Build.Add<CollectionController>("CollectionController");
             Build.Add<AssetBundleLoader>("AssetBundleLoader");
+            Build.Add<StoreController>("StoreController");
+            Build.Add<TextureLoader>("TextureLoader");
+
+            var modal = Build.Add<Canvas>("ModalWindow").gameObject.AddComponent<ModalWindowManager>();
+            modal.BlockRaycast = Build.Image("BlockRaycast", modal.transform).gameObject;
+            modal.DialogueObject = Build.Object("Dialogue", modal.transform);
+            modal.Label = Build.Text("Label", modal.DialogueObject.transform);
+            modal.Question = Build.Text("Question", modal.DialogueObject.transform);
+            modal.Icon = Build.Image("Icon", modal.DialogueObject.transform);
+            modal.CloseButton = Build.Button("CloseButton", modal.DialogueObject.transform, "Close");
+            modal.ActionButton = Build.Button("ActionButton", modal.DialogueObject.transform);
+            modal.ActionButtonText = Build.Text("Text", modal.ActionButton.transform);
+            modal.BlockRaycast.SetActive(false);
+            modal.DialogueObject.SetActive(false);
+
+            var shop = Build.Fill(Build.Add<Canvas>("Shop").gameObject.AddComponent<Ralleno.Common.InAppPurchase.Controller>());
+            foreach (var child in new Component[] { shop.TabCreditsButton, shop.TabCoinsButton, shop.TabSpinsButton, shop.TabTokensButton, shop.CloseButton })
+                child.transform.SetParent(shop.PopUp.transform, false);
+            foreach (var child in new[] { shop.TabBody, shop.Content, shop.TabCreditsShadow, shop.TabCoinsShadow, shop.TabSpinsShadow, shop.TabTokensShadow })
+                child.transform.SetParent(shop.PopUp.transform, false);
+            shop.BlockRaycast.SetActive(false);
+            shop.PopUp.SetActive(false);
         }
 
         static GameObject Camera()
