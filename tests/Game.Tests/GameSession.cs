@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Example;
 using Ralleno.Managers;
 using UnityEngine;
@@ -30,8 +33,7 @@ namespace Game.Tests
         public void NewStart()
         {
             Player.Reset();
-            AssetBundleManager.ForceClean();
-            AssetBundleManager.CleanGlobalWaiting();
+            ResetStatics();
             Example.Scenes.Register();
             Player.LoadSceneNow(Example.Scenes.First);
         }
@@ -54,6 +56,33 @@ namespace Game.Tests
         public string Screen { get { return Host.Screen(); } }
 
         public GameServer.Player ServerPlayer { get { return Server.Players.All.Values.Single(); } }
+
+        static List<(FieldInfo field, object value)> _statics;
+
+        /// <summary>The game's static fields as a new process starts them: each class's initial values, taken once.</summary>
+        static void ResetStatics()
+        {
+            if (_statics == null)
+            {
+                _statics = new List<(FieldInfo, object)>();
+                foreach (var type in typeof(AssetBundleManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                {
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!field.IsLiteral && !field.IsInitOnly) _statics.Add((field, Copy(field.GetValue(null))));
+                }
+            }
+            foreach (var (field, value) in _statics) field.SetValue(null, Copy(value));
+        }
+
+        static object Copy(object value)
+        {
+            if (value is System.Collections.ICollection && value.GetType().IsGenericType)
+                return Activator.CreateInstance(value.GetType(), value);
+            if (value is UnityEngine.Events.UnityEventBase)
+                return Activator.CreateInstance(value.GetType());
+            return value;
+        }
 
         public void Dispose()
         {
