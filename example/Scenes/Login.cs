@@ -55,13 +55,7 @@ namespace Example
             modal.BlockRaycast.SetActive(false);
             modal.DialogueObject.SetActive(false);
 
-            var shop = Build.Fill(Build.Add<Canvas>("Shop").gameObject.AddComponent<Ralleno.Common.InAppPurchase.Controller>());
-            foreach (var child in new Component[] { shop.TabCreditsButton, shop.TabCoinsButton, shop.TabSpinsButton, shop.TabTokensButton, shop.CloseButton })
-                child.transform.SetParent(shop.PopUp.transform, false);
-            foreach (var child in new[] { shop.TabBody, shop.Content, shop.TabCreditsShadow, shop.TabCoinsShadow, shop.TabSpinsShadow, shop.TabTokensShadow })
-                child.transform.SetParent(shop.PopUp.transform, false);
-            shop.BlockRaycast.SetActive(false);
-            shop.PopUp.SetActive(false);
+            Shop();
         }
 
         static GameObject Camera()
