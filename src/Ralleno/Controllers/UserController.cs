@@ -233,9 +233,10 @@ namespace Ralleno.Controllers
             }, onError);
         }
 
+        /// <summary>Posts the gift, then reloads the user: its lists of friends gifted (today) include the new ones.</summary>
         public void SendFreeGift(string url, WWWForm form, UnityAction onSuccess, UnityAction<Error> onError)
         {
-            Post(url, form, body => onSuccess(), onError);
+            Post(url, form, body => GetUser(onSuccess), onError);
         }
 
         private static string UserUrl(string endpoint)

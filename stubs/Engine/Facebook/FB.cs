@@ -61,6 +61,12 @@ namespace Facebook.Unity
         public const string UserIdSetting = "FACEBOOK_STANDIN_USER_ID";
         public const string TokenSetting = "FACEBOOK_STANDIN_TOKEN";
         public const string FriendsSetting = "FACEBOOK_STANDIN_FRIENDS";
+        /// <summary>The friends who play the game (comma-separated ids): what the "app_users" filter keeps.</summary>
+        public const string AppUsersSetting = "FACEBOOK_STANDIN_APP_USERS";
+
+        /// <summary>A blank 1x1 PNG: every profile picture the stand-in knows.</summary>
+        static readonly byte[] BlankPicture = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
         /// <summary>What the stand-in was asked to show, for the host to read.</summary>
         public static readonly List<string> Requests = new List<string>();
@@ -73,7 +79,25 @@ namespace Facebook.Unity
 
         internal static string StandInUserId { get { return Setting(UserIdSetting, "100001"); } }
         internal static string StandInToken { get { return Setting(TokenSetting, "fb-standin-token"); } }
-        internal static string[] StandInFriends { get { return Setting(FriendsSetting, "100002,100003,100004").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray(); } }
+        internal static string[] StandInFriends { get { return Ids(Setting(FriendsSetting, "100002,100003,100004")); } }
+        internal static string[] StandInAppUsers { get { return Ids(Setting(AppUsersSetting, "100002,100004")); } }
+
+        static string[] Ids(string list) { return list.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray(); }
+
+        /// <summary>The Graph API's profile pictures (graph.facebook.com/{id}/picture), answered here for the web
+        /// transfer: a blank picture for the player and their friends, 404 for anyone else. False for other addresses.</summary>
+        internal static bool AnswerGraph(string url, out long status, out byte[] body)
+        {
+            status = 0;
+            body = new byte[0];
+            Uri uri;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || uri.Host != "graph.facebook.com") return false;
+            var id = uri.AbsolutePath.Trim('/').Split('/')[0];
+            var known = id == StandInUserId || StandInFriends.Contains(id);
+            status = known ? 200 : 404;
+            if (known) body = BlankPicture;
+            return true;
+        }
 
         static string SessionFile { get { return Path.Combine(Application.persistentDataPath, "FacebookSession.txt"); } }
 
@@ -127,7 +151,8 @@ namespace Facebook.Unity
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
             int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            var recipients = (to ?? StandInFriends).Except(excludeIds ?? new string[0]).ToList();
+            var friends = filters != null && filters.Contains("app_users") ? StandInFriends.Intersect(StandInAppUsers) : StandInFriends;
+            var recipients = (to ?? friends).Except(excludeIds ?? new string[0]).ToList();
             if (maxRecipients.HasValue) recipients = recipients.Take(maxRecipients.Value).ToList();
             Requests.Add("AppRequest: " + message + " to " + string.Join(",", recipients) + " data " + data);
             Debug.Log(Requests.Last());
@@ -135,7 +160,7 @@ namespace Facebook.Unity
             callback?.Invoke(new Result
             {
                 RequestID = id,
-                To = recipients,
+                To = recipients.Count == 0 ? null : recipients, // a picker with no one to choose is cancelled: no "to"
                 RawResult = "{\"request\":\"" + id + "\",\"to\":\"" + string.Join(",", recipients) + "\"}",
                 Cancelled = recipients.Count == 0
             });

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityWebRequest, WWW and WWWForm doing real HTTP (and file:// or plain paths for
-// local files) on a background task, and AssetBundle in the stand-in's own format: a first line "AssetBundle", then
+// local files; the Graph API's addresses go to the Facebook stand-in) on a background task, and AssetBundle in the stand-in's own format: a first line "AssetBundle", then
 // the name of each asset the bundle holds, one a line.
 using System;
 using System.Collections.Generic;
@@ -60,7 +60,8 @@ namespace UnityEngine
             {
                 try
                 {
-                    if (url.StartsWith("file://") || !url.Contains("://"))
+                    if (Facebook.Unity.FB.AnswerGraph(url, out status, out body)) { }
+                    else if (url.StartsWith("file://") || !url.Contains("://"))
                     {
                         var path = url.StartsWith("file://") ? url.Substring(7) : url;
                         if (File.Exists(path)) { body = File.ReadAllBytes(path); status = 200; }
