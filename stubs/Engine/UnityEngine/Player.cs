@@ -256,9 +256,6 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform.Children()) DestroyNow(child.gameObject);
-                // Every behaviour is disabled before any component goes, as in Unity: OnDisable still finds the others.
-                foreach (var b in go.components.OfType<Behaviour>().ToList())
-                    if (b.enabledState) { b.enabledState = false; b.Message("OnDisable"); }
                 foreach (var c in go.components.ToList()) if (!(c is Transform)) DestroyNow(c);
                 go.transform.DetachFromParent();
                 go.transform.destroyed = true;
