@@ -255,6 +255,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
+                DisableTree(go); // as in Unity, every OnDisable of the tree runs while its components are all still there
                 foreach (Transform child in go.transform.Children()) DestroyNow(child.gameObject);
                 foreach (var c in go.components.ToList()) if (!(c is Transform)) DestroyNow(c);
                 go.transform.DetachFromParent();
@@ -274,6 +275,13 @@ namespace UnityEngine
                 c.gameObject?.components.Remove(c);
             }
             else obj.destroyed = true;
+        }
+
+        static void DisableTree(GameObject go)
+        {
+            foreach (var b in go.components.OfType<Behaviour>().ToList())
+                if (b.enabledState && !b.destroyed) { b.enabledState = false; b.Message("OnDisable"); }
+            foreach (Transform child in go.transform.Children()) DisableTree(child.gameObject);
         }
 
         internal static void LogException(Exception e)
