@@ -51,10 +51,13 @@ namespace Example
             if (!found) Console.WriteLine("no active object '" + string.Join(" ", parts.Skip(1)) + "' to " + parts[0]);
         }
 
-        /// <summary>The active object of that name, or whose path ends with it (Parent/Child).</summary>
+        /// <summary>The active object of that name, or whose path ends with it (Parent/Child); "name#2" is the second of them.</summary>
         public static GameObject Find(string name)
         {
-            return Player.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)));
+            int hash = name.LastIndexOf('#'), nth = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+            else nth = 1;
+            return Player.SceneObjects().Where(go => go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name))).Skip(nth - 1).FirstOrDefault();
         }
 
         static string Path(GameObject go)
