@@ -8,7 +8,25 @@ public class MWStoreUI : MonoBehaviour
 {
     public static MWStoreUI Instance;
 
+    /// <summary>The hair salon's order panel (mall stores only).</summary>
+    public Order HairOrder;
+
     public void FillItemsView(List<Item> items) { throw new System.NotImplementedException(); }
-    public void OnHairOrderClose() { throw new System.NotImplementedException(); }
-    public void OnHairOrderSelectVersion(HairVersion version) { throw new System.NotImplementedException(); }
+
+    /// <summary>Opens the order panel for a hair item on sale: its colour versions, the first one previewed.</summary>
+    public void OpenHairOrder(Item item)
+    {
+        HairOrder.Item = item;
+        HairOrder.OnOpen();
+    }
+
+    public void OnHairOrderClose()
+    {
+        HairOrder.gameObject.SetActive(false);
+    }
+
+    public void OnHairOrderSelectVersion(HairVersion version)
+    {
+        HairOrder.ActiveVersion(version);
+    }
 }
