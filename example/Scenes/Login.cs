@@ -19,6 +19,8 @@ namespace Example
             transition.Blocker = Build.Image("Blocker", transition.transform).gameObject;
             transition.InputBlocker = Build.Object("InputBlocker", transition.transform, false);
             transition.LoadingAnimationObject = Build.Object("LoadingAnimation", transition.transform, false);
+            var dots = transition.LoadingAnimationObject.AddComponent<global::Scenes.Common.LoadingDots>();
+            dots.Dots = new[] { Build.Image("LoadingDot1", dots.transform), Build.Image("LoadingDot2", dots.transform), Build.Image("LoadingDot3", dots.transform) };
             transition.Blocker.SetActive(false);
 
             var sound = Build.Add<SoundManager>("SoundManager");

@@ -605,6 +605,16 @@ namespace UnityEngine.UI
         public enum FitMode { Unconstrained, MinSize, PreferredSize }
         public FitMode horizontalFit { get; set; }
         public FitMode verticalFit { get; set; }
+
+        /// <summary>The stand-in's layout pass, after the scripts' Update: a Text on the object gets its preferred size.</summary>
+        void LateUpdate()
+        {
+            var text = GetComponent<Text>();
+            if (text == null) return;
+            var rt = (RectTransform)transform;
+            rt.sizeDelta = new Vector2(horizontalFit == FitMode.PreferredSize ? text.preferredWidth : rt.sizeDelta.x,
+                verticalFit == FitMode.PreferredSize ? text.preferredHeight : rt.sizeDelta.y);
+        }
     }
 
     public class AspectRatioFitter : UIBehaviour
