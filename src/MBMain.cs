@@ -281,7 +281,7 @@ public class MBMain : MonoBehaviour
 
     void LoadGuessResults(List<long> items)
     {
-        var ids = items.Where(id => CatalogController.Instance.GetItem(id).Type == (int)ItemType.Collection).ToList();
+        var ids = items;
 
         foreach(long itemId in ids)
         {

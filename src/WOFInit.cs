@@ -213,6 +213,7 @@ public class WOFInit : MonoBehaviour
 
                 break;
         }
+        WOFPopups.Instance.ShowPopUp(SpinResults);
         IsSpinning = false;
     }
 

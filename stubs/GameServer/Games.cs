@@ -14,7 +14,8 @@ namespace GameServer
             // The round's boxes not yet found; a new round is drawn when none are left.
             server.Route("GET", "user/mystery-box", true, r => new { avatar = r.Player.User.Avatar, boxes = Round(server, r.Player) });
 
-            // A guess: pays, reveals the round's next box (answered first, Found), applies its prize, answers the rest.
+            // A guess: pays, reveals the round's next box (answered first, Found; a collection box names the one item
+            // won), applies its prize, answers the rest.
             server.Route("POST", "user/mystery-box", true, r =>
             {
                 var p = r.Player;
@@ -34,7 +35,7 @@ namespace GameServer
                         var items = JsonConvert.DeserializeObject<List<long>>(prize.Value);
                         var won = items.FirstOrDefault(id => !p.User.Wardrobe.Closet.Contains(id), items[0]);
                         Player.AddOnce(p.User.Wardrobe.Closet, won);
-                        prize.Value = JsonConvert.SerializeObject(items.Where(id => id != won).Prepend(won));
+                        prize.Value = JsonConvert.SerializeObject(new[] { won });
                         round.Clear(); // the game starts a new round after a collection item
                         break;
                 }

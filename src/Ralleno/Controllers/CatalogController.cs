@@ -638,6 +638,7 @@ namespace Ralleno.Controllers
             {
                 Id = query.GetLong("id"),
                 Name = query.GetString("name"),
+                Label = query.GetString("label"),
                 Type = query.GetInteger("type"),
                 Status = query.GetInteger("status"),
                 Category = SafeGetInteger(query, "category"),

@@ -26,6 +26,7 @@ public class iTween : MonoBehaviour
     EaseType _ease;
     LoopType _loop;
     bool _forward = true;
+    bool _relative, _begun;
 
     public static void MoveBy(GameObject target, Hashtable args) { Launch(target, args, Kind.Move, true); }
     public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Move, false); }
@@ -72,7 +73,18 @@ public class iTween : MonoBehaviour
         tween._ease = args.ContainsKey("easetype") ? (args["easetype"] is EaseType e ? e : (EaseType)Enum.Parse(typeof(EaseType), args["easetype"].ToString(), true)) : EaseType.easeOutExpo;
         tween._loop = args.ContainsKey("looptype") ? (args["looptype"] is LoopType l ? l : (LoopType)Enum.Parse(typeof(LoopType), args["looptype"].ToString(), true)) : LoopType.none;
         tween._world = kind == Kind.Move && !relative && !(args.ContainsKey("islocal") && (bool)args["islocal"]);
-        var t = target.transform;
+        tween._relative = relative;
+    }
+
+    /// <summary>Like iTween, the start and end values are taken when the delay is over.</summary>
+    void Begin()
+    {
+        _begun = true;
+        var kind = _kind;
+        var args = _args;
+        var relative = _relative;
+        var tween = this;
+        var t = transform;
         if (kind == Kind.Value)
         {
             tween._from = new Vector3(Float(args["from"]), 0f, 0f);
@@ -100,6 +112,7 @@ public class iTween : MonoBehaviour
     void Update()
     {
         if (_delay > 0f) { _delay -= Time.deltaTime; return; }
+        if (!_begun) Begin();
         _elapsed += Time.deltaTime;
         float p = _time <= 0f ? 1f : Mathf.Clamp01(_elapsed / _time);
         float eased = Ease(_ease, _forward ? p : 1f - p);
