@@ -23,8 +23,14 @@ namespace Example
                     Report(Click(string.Join(" ", parts.Skip(1))), parts);
                     break;
                 case "drag":
+                    var onto = string.Join(" ", parts.Skip(1)).Split(new[] { " to " }, StringSplitOptions.None);
+                    if (onto.Length == 2) { Report(DragTo(onto[0], onto[1]), parts); break; }
                     if (parts.Length < 4) return false;
                     Report(Drag(string.Join(" ", parts.Skip(1).Take(parts.Length - 3)), Float(parts[parts.Length - 2]), Float(parts[parts.Length - 1])), parts);
+                    break;
+                case "pinch":
+                    if (parts.Length < 3) return false;
+                    Report(Pinch(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), Float(parts[parts.Length - 1])), parts);
                     break;
                 case "wait":
                     if (parts.Length < 2) return false;
@@ -51,10 +57,82 @@ namespace Example
             if (!found) Console.WriteLine("no active object '" + string.Join(" ", parts.Skip(1)) + "' to " + parts[0]);
         }
 
-        /// <summary>The active object of that name, or whose path ends with it (Parent/Child).</summary>
+        /// <summary>The active object of that name, or whose path ends with it (Parent/Child), or that shows the picture
+        /// "[name]".</summary>
         public static GameObject Find(string name)
         {
-            return Player.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)));
+            return Player.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)
+                || go.GetComponent<Image>() is Image image && image.sprite != null && "[" + image.sprite.name + "]" == name));
+        }
+
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            return Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+        }
+
+        /// <summary>What the pointer is over: the nearest enabled collider of an active object at that screen point.</summary>
+        static GameObject Hit(Vector2 position)
+        {
+            if (Camera.main == null) return null;
+            var point = Camera.main.ScreenToWorldPoint(position);
+            return Player.SceneObjects().Where(go => go.activeInHierarchy)
+                .SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled)
+                .Where(c => { var b = c.bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; })
+                .OrderBy(c => c.bounds.center.z).Select(c => c.gameObject).FirstOrDefault();
+        }
+
+        /// <summary>The pointer moved: the raycast follows it, and the objects it leaves and enters are told.</summary>
+        static void Move(PointerEventData data, Vector2 position)
+        {
+            data.delta = position - data.position;
+            data.position = position;
+            var hit = Hit(position);
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = hit, worldPosition = hit != null ? hit.transform.position : Vector3.zero, screenPosition = position };
+            if (hit == data.pointerEnter) return;
+            if (data.pointerEnter != null) ExecuteEvents.ExecuteHierarchy(data.pointerEnter, data, ExecuteEvents.pointerExitHandler);
+            data.pointerEnter = hit;
+            if (hit != null) ExecuteEvents.ExecuteHierarchy(hit, data, ExecuteEvents.pointerEnterHandler);
+        }
+
+        /// <summary>A drag from one object onto another: by the difference of their screen points.</summary>
+        public static bool DragTo(string name, string target)
+        {
+            var from = Find(name);
+            var to = Find(target);
+            if (from == null || to == null) return false;
+            var delta = ScreenPoint(to) - ScreenPoint(from);
+            return Drag(name, delta.x, delta.y);
+        }
+
+        /// <summary>Two fingers on the object move apart by the pixels (together when negative).</summary>
+        public static bool Pinch(string name, float pixels)
+        {
+            var target = Find(name);
+            if (target == null) return false;
+            var centre = ScreenPoint(target);
+            const int steps = 6;
+            var fingers = new[] { -1, 1 }.Select(side => Pointer(target, centre + new Vector2(100f * side, 0f))).ToArray();
+            for (int f = 0; f < 2; f++)
+            {
+                fingers[f].pointerId = f;
+                ExecuteEvents.ExecuteHierarchy(target, fingers[f], ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.ExecuteHierarchy(target, fingers[f], ExecuteEvents.beginDragHandler);
+            }
+            for (int i = 1; i <= steps; i++)
+            {
+                for (int f = 0; f < 2; f++)
+                {
+                    Move(fingers[f], fingers[f].position + new Vector2((f == 0 ? -1 : 1) * pixels / 2f / steps, 0f));
+                    ExecuteEvents.ExecuteHierarchy(target, fingers[f], ExecuteEvents.dragHandler);
+                }
+                Player.RunFrame();
+            }
+            foreach (var finger in fingers)
+            {
+                ExecuteEvents.ExecuteHierarchy(target, finger, ExecuteEvents.endDragHandler);
+                ExecuteEvents.ExecuteHierarchy(target, finger, ExecuteEvents.pointerUpHandler);
+            }
+            return true;
         }
 
         static string Path(GameObject go)
@@ -98,7 +176,7 @@ namespace Example
         {
             var target = Find(name);
             if (target == null) return false;
-            var start = Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(target.transform.position) : Vector2.zero;
+            var start = ScreenPoint(target);
             const int steps = 6;
             var step = new Vector2(dx, dy) / steps;
             var data = Pointer(target, start);
@@ -111,7 +189,7 @@ namespace Example
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
             for (int i = 1; i <= steps; i++)
             {
-                data.position = start + step * i;
+                Move(data, start + step * i);
                 data.delta = step;
                 Player.Pointer(data.position, true);
                 ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
@@ -136,7 +214,7 @@ namespace Example
         /// <summary>Whether the object or an active child shows something: a text, a picture or a button.</summary>
         static bool Visible(GameObject go)
         {
-            if (go.GetComponent<Graphic>() != null || go.GetComponent<TextMesh>() != null || go.GetComponent<SpriteRenderer>() != null) return true;
+            if (go.GetComponent<Graphic>() != null || go.GetComponent<TextMesh>() != null || go.GetComponent<SpriteRenderer>() is SpriteRenderer r && r.enabled) return true;
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeSelf && Visible(child.gameObject)) return true;
             return false;

@@ -1,4 +1,3 @@
-// SKELETON: the Home store issue completes it.
 public interface IStockroomEntity
 {
     void DragReferencePlaced();

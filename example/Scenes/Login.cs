@@ -92,12 +92,5 @@ namespace Example
             var indicator = Build.Add<Ralleno.Scenes.Login.Indicator>("Indicator", controller.LoadingModePanel.transform);
             indicator.Dots = new[] { Build.Image("Dot1", indicator.transform), Build.Image("Dot2", indicator.transform), Build.Image("Dot3", indicator.transform) };
         }
-
-        [Scene("Home")]
-        static void Home()
-        {
-            Camera();
-            Build.Text("HomePlaceholder", Build.Add<Canvas>("Canvas").transform, "Home");
-        }
     }
 }

@@ -255,6 +255,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
+                Disable(go);
                 foreach (Transform child in go.transform.Children()) DestroyNow(child.gameObject);
                 foreach (var c in go.components.ToList()) if (!(c is Transform)) DestroyNow(c);
                 go.transform.DetachFromParent();
@@ -274,6 +275,14 @@ namespace UnityEngine
                 c.gameObject?.components.Remove(c);
             }
             else obj.destroyed = true;
+        }
+
+        /// <summary>A destroyed hierarchy is disabled first, parents before children, as Unity deactivates it.</summary>
+        static void Disable(GameObject go)
+        {
+            foreach (var b in go.components.OfType<Behaviour>().ToList())
+                if (b.enabledState && !b.destroyed) { b.enabledState = false; b.Message("OnDisable"); }
+            foreach (Transform child in go.transform.Children()) Disable(child.gameObject);
         }
 
         internal static void LogException(Exception e)
