@@ -329,6 +329,7 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
     {
         MWStore.Instance.RemoveGoodIdentifier(storeItem.ShelfParent.StoreIdentifier,
             (storeItem.IndexInShelf+1).ToString());
+        DataItems[storeItem.Item.Id] = storeItem.Item;
 
         if (!ItemsLists[ItemSubCategory.INVENTORY].ContainsKey(storeItem.Item.Id))
         {

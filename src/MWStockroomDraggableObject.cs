@@ -236,7 +236,8 @@ public class MWStockroomDraggableObject : MonoBehaviour, IBeginDragHandler, IDra
 
     private void OnDestroy()
     {
-        MWGrid.Instance.Visualize(false, ItemSubCategory.NONE);
+        if (DraggableObject == this) // a draggable left by a cancelled purchase goes when the next drag starts
+            MWGrid.Instance.Visualize(false, ItemSubCategory.NONE);
     }
 
     #region EventSystem
