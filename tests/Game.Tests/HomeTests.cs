@@ -298,5 +298,68 @@ namespace Game.Tests
                 Assert.Null(game.Find("ButtonReturnStoreItem"));
             }
         }
+
+        [Fact]
+        public void FurnitureNeedsItsWholeFootprintFreeAboveTheCounterRow()
+        {
+            using (var game = AtHome())
+            {
+                OpenList(game, "ButtonStockroom", "STORAGE");
+                Drag(game, "1011", "[5, 7] : Wall");   // over the rack that stands there
+                Drag(game, "1011", "[2, 0] : Wall");   // half outside the grid
+                Drag(game, "1011", "[6, 12] : Wall");  // down into the counter's row
+                Assert.Equal(2, Floor(game).Identifiers.Count);
+                Assert.Equal(1, game.ServerPlayer.Stockroom.Storage[1011]);
+                Assert.Null(game.Find("Draggable: 1011"));
+
+                Tap(game, "ButtonDone");
+                Tap(game, "ButtonEdit");
+                game.Click("Classic Counter");
+                Drag(game, "Classic Counter", "[5, 16] : Wall"); // the counter stays on its row
+                Assert.Equal(8, Floor(game).Customization.CounterX);
+            }
+        }
+
+        [Fact]
+        public void AGoodTakesTheNearestFreeSlotOfAShelfOfItsKind()
+        {
+            using (var game = AtHome())
+            {
+                OpenList(game, "ButtonStockroom", "INVENTORY");
+                Drag(game, "2005", "[4, 6] : Wall"); // slot 1 holds the camisole: the skirt hangs on slot 2
+                Assert.Equal(2005, Floor(game).Goods["2"]["2"]);
+
+                Drag(game, "2015", "[4, 7] : Wall"); // boots don't hang on a rack
+                Drag(game, "2015", "[4, 2] : Wall"); // but stand on the shelf's free slot 2
+                Assert.Equal(2015, Floor(game).Goods["1"]["2"]);
+
+                Drag(game, "2006", "[4, 3] : Wall"); // a coat doesn't go on the shelf
+                Assert.True(game.ServerPlayer.Stockroom.Inventory.ContainsKey(2006));
+                Assert.Equal(2, Floor(game).Goods["1"].Count);
+            }
+        }
+
+        [Fact]
+        public void ARefusalLeavesTheStoreAsItWasAndABadTokenLogsOut()
+        {
+            using (var game = AtHome())
+            {
+                game.ServerPlayer.Stockroom.Storage.Clear(); // the rack went elsewhere meanwhile
+                OpenList(game, "ButtonStockroom", "STORAGE");
+                Drag(game, "1011", "[2, 12] : Wall");
+                Assert.Null(game.Find("[1, 10] : Wall/Basic Clothes Rack"));
+                Assert.Null(game.Find("Draggable: 1011"));
+                Assert.False(TransitionManager.Instance.LoadingAnimation);
+                Assert.Equal("Home", Player.ActiveScene);
+
+                game.ServerPlayer.Token = "expired";
+                Tap(game, "ButtonBack");
+                Tap(game, "ButtonStockroom");
+                Tap(game, "[INVENTORY]");
+                Drag(game, "2001", "[5, 8] : Wall");
+                Assert.True(Player.RunUntil(() => Player.ActiveScene == "Login"));
+                Assert.False(PlayerPrefs.HasKey("mw_access_token"));
+            }
+        }
     }
 }
