@@ -1,17 +1,46 @@
-// SKELETON: signatures from the callers; the Home store and Malls issues write its behaviour.
+// The items-for-sale list of a mall or neighbour store: one cell a item, named by its id, with its name; a hair
+// item's cell opens the hair salon's order panel.
 using System.Collections.Generic;
 using Ralleno.Entities.Catalog;
 using Ralleno.Scenes.Malls;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class MWStoreUI : MonoBehaviour
 {
     public static MWStoreUI Instance;
 
+    public Transform ItemsParent;
+    public GameObject ItemPrefab;
+    public List<Item> Items;
+
     /// <summary>The hair salon's order panel (mall stores only).</summary>
     public Order HairOrder;
 
-    public void FillItemsView(List<Item> items) { throw new System.NotImplementedException(); }
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    public void FillItemsView(List<Item> items)
+    {
+        Items = items;
+        foreach (Transform child in ItemsParent)
+        {
+            Destroy(child.gameObject);
+        }
+        foreach (Item item in items)
+        {
+            GameObject cell = Instantiate(ItemPrefab, ItemsParent);
+            cell.name = item.Id.ToString();
+            cell.GetComponentInChildren<Text>(true).text = item.Name;
+            cell.SetActive(true);
+            if (item.HairVersionInfo.Count > 0)
+            {
+                cell.GetComponent<Button>().onClick.AddListener(() => OpenHairOrder(item));
+            }
+        }
+    }
 
     /// <summary>Opens the order panel for a hair item on sale: its colour versions, the first one previewed.</summary>
     public void OpenHairOrder(Item item)
