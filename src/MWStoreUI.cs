@@ -45,13 +45,16 @@ public class MWStoreUI : MonoBehaviour
     /// <summary>Opens the order panel for a hair item on sale: its colour versions, the first one previewed.</summary>
     public void OpenHairOrder(Item item)
     {
+        AvatarHairPreview.Instance.gameObject.SetActive(true);
         HairOrder.Item = item;
         HairOrder.OnOpen();
     }
 
+    /// <summary>Hides the panel and, with it, the avatar that previews the hair.</summary>
     public void OnHairOrderClose()
     {
         HairOrder.gameObject.SetActive(false);
+        AvatarHairPreview.Instance.gameObject.SetActive(false);
     }
 
     public void OnHairOrderSelectVersion(HairVersion version)

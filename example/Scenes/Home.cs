@@ -17,25 +17,8 @@ namespace Example
             var home = Build.Add<HomeStore>("Home");
             home.CameraMain = camera;
 
-            // The store: wallpaper and floor under StoreParent, the avatar at the counter, the grid over them.
-            var store = Build.Add<MWStore>("Store");
-            store.StoreStruct = new StoreStruct();
-            store.StoreParent = Build.Object("StoreParent", store.transform).transform;
-            store.AvatarDressing = Avatar(store.transform);
-            store.AvatarDressing.transform.position = new Vector3(3.5f, -1.2f, 0.5f);
+            var store = StoreWithCamera(camera);
             home.Store = store;
-            Build.Add<MWGrid>("Grid");
-
-            // The background takes the camera's drags and taps; its collider bounds where the camera may go.
-            var background = Build.Add<BoxCollider>("Background");
-            background.size = new Vector3(24f, 14f, 1f);
-            background.transform.position = new Vector3(0f, 0f, 10f);
-            var cameraDrag = background.gameObject.AddComponent<MWHomeCameraDrag>();
-            cameraDrag.MainCamera = camera;
-            cameraDrag.TransformCamera = camera.transform;
-            cameraDrag.BoundsCollider = background;
-            cameraDrag.OrthoSizeMax = 7f;
-            cameraDrag.OrthoSizeMin = 3f;
 
             var canvas = Build.Add<Canvas>("Canvas");
             var canvasRect = canvas.GetComponent<RectTransform>();
@@ -91,6 +74,31 @@ namespace Example
             view.ScrollRectItems = Build.Add<LoopVerticalScrollRect>("ItemList", view.CGItems.transform);
             view.ScrollRectItems.content = Build.Object("Content", view.ScrollRectItems.transform).GetComponent<RectTransform>();
             view.ScrollRectItems.prefabSource.prefabName = "Prefabs/Home/EditItem";
+        }
+
+        /// <summary>A store scene's world: the store (wallpaper and floor under StoreParent, the avatar at the counter), the grid
+        /// over it, and the background that takes the camera's drags and taps.</summary>
+        static MWStore StoreWithCamera(Camera camera)
+        {
+            // The store: wallpaper and floor under StoreParent, the avatar at the counter, the grid over them.
+            var store = Build.Add<MWStore>("Store");
+            store.StoreStruct = new StoreStruct();
+            store.StoreParent = Build.Object("StoreParent", store.transform).transform;
+            store.AvatarDressing = Avatar(store.transform);
+            store.AvatarDressing.transform.position = new Vector3(3.5f, -1.2f, 0.5f);
+            Build.Add<MWGrid>("Grid");
+
+            // The background takes the camera's drags and taps; its collider bounds where the camera may go.
+            var background = Build.Add<BoxCollider>("Background");
+            background.size = new Vector3(24f, 14f, 1f);
+            background.transform.position = new Vector3(0f, 0f, 10f);
+            var cameraDrag = background.gameObject.AddComponent<MWHomeCameraDrag>();
+            cameraDrag.MainCamera = camera;
+            cameraDrag.TransformCamera = camera.transform;
+            cameraDrag.BoundsCollider = background;
+            cameraDrag.OrthoSizeMax = 7f;
+            cameraDrag.OrthoSizeMin = 3f;
+            return store;
         }
 
         static MWHomeFloorButton FloorButton(Transform parent)

@@ -15,35 +15,21 @@ namespace Example
             var store = VisitedStore(out var canvas);
             store.IsMallStore = true;
             mall.Store = store;
-            MWStoreUI.Instance.HairOrder = HairOrder(canvas, store.AvatarDressing);
+            canvas.GetComponentInChildren<MWStoreUI>().HairOrder = HairOrder(canvas, store.AvatarDressing);
             mall.NonVipBlocker = Build.Text("NonVipBlocker", canvas, "For VIP Club Members only").gameObject;
             mall.NonVipBlocker.SetActive(false);
         }
 
-        /// <summary>A store the player visits (a mall's or a neighbour's): the store with its avatar, the grid, the camera over
-        /// them, and the canvas with the list of items for sale and the Home button.</summary>
+        /// <summary>A store the player visits (a mall's or a neighbour's): the store's world as Home has it, and the canvas with
+        /// the list of items for sale and the Home button.</summary>
         static MWStore VisitedStore(out Transform canvas)
         {
-            var camera = Camera().GetComponent<Camera>();
-            var store = Build.Add<MWStore>("Store");
-            store.StoreStruct = new StoreStruct();
-            store.StoreParent = Build.Object("StoreParent", store.transform).transform;
-            store.AvatarDressing = Avatar(store.transform);
-            store.AvatarDressing.transform.position = new Vector3(3.5f, -1.2f, 0.5f);
-            Build.Add<MWGrid>("Grid");
-
-            var background = Build.Add<BoxCollider>("Background");
-            background.size = new Vector3(24f, 14f, 1f);
-            background.transform.position = new Vector3(0f, 0f, 10f);
-            var cameraDrag = background.gameObject.AddComponent<MWHomeCameraDrag>();
-            cameraDrag.MainCamera = camera;
-            cameraDrag.TransformCamera = camera.transform;
-            cameraDrag.BoundsCollider = background;
-            cameraDrag.OrthoSizeMax = 7f;
-            cameraDrag.OrthoSizeMin = 3f;
-
+            var store = StoreWithCamera(Camera().GetComponent<Camera>());
             canvas = Build.Add<Canvas>("Canvas").transform;
-            MWStoreUI.Instance = Build.Add<MWStoreUI>("StoreUI", canvas);
+            var ui = Build.Add<MWStoreUI>("StoreUI", canvas);
+            ui.ItemsParent = Build.Add<VerticalLayoutGroup>("ItemsForSale", ui.transform).transform;
+            ui.ItemPrefab = Build.Button("ItemForSale", ui.transform, "").gameObject;
+            ui.ItemPrefab.SetActive(false);
             BackToHome(canvas);
             return store;
         }
@@ -56,7 +42,8 @@ namespace Example
             order.BlockRaycast = blockRaycast;
             order.Title = Build.Text("Title", order.transform);
             order.VersionsContent = Build.Add<HorizontalLayoutGroup>("Versions", order.transform).gameObject;
-            Build.Add<AvatarHairPreview>("HairPreview", order.transform).AvatarDefault = avatar.gameObject;
+            // Active from the start (its Start keeps where the preview avatar goes), beside the panel.
+            Build.Add<AvatarHairPreview>("HairPreview", parent).AvatarDefault = avatar.gameObject;
             order.HairName = Build.Text("HairName", order.transform);
             order.Price = Build.Text("Price", order.transform);
             order.PriceIcon = Build.Image("PriceIcon", order.transform);

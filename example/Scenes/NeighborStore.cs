@@ -13,7 +13,7 @@ namespace Example
             var store = VisitedStore(out var canvas);
             store.IsNeighborStore = true;
             neighbor.Store = store;
-            neighbor.ButtonFloorObject = Build.Object("ButtonFloor", canvas); // until the Home builder's FloorButton lands
+            neighbor.ButtonFloorObject = FloorButton(canvas).gameObject;
         }
     }
 }

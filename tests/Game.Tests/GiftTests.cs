@@ -14,7 +14,7 @@ namespace Game.Tests
         static GameSession AtTheGifts()
         {
             var game = NeighborTests.AtHomeOnFacebook();
-            TransitionManager.Scene.Gifts.LoadScene(true);
+            game.Click("ButtonGifts");
             game.RunUntilScene("Gifts");
             return game;
         }

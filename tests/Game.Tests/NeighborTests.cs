@@ -30,7 +30,7 @@ namespace Game.Tests
         static GameSession AtTheNeighbors()
         {
             var game = AtHomeOnFacebook();
-            TransitionManager.Scene.Neighbors.LoadScene(true);
+            game.Click("ButtonNeighbors");
             game.RunUntilScene("Neighbors");
             return game;
         }
@@ -104,10 +104,44 @@ namespace Game.Tests
                 FriendController.Instance.Friends.Add(new Friend { Id = 7, Name = "Ada Stone", Type = NeighborsSceneActionButtonType.Neighbor });
                 FriendController.Instance.Friends.Add(new Friend { Id = 8, Name = "Zara Bell", Type = NeighborsSceneActionButtonType.Request });
                 FriendController.Instance.Friends.Add(new Friend { Id = 9, Name = "Bea Cole", Type = NeighborsSceneActionButtonType.Request });
-                TransitionManager.Scene.Neighbors.LoadScene(true);
+                game.Click("ButtonNeighbors");
                 game.RunUntilScene("Neighbors");
 
                 Assert.Equal(new[] { "invite", "Bea Cole: Accept", "Lena Novak: Accept", "Zara Bell: Accept", "Ada Stone: Visit", "Mia Rossi: Visit" }, Cells());
+            }
+        }
+
+        [Fact]
+        public void VisitingANeighbourShowsTheirStoreAndItsFloors()
+        {
+            using (var game = AtTheNeighbors())
+            {
+                game.Click("ActionButton#2");
+                game.RunUntilScene("NeighborStore");
+                Assert.Equal(100002, TransitionManager.UserId);
+                Assert.True(game.Find("[4, 6] : Wall/Silk Camisole") != null);
+                Assert.Equal(new[] { "Chain Clutch", "Silk Camisole" },
+                    game.Find("ItemsForSale").transform.Cast<Transform>().Select(cell => cell.GetComponentInChildren<Text>().text));
+                Assert.Null(game.Find("ButtonFloor"));
+
+                // A second floor: the floor button shows and switches to it.
+                var neighbour = game.Server.Players[100002];
+                var floor = GameServer.Data.Copy(neighbour.Floors[1]);
+                floor.Identifiers.Remove("2");
+                neighbour.Floors[2] = floor;
+                neighbour.User.Floors = 2;
+                game.Click("ButtonHome");
+                game.RunUntilScene("Home");
+                game.Click("ButtonNeighbors");
+                game.Click("ActionButton#2");
+                game.RunUntilScene("NeighborStore");
+                game.Click("ButtonFloor/Button");
+                Player.Wait(0.6f);
+                game.Click("ButtonFloor2");
+                game.RunUntilScene("NeighborStore");
+                Assert.Equal(2, Ralleno.Scenes.Neighbors.NeighborStore.Floor);
+                Assert.Null(game.Find("[4, 6] : Wall/Silk Camisole"));
+                Assert.True(game.Find("[4, 2] : Wall/Chain Clutch") != null);
             }
         }
 

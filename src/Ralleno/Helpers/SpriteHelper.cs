@@ -12,11 +12,11 @@ namespace Ralleno.Helpers
         public static Color ColorYellow { get { return HexToColor("F2C230FF"); } }
 
         /// <summary>
-        /// A colour from "RRGGBB" or "RRGGBBAA", with or without a leading '#'.
+        /// A colour from "RRGGBB" or "RRGGBBAA", with or without a leading '#' or "0x" (the catalogue's hair colours).
         /// </summary>
         public static Color HexToColor(string hex)
         {
-            hex = hex.TrimStart('#');
+            hex = hex.StartsWith("0x") ? hex.Substring(2) : hex.TrimStart('#');
             byte r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
             byte g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
             byte b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);

@@ -139,7 +139,7 @@ namespace Ralleno.Scenes.Malls
         {
             TransitionManager.Instance.LoadingAnimation = false;
             BlockRaycast.SetActive(false);
-            gameObject.SetActive(false);
+            MWStoreUI.Instance.OnHairOrderClose();
             BuyButton.interactable = true;
         }
 
