@@ -1,5 +1,6 @@
 // The Home scene (the player's own store: the grid, the avatar, the camera over the store, the default UI with the
 // buttons to the other scenes, the edit UI with its lists) and its Resources prefabs.
+using System.Linq;
 using Ralleno.Managers;
 using Ralleno.Scenes.Home;
 using Ralleno.Scenes.Home.EditMode;
@@ -63,6 +64,7 @@ namespace Example
             // Shown in both modes (hidden while something is dragged): the settings.
             editUi.CGStaticUI = Build.Add<CanvasGroup>("StaticUI", editUi.transform);
             Build.Button("ButtonSettings", editUi.CGStaticUI.transform, "Settings", home.OnSettingsClick);
+            Hud(editUi.CGStaticUI.transform);
             home.BlockRaycast = Build.Image("BlockRaycast", canvas.transform).gameObject;
             home.BlockRaycast.SetActive(false);
             home.SettingsPanel = Build.Object("SettingsPanel", canvas.transform);
@@ -91,6 +93,23 @@ namespace Example
             view.ScrollRectItems = Build.Add<LoopVerticalScrollRect>("ItemList", view.CGItems.transform);
             view.ScrollRectItems.content = Build.Object("Content", view.ScrollRectItems.transform).GetComponent<RectTransform>();
             view.ScrollRectItems.prefabSource.prefabName = "Prefabs/Home/EditItem";
+        }
+
+        /// <summary>The resource buttons, each opening the shop on its tab, with their sparkles; a free-tokens ad.</summary>
+        static void Hud(Transform parent)
+        {
+            var hud = Build.Add<ResourceButtonsParticlesController>("Hud", parent);
+            var shop = Ralleno.Common.InAppPurchase.Controller.Instance;
+            hud.Particles = new[]
+            {
+                Build.Button("ButtonCredits", hud.transform, "Credits", shop.OpenDirectlyCredits),
+                Build.Button("ButtonCoins", hud.transform, "Coins", shop.OpenDirectlyCoins),
+                Build.Button("ButtonSpins", hud.transform, "Spins", shop.OpenDirectlySpins),
+                Build.Button("ButtonTokens", hud.transform, "Tokens", shop.OpenDirectlyTokens)
+            }.Select(button => button.gameObject.AddComponent<ParticleSystem>()).ToArray();
+            hud.Interval = 2f;
+            var freeTokens = Build.Button("ButtonFreeTokens", hud.transform, "Free tokens");
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(freeTokens.onClick, freeTokens.gameObject.AddComponent<global::Scenes.Common.FreeTokens>().OnClick);
         }
 
         static MWHomeFloorButton FloorButton(Transform parent)

@@ -56,6 +56,8 @@ namespace Example
             init.TargetStockroom = (RectTransform)Build.Image("ButtonStockroom", canvas.transform).transform;
             init.TargetStockroom.localPosition = new Vector3(-600, -450, 0);
             Build.Button("ButtonSpin", canvas.transform, "Spin", init.Spin);
+            var freeSpins = Build.Button("ButtonFreeSpins", canvas.transform, "Free spin");
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(freeSpins.onClick, freeSpins.gameObject.AddComponent<global::Scenes.Common.FreeSpins>().OnClick);
             Build.Button("ButtonHome", canvas.transform, "Home").gameObject.AddComponent<TransitionButton>().TargetScene = TransitionManager.Scene.Home;
 
             var view = Build.Add<WOFRewardView>("RewardView", prefabs);

@@ -31,8 +31,7 @@ namespace Game.Tests
         {
             using (var game = AtHome())
             {
-                Controller.Instance.OpenDirectlySpins();
-                Player.Settle();
+                game.Click("ButtonSpins");
 
                 Assert.Equal(new[] { "25", "10", "5", "1" }, Texts("Amount"));
                 Assert.Equal(new[] { "30", "15", "8" }, Texts("BuyButtonCredits"));
@@ -93,7 +92,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedAdGivesAFreeSpin()
+        public void FinishedAdsGiveASpinOrThreeTokens()
         {
             using (var game = AtHome())
             {
@@ -101,6 +100,10 @@ namespace Game.Tests
                 Player.Settle();
                 game.Click("BuyButtonUsd");
                 Assert.Equal(4, UserController.Instance.Spins);
+
+                game.Click("ShopCloseButton");
+                game.Click("ButtonFreeTokens");
+                Assert.Equal(5 + 3, UserController.Instance.Tokens);
             }
         }
 
