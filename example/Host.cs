@@ -136,9 +136,11 @@ namespace Example
             return text.ToString();
         }
 
-        /// <summary>Whether the object or an active child shows something: a text, a picture or a button.</summary>
+        /// <summary>Whether the object or an active child shows something: a text, a picture or a button (not under a faded-out group).</summary>
         static bool Visible(GameObject go)
         {
+            var group = go.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha <= 0) return false;
             if (go.GetComponent<Graphic>() != null || go.GetComponent<TextMesh>() != null || go.GetComponent<SpriteRenderer>() != null) return true;
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeSelf && Visible(child.gameObject)) return true;

@@ -235,7 +235,7 @@ public class AvatarDressingController : MonoBehaviour
                     UIEyesColorPicker.Instance.SetColors(item.Id);
                 }
                 return SelectAssetKeysForEyes(item.Assets);
-            case (int)ItemSubCategory.MAKEUP_MOUTH:
+            case (int)ItemSubCategory.MOUTH:
                 return SelectAssetKeysForMouth(item.Assets);
 
             case (int)ItemSubCategory.HAIRSTYLE:
@@ -426,7 +426,7 @@ public class AvatarDressingController : MonoBehaviour
         switch (subCategory)
         {
             case (int)ItemSubCategory.EYE:
-            case (int)ItemSubCategory.MAKEUP_MOUTH:
+            case (int)ItemSubCategory.MOUTH:
             case (int)ItemSubCategory.MAKEUP_EYESHADOW:
                 avatarAsset = Assets.FirstOrDefault(x => (int)x.SubBoneType == assetPieceId);
                 break;
@@ -453,7 +453,7 @@ public class AvatarDressingController : MonoBehaviour
             avatarAsset = new AvatarAsset();
         }
 
-        SkeletonSubBone skeletonBone = AvatarParts.SubBonesDictionary[assetPieceId];
+        AvatarParts.SubBonesDictionary.TryGetValue(assetPieceId, out SkeletonSubBone skeletonBone);
         if (skeletonBone == null)
         {
             return;

@@ -50,6 +50,13 @@ namespace Example
             return piece < 200 || piece == 601 ? AvatarBoneType.FACE : AvatarBoneType.TORSO;
         }
 
+        static SpriteRenderer LegRenderer(SkeletonBone bone)
+        {
+            var renderer = bone.GameObject.AddComponent<SpriteRenderer>();
+            renderer.sortingOrder = bone.RenderingPriority;
+            return renderer;
+        }
+
         /// <summary>An avatar under the parent, ready for AvatarDressingController.DressUpAvatar.</summary>
         public static AvatarDressingController Avatar(Transform parent, string name = "Avatar")
         {
@@ -79,6 +86,11 @@ namespace Example
             var animations = root.AddComponent<AvatarAnimationsController>();
             animations.Animator = root.AddComponent<Animator>();
             animations.TotalPoses = 3;
+
+            // The legs' layer order, which the poses' animation events swap: a renderer on each leg bone.
+            var layers = root.AddComponent<AvatarLayersOrderController>();
+            layers.LeftLegGroup = skeleton.Bones.Where(b => b.Bone.ToString().Contains("_LEFT_")).Select(LegRenderer).ToList();
+            layers.RightLetGroup = skeleton.Bones.Where(b => b.Bone.ToString().Contains("_RIGHT_")).Select(LegRenderer).ToList();
 
             var dressing = root.AddComponent<AvatarDressingController>();
             dressing.AvatarParts = skeleton;

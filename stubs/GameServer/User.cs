@@ -68,6 +68,7 @@ namespace GameServer
                 SetVersion(avatar, r.F("eyeballAsset"), r.FInt("eyeballVersion"));
                 SetVersion(avatar, r.F("hairAsset"), hairVersion);
                 SetVersion(avatar, "105", hairVersion);
+                SetVersion(avatar, "109", hairVersion);
                 return Changed(p);
             });
 
@@ -106,6 +107,24 @@ namespace GameServer
                 else p.Pay(0, info.Cost);
                 var key = item.Id.ToString(CultureInfo.InvariantCulture);
                 p.User.Wardrobe.Makeup.ItemMakeup[key] = p.User.Wardrobe.Makeup.ItemMakeup.GetValueOrDefault(key, new int[0]).Append(version).ToArray();
+                return Changed(p);
+            });
+
+            // A makeup look (makeupAsset "101" mouth or "110" eyes, makeupVersion = catalogue index + 1): one more use,
+            // paid in credits (MC_<asset>) or else coins (MD_<asset>).
+            server.Route("POST", "user/buy-makeup", true, r =>
+            {
+                var p = r.Player;
+                var asset = r.F("makeupAsset");
+                var version = r.FInt("makeupVersion");
+                string Price(string key) { var list = game.Makeup.GetValueOrDefault(key + "_" + asset); return list != null && version >= 2 && version <= list.Count ? list[version - 1] : ""; }
+                if (Price("NAME") == "") throw GameError.Bad("No such makeup");
+                if (Price("MC") != "") p.Pay(int.Parse(Price("MC")), 0);
+                else p.Pay(0, int.Parse(Price("MD") == "" ? "0" : Price("MD")));
+                var owned = p.User.Wardrobe.Makeup.Makeup;
+                if (!owned.ContainsKey(asset)) owned[asset] = new Dictionary<string, int>();
+                var key = version.ToString(CultureInfo.InvariantCulture);
+                owned[asset][key] = owned[asset].GetValueOrDefault(key) + 1;
                 return Changed(p);
             });
 

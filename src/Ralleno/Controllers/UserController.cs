@@ -181,6 +181,11 @@ namespace Ralleno.Controllers
             PostForStats(url, form, onSuccess, onError);
         }
 
+        public void BuyMakeup(string url, WWWForm form, UnityAction<Stats> onSuccess, UnityAction<Error> onError)
+        {
+            PostForStats(url, form, onSuccess, onError);
+        }
+
         public void BuyItem(string url, WWWForm form, Item item, UnityAction<Item, Stats> onSuccess, UnityAction<Error> onError)
         {
             PostForStats(url, form, stats => onSuccess(item, stats), onError);

@@ -34,6 +34,7 @@ namespace Ralleno.Managers
         public const string UserActionRelations = "user/action-relations";
         public const string UserAvatar = "user/avatar";
         public const string UserBuyHair = "user/buy-hair";
+        public const string UserBuyMakeup = "user/buy-makeup";
         public const string UserBuySpins = "user/buy-spins";
         public const string UserBuyTokens = "user/buy-tokens";
         public const string UserCoinBalance = "user/coin-balance";

@@ -430,7 +430,17 @@ namespace UnityEngine.UI
         public bool showMaskGraphic { get; set; } = true;
     }
 
-    public class RectMask2D : UIBehaviour { }
+    /// <summary>Clips its maskable graphics to its rectangle once a frame (after LateUpdate in Unity; here in it).</summary>
+    public class RectMask2D : UIBehaviour
+    {
+        void LateUpdate()
+        {
+            var rt = (RectTransform)transform;
+            var clip = new Rect(rt.position.x + rt.rect.x, rt.position.y + rt.rect.y, rt.rect.width, rt.rect.height);
+            foreach (var graphic in GetComponentsInChildren<MaskableGraphic>())
+                if (graphic.maskable) graphic.Cull(clip, true);
+        }
+    }
 
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
