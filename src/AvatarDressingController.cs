@@ -138,8 +138,9 @@ public class AvatarDressingController : MonoBehaviour
         while (i < Assets.Count)
         {
             if (Assets[i].SubCategory == (int)ItemSubCategory.HAIRSTYLE |
-                Assets[i].SubCategory == (int)ItemSubCategory.MAKEUP_MOUTH |
-                Assets[i].SubCategory == (int)ItemSubCategory.MAKEUP_EYES |
+                Assets[i].SubCategory == (int)ItemSubCategory.MOUTH |
+                Assets[i].SubCategory == (int)ItemSubCategory.EYE |
+                Assets[i].SubCategory == (int)ItemSubCategory.SKIN |
                 Assets[i].SubCategory == (int)ItemSubCategory.MAKEUP_EYESHADOW |
                 Assets[i].SubCategory == (int)ItemSubCategory.HAT_JEWERLY)
             {
@@ -168,7 +169,7 @@ public class AvatarDressingController : MonoBehaviour
                 ClearRenderersByPieceId((int)AvatarSubBoneType.MOUTH);
                 PlayerInfoAddMakeUp(((int)AvatarSubBoneType.MOUTH).ToString(), 1);
 
-                ApplyItem(AVATAR_ITEMS[(int)ItemSubCategory.MAKEUP_MOUTH]);
+                ApplyItem(AVATAR_ITEMS[(int)ItemSubCategory.MOUTH]);
                 break;
 
             case ItemSubCategory.MAKEUP_EYES:

@@ -43,8 +43,8 @@ public class AvatarPreview : MonoBehaviour
 		AvatarDressingController originDress = AvatarDefault.GetComponent< AvatarDressingController> ();
 		AvatarDressingController newDress = AvatarTemporary.GetComponent< AvatarDressingController> ();
 
-		newDress.AVATAR_ITEMS = originDress.AVATAR_ITEMS;
-		newDress.AVATAR_MAKEUP = originDress.AVATAR_MAKEUP;
+		newDress.AVATAR_ITEMS = new System.Collections.Generic.Dictionary<int, Ralleno.Entities.Catalog.Item>(originDress.AVATAR_ITEMS);
+		newDress.AVATAR_MAKEUP = new System.Collections.Generic.Dictionary<string, long>(originDress.AVATAR_MAKEUP);
 
 		return newDress;
 	}

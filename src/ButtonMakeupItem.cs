@@ -126,6 +126,7 @@ public class ButtonMakeupItem : MonoBehaviour
         if (sprite != null)
         {
             ImagePreview.sprite = sprite;
+            ImagePreview.color = Color.white;
         }
         else
         {

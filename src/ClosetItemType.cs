@@ -1,4 +1,6 @@
-// SKELETON: the Closet issue completes it.
+/// <summary>
+/// The kind of a ClosetItem (ClosetItemsView); nothing sets or reads it beyond the default.
+/// </summary>
 public enum ClosetItemType
 {
     None

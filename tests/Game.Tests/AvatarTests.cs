@@ -28,6 +28,7 @@ namespace Game.Tests
             return game;
         }
 
+        /// <summary>Opens the Closet as Home's Closet button (a TransitionButton) does, until Home has that button.</summary>
         public static void OpenCloset(GameSession game)
         {
             TransitionManager.Scene.Closet.LoadScene(true);
