@@ -28,10 +28,10 @@ namespace Game.Tests
             return game;
         }
 
-        /// <summary>Opens the Closet as Home's Closet button (a TransitionButton) does, until Home has that button.</summary>
+        /// <summary>Taps Home's Closet button.</summary>
         public static void OpenCloset(GameSession game)
         {
-            TransitionManager.Scene.Closet.LoadScene(true);
+            game.Click("ButtonCloset");
             game.RunUntilScene("Closet");
             Loaded();
         }
