@@ -138,8 +138,9 @@ public class AvatarDressingController : MonoBehaviour
         while (i < Assets.Count)
         {
             if (Assets[i].SubCategory == (int)ItemSubCategory.HAIRSTYLE |
-                Assets[i].SubCategory == (int)ItemSubCategory.MAKEUP_MOUTH |
-                Assets[i].SubCategory == (int)ItemSubCategory.MAKEUP_EYES |
+                Assets[i].SubCategory == (int)ItemSubCategory.MOUTH |
+                Assets[i].SubCategory == (int)ItemSubCategory.EYE |
+                Assets[i].SubCategory == (int)ItemSubCategory.SKIN |
                 Assets[i].SubCategory == (int)ItemSubCategory.MAKEUP_EYESHADOW |
                 Assets[i].SubCategory == (int)ItemSubCategory.HAT_JEWERLY)
             {
@@ -168,7 +169,7 @@ public class AvatarDressingController : MonoBehaviour
                 ClearRenderersByPieceId((int)AvatarSubBoneType.MOUTH);
                 PlayerInfoAddMakeUp(((int)AvatarSubBoneType.MOUTH).ToString(), 1);
 
-                ApplyItem(AVATAR_ITEMS[(int)ItemSubCategory.MAKEUP_MOUTH]);
+                ApplyItem(AVATAR_ITEMS[(int)ItemSubCategory.MOUTH]);
                 break;
 
             case ItemSubCategory.MAKEUP_EYES:
@@ -235,7 +236,7 @@ public class AvatarDressingController : MonoBehaviour
                     UIEyesColorPicker.Instance.SetColors(item.Id);
                 }
                 return SelectAssetKeysForEyes(item.Assets);
-            case (int)ItemSubCategory.MAKEUP_MOUTH:
+            case (int)ItemSubCategory.MOUTH:
                 return SelectAssetKeysForMouth(item.Assets);
 
             case (int)ItemSubCategory.HAIRSTYLE:
@@ -426,7 +427,7 @@ public class AvatarDressingController : MonoBehaviour
         switch (subCategory)
         {
             case (int)ItemSubCategory.EYE:
-            case (int)ItemSubCategory.MAKEUP_MOUTH:
+            case (int)ItemSubCategory.MOUTH:
             case (int)ItemSubCategory.MAKEUP_EYESHADOW:
                 avatarAsset = Assets.FirstOrDefault(x => (int)x.SubBoneType == assetPieceId);
                 break;
@@ -453,7 +454,7 @@ public class AvatarDressingController : MonoBehaviour
             avatarAsset = new AvatarAsset();
         }
 
-        SkeletonSubBone skeletonBone = AvatarParts.SubBonesDictionary[assetPieceId];
+        AvatarParts.SubBonesDictionary.TryGetValue(assetPieceId, out SkeletonSubBone skeletonBone);
         if (skeletonBone == null)
         {
             return;
