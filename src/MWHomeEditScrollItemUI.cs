@@ -194,11 +194,11 @@ public class MWHomeEditScrollItemUI : MonoBehaviour, IBeginDragHandler, IDragHan
 
                     if (inventoryDictionary.ContainsKey(item.Id))
                     {
-                        inventoryDictionary[item.Id]++;
+                        inventoryDictionary[item.Id] += busyDelivery.Quantity;
                     }
                     else
                     {
-                        inventoryDictionary.Add(item.Id, 1);
+                        inventoryDictionary.Add(item.Id, busyDelivery.Quantity);
                     }
 
                     MWHomeEditScrollViewUI.Instance.RefreshActiveCategory();

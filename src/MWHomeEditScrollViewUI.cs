@@ -335,6 +335,7 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         {
             ItemsLists[ItemSubCategory.INVENTORY].Add(storeItem.Item.Id, storeItem.Quantity);
         }
+        StoreController.Instance.Store.Merchandise.Remove(storeItem.Item.Id.ToString());
 
         if (ActiveSubCategory == ItemSubCategory.INVENTORY)
         {

@@ -1,5 +1,6 @@
 // The Home scene (the player's own store: the grid, the avatar, the camera over the store, the default UI with the
-// buttons to the other scenes, the edit UI with its lists) and its Resources prefabs.
+// buttons to the other scenes, the edit UI with its lists, the settings panel, the first-run tutorial's overlays) and its
+// Resources prefabs.
 using System.Linq;
 using Ralleno.Managers;
 using Ralleno.Scenes.Home;
@@ -67,7 +68,7 @@ namespace Example
             Hud(editUi.CGStaticUI.transform);
             home.BlockRaycast = Build.Image("BlockRaycast", canvas.transform).gameObject;
             home.BlockRaycast.SetActive(false);
-            home.SettingsPanel = Build.Object("SettingsPanel", canvas.transform);
+            home.SettingsPanel = SettingsPanel(canvas.transform);
 
             // The edit UI: leave, the selected piece's actions, the lists.
             editUi.ObjectHomeEditUI = Build.Object("EditUI", editUi.transform);
@@ -93,6 +94,58 @@ namespace Example
             view.ScrollRectItems = Build.Add<LoopVerticalScrollRect>("ItemList", view.CGItems.transform);
             view.ScrollRectItems.content = Build.Object("Content", view.ScrollRectItems.transform).GetComponent<RectTransform>();
             view.ScrollRectItems.prefabSource.prefabName = "Prefabs/Home/EditItem";
+
+            HomeTutorial(canvas.transform);
+        }
+
+        /// <summary>The settings: the player's id and the versions, sound and music, the pages, log out, close.</summary>
+        static GameObject SettingsPanel(Transform parent)
+        {
+            var settings = Build.Add<global::Scenes.Common.AppSettings>("SettingsPanel", parent, false);
+            var panel = settings.transform;
+            settings.UserIdText = Build.Text("UserId", panel);
+            settings.BuildVersionText = Build.Text("BuildVersion", panel);
+            settings.DatabaseVersionText = Build.Text("DatabaseVersion", panel);
+            settings.SoundButton = Build.Button("SoundButton", panel, "", settings.OnSoundClick);
+            settings.MusicButton = Build.Button("MusicButton", panel, "", settings.OnMusicClick);
+            Build.Button("HelpButton", panel, "Help & Support", settings.OnHelpAndSupportClick);
+            Build.Button("PrivacyButton", panel, "Privacy Policy", settings.OnPrivacyPolicyClick);
+            Build.Button("TermsButton", panel, "Terms of Service", settings.OnTermsOfServiceClick);
+            Build.Button("LogOutButton", panel, "Log out", settings.OnLogOutClick);
+            settings.CloseButton = Build.Button("CloseButton", panel, "Close");
+            return settings.gameObject;
+        }
+
+        /// <summary>The first-run tutorial's overlays: each a shade, a bubble with its text and, where the player moves on
+        /// by a tap, its button (14 and 31 move on by themselves, at 25 and 29 the player drags).</summary>
+        static void HomeTutorial(Transform parent)
+        {
+            var tutorial = Build.Add<Tutorial>("Tutorial", parent);
+            GameObject Step(int number, string text, string action = null)
+            {
+                var step = Build.Add<TutorialStep>("Step" + number, tutorial.transform, false);
+                step.Number = number;
+                Build.Image("Shade", step.transform);
+                Build.Text("Text", Build.Image("Bubble", step.transform).transform, text);
+                if (action != null) step.Iteractable = Build.Button("Button", step.transform, action).gameObject;
+                return step.gameObject;
+            }
+            tutorial.Step1 = Step(1, "Welcome to your store! First, let's get you dressed.", "Closet");
+            tutorial.Step13 = Step(13, "Your clothes are on sale in your store: customers buy them.", "Next");
+            tutorial.Step14 = Step(14, "Customers are shopping...");
+            tutorial.Step15 = Step(15, "Your register holds the sales. Collect them!", "Collect");
+            tutorial.Step16 = Step(16, "Let's order new clothes from a collection.", "Collections");
+            tutorial.Step22 = Step(22, "Welcome back! Let's put your new clothes on sale.", "Edit");
+            tutorial.Step23 = Step(23, "Your orders wait in the stockroom.", "Stockroom");
+            tutorial.Step24 = Step(24, "The inventory holds the clothes you can sell.", "Inventory");
+            tutorial.Step25 = Step(25, "Drag a good onto a shelf.");
+            tutorial.Step26 = Step(26, "Well done! Now some furniture.", "Back");
+            tutorial.Step27 = Step(27, "Furniture holds your goods.", "Furniture");
+            tutorial.Step28 = Step(28, "Shelves hold bags and shoes.", "Shelves");
+            tutorial.Step29 = Step(29, "Drag the desk into your store.");
+            tutorial.Step30 = Step(30, "Buy it!", "Buy");
+            tutorial.Step31 = Step(31, "Your store is ready!");
+            tutorial.Step32 = Step(32, "Save your store: log in to keep playing.", "Done");
         }
 
         /// <summary>The resource buttons, each opening the shop on its tab, with their sparkles; a free-tokens ad.</summary>
