@@ -36,6 +36,7 @@ namespace UnityEngine
         }
 
         internal bool WaitsForEndOfFrame { get { return _wait is WaitForEndOfFrame; } }
+        internal bool WaitsForOperation { get { return !done && _wait is AsyncOperation; } }
 
         /// <summary>True when what the coroutine waits on is over.</summary>
         internal bool Ready(bool endOfFrame)

@@ -77,8 +77,8 @@ namespace UnityEngine
             Time.Advance();
         }
 
-        /// <summary>True while a web transfer or a scene load is pending.</summary>
-        public static bool Busy { get { return Transfer.InFlight > 0 || _sceneQueue.Count > 0; } }
+        /// <summary>True while a web transfer, a scene load or a coroutine's asynchronous operation is pending.</summary>
+        public static bool Busy { get { return Transfer.InFlight > 0 || _sceneQueue.Count > 0 || _coroutines.Any(c => c.WaitsForOperation); } }
 
         /// <summary>Runs frames until nothing has been pending for a few frames in a row (at most maxFrames).</summary>
         public static void Settle(int quietFrames = 5, int maxFrames = 3000)
