@@ -30,8 +30,6 @@ namespace Example
             foreach (var field in typeof(SoundManager).GetFields())
                 if (field.FieldType == typeof(AudioClip)) field.SetValue(sound, new AudioClip { name = field.Name });
 
-            var task = Build.Add<TaskManager>("TaskManager");
-            task.TaskText = Build.Text("TaskText", task.transform);
 
             Build.Add<MemoryManager>("MemoryManager");
             Build.Add<UserController>("UserController");
@@ -85,6 +83,8 @@ namespace Example
 
             controller.LoadingModePanel = Build.Object("LoadingModePanel", canvas.transform, false);
             Build.Text("Text", controller.LoadingModePanel.transform, "Loading");
+            var task = Build.Add<TaskManager>("TaskManager", controller.LoadingModePanel.transform);
+            task.TaskText = Build.Text("TaskText", task.transform);
             var indicator = Build.Add<Ralleno.Scenes.Login.Indicator>("Indicator", controller.LoadingModePanel.transform);
             indicator.Dots = new[] { Build.Image("Dot1", indicator.transform), Build.Image("Dot2", indicator.transform), Build.Image("Dot3", indicator.transform) };
         }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Ralleno.Managers
 {
     /// <summary>
-    /// Shows what the game is busy with on the loading screen.
+    /// Shows what the game is busy with on the Login scene's loading panel.
     /// </summary>
     public class TaskManager : MonoBehaviour
     {
@@ -21,7 +21,6 @@ namespace Ralleno.Managers
             }
 
             Instance = this;
-            DontDestroyOnLoad(gameObject);
         }
 
         public void Show(string taskText)
