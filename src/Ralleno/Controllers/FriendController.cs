@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Ralleno.Common;
 using Ralleno.Entities.User;
 using Ralleno.Managers;
 using UnityEngine;
@@ -33,13 +32,7 @@ namespace Ralleno.Controllers
 
         public void Get(UnityAction onSuccess)
         {
-            var url = UrlManager.BuildApiUrl(UrlManager.Friends, new Dictionary<string, string>
-            {
-                {"userId", Auth.UserId.ToString()},
-                {"apiToken", Auth.AccessToken}
-            });
-
-            StartCoroutine(ServerRequest.Send(UnityWebRequest.Get(url), body =>
+            StartCoroutine(ServerRequest.Send(UnityWebRequest.Get(ServerRequest.UserUrl(UrlManager.Friends)), body =>
             {
                 Friends = JsonConvert.DeserializeObject<Response>(body).data;
                 if (onSuccess != null) onSuccess();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using Ralleno.Common;
 using Ralleno.Entities;
@@ -17,6 +18,18 @@ namespace Ralleno.Controllers
     /// </summary>
     public static class ServerRequest
     {
+        /// <summary>
+        /// The address of an endpoint for the logged-in player (userId and apiToken).
+        /// </summary>
+        public static string UserUrl(string endpoint)
+        {
+            return UrlManager.BuildApiUrl(endpoint, new Dictionary<string, string>
+            {
+                {"userId", Auth.UserId.ToString()},
+                {"apiToken", Auth.AccessToken}
+            });
+        }
+
         public static IEnumerator Send(UnityWebRequest request, UnityAction<string> onSuccess, UnityAction<Error> onError)
         {
             using (request)

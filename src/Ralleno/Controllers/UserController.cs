@@ -139,7 +139,7 @@ namespace Ralleno.Controllers
 
         public void GetUser(UnityAction onSuccess)
         {
-            StartCoroutine(ServerRequest.Send(UnityWebRequest.Get(UserUrl(UrlManager.User)), body =>
+            StartCoroutine(ServerRequest.Send(UnityWebRequest.Get(ServerRequest.UserUrl(UrlManager.User)), body =>
             {
                 User = JsonConvert.DeserializeObject<User>(body);
                 if (onSuccess != null) onSuccess();
@@ -158,12 +158,12 @@ namespace Ralleno.Controllers
 
         public void SaveAvatar(WWWForm form, UnityAction onSuccess, UnityAction<Error> onError)
         {
-            Post(UserUrl(UrlManager.UserAvatar), form, body => onSuccess(), onError);
+            Post(ServerRequest.UserUrl(UrlManager.UserAvatar), form, body => onSuccess(), onError);
         }
 
         public void CollectCoinBalance(WWWForm form, UnityAction<Stats> onSuccess, UnityAction<Error> onError)
         {
-            PostForStats(UserUrl(UrlManager.UserCoinBalance), form, onSuccess, onError);
+            PostForStats(ServerRequest.UserUrl(UrlManager.UserCoinBalance), form, onSuccess, onError);
         }
 
         public void CollectDailySpins(string url, WWWForm form, UnityAction onSuccess, UnityAction<Error> onError)
@@ -242,15 +242,6 @@ namespace Ralleno.Controllers
         public void SendFreeGift(string url, WWWForm form, UnityAction onSuccess, UnityAction<Error> onError)
         {
             Post(url, form, body => GetUser(onSuccess), onError);
-        }
-
-        private static string UserUrl(string endpoint)
-        {
-            return UrlManager.BuildApiUrl(endpoint, new Dictionary<string, string>
-            {
-                {"userId", Auth.UserId.ToString()},
-                {"apiToken", Auth.AccessToken}
-            });
         }
 
         private void Post(string url, WWWForm form, UnityAction<string> onSuccess, UnityAction<Error> onError)
