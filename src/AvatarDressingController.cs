@@ -801,6 +801,8 @@ public class AvatarDressingController : MonoBehaviour
 
         DressingChangesSaved = true;
         SendingPlayerInfo = false;
+        if (UserController.Instance.Tutorial && TutorialManager.Step < 12)
+            TutorialManager.Step = 12; // the Closet's part of the tutorial (measurements & fit) is done
         TransitionManager.Instance.BlockInput = false;
         ClosetButtons.Instance.ButtonSave.State = DressingChangesSaved ? ButtonState.InactiveBack : ButtonState.IdleVisible;
     }

@@ -24,7 +24,7 @@ namespace Game.Tests
             Player.Wait(0.3f);
         }
 
-        static void OpenSubCategory(GameSession game, string category, int subCategory)
+        internal static void OpenSubCategory(GameSession game, string category, int subCategory)
         {
             Tap(game, "Category: " + category);
             Tap(game, "SubCategoryButtons/" + subCategory);
@@ -41,7 +41,7 @@ namespace Game.Tests
             return Object.FindObjectsOfType<ButtonClosetItem>().Where(c => c.gameObject.activeInHierarchy).ToArray();
         }
 
-        static void TapItem(GameSession game, string name)
+        internal static void TapItem(GameSession game, string name)
         {
             Tap(game, "ButtonClosetItem(Clone)#" + (System.Array.FindIndex(Cells(), c => c.ItemName.text == name) + 1));
             Loaded();
@@ -174,6 +174,7 @@ namespace Game.Tests
 
                 Tap(game, "HomeButton");
                 game.RunUntilScene("Home");
+                Assert.Equal(new[] { "300803" }, Worn(311, "Store")); // Home wears the saved outfit
                 game.NewStart();
                 game.RunUntilScene("Home");
                 OpenCloset(game);

@@ -24,11 +24,15 @@ namespace Game.Tests
             using (var game = new GameSession())
             {
                 game.RunUntilScene("Home");
-                var lines = Debug.Lines.Count;
-                game.Click("Step1/Button"); // the Closet: loaded once its scene is in the build
-                Assert.True(Player.ActiveScene == "Closet" || Debug.Lines.Skip(lines).Any(l => l.Contains("Scene 'Closet'")));
-
-                TutorialManager.Step = 12; // where the Closet leaves it
+                game.Click("Step1/Button");
+                Assert.Equal("Closet", Player.ActiveScene);
+                AvatarTests.Loaded();
+                ClosetTests.OpenSubCategory(game, "CLOTHES", 506);
+                ClosetTests.TapItem(game, "SUMMER DRESS");
+                game.Click("ButtonSave"); // the Closet's part done: step 12
+                game.Click("HomeButton");
+                game.RunUntilScene("Home");
+                Assert.Equal("Step13", Overlays(game));
                 game.NewStart();
                 game.RunUntilScene("Home");
                 game.Click("Step13/Button");

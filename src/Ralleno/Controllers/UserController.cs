@@ -156,9 +156,10 @@ namespace Ralleno.Controllers
             GetUser(onSuccess);
         }
 
+        /// <summary>Posts the avatar, then reloads the user: the scenes dress from the saved avatar.</summary>
         public void SaveAvatar(WWWForm form, UnityAction onSuccess, UnityAction<Error> onError)
         {
-            Post(ServerRequest.UserUrl(UrlManager.UserAvatar), form, body => onSuccess(), onError);
+            Post(ServerRequest.UserUrl(UrlManager.UserAvatar), form, body => GetUser(onSuccess), onError);
         }
 
         public void CollectCoinBalance(WWWForm form, UnityAction<Stats> onSuccess, UnityAction<Error> onError)
