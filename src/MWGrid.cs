@@ -84,6 +84,7 @@ public class MWGrid : MonoBehaviour
     {
         PaintCells();
         bool counter = category == ItemSubCategory.COUNTER;
+        var moving = MWStockroomDraggableObject.DraggableObject.SourceStockroomEntity as MWShelf; // its own cells are free to it
         if (counter ? row + heightSlots - 1 != GridRows - 1 : row + heightSlots - 1 >= GridRows - 1)
             return false;
 
@@ -91,7 +92,9 @@ public class MWGrid : MonoBehaviour
         {
             for (int c = column; c < column + widthSlots; c++)
             {
-                if (!IsGeneralGridCoordinateValid(c, r) || (!counter && Grid[r, c].Occupied))
+                bool own = moving != null && r >= moving.Cell.Row && r < moving.Cell.Row + moving.GridSlotsHeight
+                    && c >= moving.Cell.Column && c < moving.Cell.Column + moving.GridSlotsWidth;
+                if (!IsGeneralGridCoordinateValid(c, r) || (!counter && Grid[r, c].Occupied && !own))
                     return false;
             }
         }

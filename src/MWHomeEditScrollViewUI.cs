@@ -311,6 +311,7 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
     {
         int amount = 0;
         MWStore.Instance.AddGoodIdentifier(item.Id, shelfIdentifier, Itemidentifier);
+        MWStore.Instance.DataItems[item.Id] = item; // a moved shelf re-creates its goods from DataItems
 
         if (ItemsLists[ItemSubCategory.INVENTORY].ContainsKey(item.Id))
         {
@@ -335,7 +336,8 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         {
             ItemsLists[ItemSubCategory.INVENTORY].Add(storeItem.Item.Id, storeItem.Quantity);
         }
-        StoreController.Instance.Store.Merchandise.Remove(storeItem.Item.Id.ToString());
+        if (!StoreController.Instance.Store.Goods.Values.Any(goods => goods != null && goods.ContainsValue(storeItem.Item.Id)))
+            StoreController.Instance.Store.Merchandise.Remove(storeItem.Item.Id.ToString());
 
         if (ActiveSubCategory == ItemSubCategory.INVENTORY)
         {

@@ -366,7 +366,7 @@ public class MWStockroomActions : MonoBehaviour
     {
         if (change != null)
         {
-            UserController.Instance.CoinBalance = change.coinBalance;
+            UserController.Instance.Credits = change.credit;
             UserController.Instance.Coins = change.coins;
         }
         AddFurniture(item, _savedFurniturePositionX, _savedFurniturePositionY - 1);

@@ -156,6 +156,7 @@ namespace Game.Tests
                 Drag(game, "1002", "[2, 16] : Wall");
                 game.Click("ActionButton");
                 Assert.Equal(8, game.ServerPlayer.Stats.credit);
+                Assert.Equal(8, UserController.Instance.Credits);
                 Assert.True(game.Find("[1, 15] : Wall/Glass Display Shelf") != null);
             }
         }
@@ -222,6 +223,25 @@ namespace Game.Tests
                 Assert.Null(game.Find("Chain Clutch"));
                 Assert.Equal(4, game.ServerPlayer.Stockroom.Inventory[2011]);
                 Assert.Equal("Chain Clutch", game.Find("2011/Name").GetComponent<UnityEngine.UI.Text>().text);
+            }
+        }
+
+        [Fact]
+        public void AMovedShelfKeepsTheGoodsPutOnItAndTheStockOfAnItemStillOnIt()
+        {
+            using (var game = AtHome())
+            {
+                Floor(game).Goods["2"]["2"] = 2008; // a second camisole on the rack
+                game.NewStart();
+                game.RunUntilScene("Home");
+                OpenList(game, "ButtonStockroom", "INVENTORY");
+                Drag(game, "2001", "[5, 8] : Wall");
+                game.Click("Silk Camisole");
+                game.Click("ButtonReturnStoreItem");
+                game.Click("Basic Clothes Rack");
+                Drag(game, "Basic Clothes Rack", "[3, 13] : Wall");
+                Assert.True(game.Find("[2, 11] : Wall/Floral Blouse") != null);
+                Assert.Equal(3, game.Find("[2, 11] : Wall/Silk Camisole").GetComponent<MWStoreItem>().Quantity);
             }
         }
 
@@ -311,6 +331,9 @@ namespace Game.Tests
                 Assert.Equal(2, Floor(game).Identifiers.Count);
                 Assert.Equal(1, game.ServerPlayer.Stockroom.Storage[1011]);
                 Assert.Null(game.Find("Draggable: 1011"));
+                game.Click("Pine Wall Shelf");
+                Drag(game, "Pine Wall Shelf", "[4, 4] : Wall"); // onto its own cells
+                Assert.Equal(3, Floor(game).Positions["1"].GridX);
 
                 Tap(game, "ButtonDone");
                 Tap(game, "ButtonEdit");
