@@ -126,9 +126,9 @@ namespace Game.Tests
         {
             using (var game = HomeTests.AtHome())
             {
-                var shown = PaperPlaneTools.RateBox.Instance.Shown;
+                var lines = Debug.Lines.Count;
                 Player.Wait(4f);
-                Assert.Equal(shown + 1, PaperPlaneTools.RateBox.Instance.Shown);
+                Assert.Single(Debug.Lines.Skip(lines), l => l == "RateBox: show");
             }
         }
     }

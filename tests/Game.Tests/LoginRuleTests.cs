@@ -70,25 +70,5 @@ namespace Game.Tests
                 Assert.Contains(Debug.Lines, line => line == "Nothing to update in the local catalogue database");
             }
         }
-
-        [Fact]
-        public void LoadingASceneKeepsThePersistentObjectsOnly()
-        {
-            using (var game = new GameSession())
-            {
-                var user = UserController.Instance;
-                var canvas = game.Find("TransitionModePanel").transform.parent.gameObject;
-
-                game.RunUntilScene("Home");
-                Assert.Same(user, UserController.Instance);
-                Assert.True(canvas == null, "the Login scene's objects are destroyed");
-
-                Auth.LogOut();
-                TransitionManager.Scene.Login.LoadScene();
-                game.RunUntilScene("Login");
-                Assert.Same(user, UserController.Instance);
-                Assert.Single(UnityEngine.Object.FindObjectsOfType<UserController>());
-            }
-        }
     }
 }

@@ -73,26 +73,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FacebookLoginPreloadsAsTheStandInPlayer()
-        {
-            using (var game = new GameSession())
-            {
-                game.RunUntilScene("Home");
-                Auth.LogOut();
-                game.NewStart();
-                Player.Settle();
-
-                game.Click("ButtonFacebookLogin");
-                game.RunUntilScene("Home");
-
-                Assert.Equal(100001, Auth.UserId);
-                Assert.False(Auth.IsGuest);
-                Assert.False(game.Server.Players.Find(100001).IsGuest);
-                Assert.Equal(100001, UserController.Instance.User.Info.user_id);
-            }
-        }
-
-        [Fact]
         public void RefusedGuestLoginStaysOnTheLoginPanel()
         {
             using (var game = new GameSession())

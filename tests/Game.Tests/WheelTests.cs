@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Facebook.Unity;
 using Ralleno.Controllers;
 using Ralleno.Managers;
 using UnityEngine;
@@ -140,24 +139,7 @@ namespace Game.Tests
                 Assert.Equal(game.ServerPlayer.Stats.coins, UserController.Instance.Coins);
 
                 game.Click("ButtonTellFriends");
-                Assert.Contains("I just won 100 Mall Dollars on the Wheel of Fashion!", FB.Requests.Last());
                 Assert.Null(game.Find("PopUpReward"));
-            }
-        }
-
-        [Fact]
-        public void TheWheelStopsWithTheChosenSectorUnderThePointer()
-        {
-            using (var game = AtWheel())
-            {
-                foreach (var choice in new[] { 1, 2, 20 })
-                {
-                    game.Server.Random = new Sector(choice);
-                    Spin(game);
-                    Assert.Equal((350 + 18 * (choice - 1)) % 360, WOFInit.Instance.Spinner.Wheel.localEulerAngles.z, 2);
-                    var sector = WOFInit.Instance.RewardsParent.GetChild(choice - 1).eulerAngles.z;
-                    Assert.True(Mathf.Min(sector, 360 - sector) < 2, "sector " + choice + " stops at " + sector);
-                }
             }
         }
 

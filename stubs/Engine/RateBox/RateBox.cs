@@ -8,12 +8,8 @@ namespace PaperPlaneTools
         static RateBox _instance;
         public static RateBox Instance { get { return _instance ?? (_instance = new RateBox()); } }
 
-        /// <summary>How many times the box was asked to show, for the host to read.</summary>
-        public int Shown { get; private set; }
-
         public void Show()
         {
-            Shown++;
             Debug.Log("RateBox: show");
         }
 
