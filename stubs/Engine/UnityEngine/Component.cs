@@ -16,19 +16,9 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return owner.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
-        public bool CompareTag(string tag) { return owner.CompareTag(tag); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.BroadcastMessage(methodName, parameter, options); }
 
         public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
     }
@@ -59,8 +49,6 @@ namespace UnityEngine
     {
         [NotCopied] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
         static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo FindMethod(Type type, string name)
@@ -78,8 +66,6 @@ namespace UnityEngine
                 return _messages[(type, name)] = m;
             }
         }
-
-        internal bool HasMessage(string name) { return FindMethod(GetType(), name) != null; }
 
         internal override void Message(string name)
         {
@@ -122,12 +108,6 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            var m = FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null) routine.Stop();
@@ -149,17 +129,5 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time, -1); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Player.AddInvoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Player.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Player.IsInvoking(this, methodName); }
-
-        public bool IsInvoking() { return Player.IsInvoking(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

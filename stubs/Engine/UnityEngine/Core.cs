@@ -11,31 +11,20 @@ namespace UnityEngine
     {
         /// <summary>The game time that one frame advances.</summary>
         public const float Step = 1f / 30f;
-        static float _time, _unscaled;
-        static int _frames;
+        static float _time;
 
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get { return Step * timeScale; } }
-        public static float unscaledDeltaTime { get { return Step; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get { return _time; } }
-        public static float unscaledTime { get { return _unscaled; } }
-        public static float realtimeSinceStartup { get { return _unscaled; } }
-        public static float timeSinceLevelLoad { get { return _time; } }
-        public static int frameCount { get { return _frames; } }
 
         internal static void Advance()
         {
             _time += deltaTime;
-            _unscaled += Step;
-            _frames++;
         }
 
         internal static void Reset()
         {
-            _time = _unscaled = 0f;
-            _frames = 0;
+            _time = 0f;
             timeScale = 1f;
         }
     }
@@ -45,8 +34,6 @@ namespace UnityEngine
         /// <summary>Every line logged, for the host to read.</summary>
         public static readonly List<string> Lines = new List<string>();
 
-        public static bool isDebugBuild { get { return true; } }
-
         static void Write(string kind, object message)
         {
             var line = kind + (message == null ? "Null" : message.ToString());
@@ -55,22 +42,14 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
             Player.LogException(exception);
             Write("Exception: ", exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace);
         }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
     }
 
     public enum RuntimePlatform
@@ -78,10 +57,6 @@ namespace UnityEngine
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
     }
-
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum SystemLanguage { English = 10, Unknown = 43 }
 
     public static class Application
     {
@@ -104,7 +79,6 @@ namespace UnityEngine
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Temp"); } }
 
         public static RuntimePlatform platform
         {
@@ -117,21 +91,10 @@ namespace UnityEngine
 
         public static string version { get { return "1.0.0"; } }
         public static string identifier { get { return "com.example.dressup"; } }
-        public static string productName { get { return "Dress-up Mall"; } }
-        public static string companyName { get { return "Studio"; } }
-        public static string unityVersion { get { return "2017.4"; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         /// <summary>The stand-in opens no browser: it logs the address.</summary>
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class PlayerPrefs
@@ -165,7 +128,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() { File.WriteAllText(_file ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values)); }
 
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
@@ -177,13 +139,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue)
         {
             return Values.TryGetValue(key, out var v) && int.TryParse(v, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var i) ? i : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
         }
     }
 
@@ -246,36 +201,16 @@ namespace UnityEngine
             GC.Collect();
             return new AsyncOperation { isDone = true };
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
     }
-
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get { return 320f; } }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
     {
         public static bool supportsGyroscope { get { return true; } }
-        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
-        public static string deviceModel { get { return "stand-in"; } }
-        public static int systemMemorySize { get { return 4096; } }
     }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
         }
 
         internal string MethodName { get; }
-        internal MonoBehaviour Owner { get { return _owner; } }
         internal bool Runs(IEnumerator routine) { return ReferenceEquals(_root, routine) || _stack.Contains(routine); }
 
         internal void Stop()
@@ -35,7 +34,6 @@ namespace UnityEngine
             _owner.coroutines.Remove(this);
         }
 
-        internal bool WaitsForEndOfFrame { get { return _wait is WaitForEndOfFrame; } }
         internal bool WaitsForOperation { get { return !done && _wait is AsyncOperation; } }
 
         /// <summary>True when what the coroutine waits on is over.</summary>
@@ -46,7 +44,6 @@ namespace UnityEngine
             {
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds _: return !endOfFrame && Time.time >= _resumeAt;
-                case WaitForSecondsRealtime _: return !endOfFrame && Time.realtimeSinceStartup >= _resumeAt;
                 case Coroutine c: return !endOfFrame && c.done;
                 case AsyncOperation op: return !endOfFrame && op.isDone;
                 case CustomYieldInstruction y: return !endOfFrame && !y.keepWaiting;
@@ -89,7 +86,6 @@ namespace UnityEngine
                 }
                 _wait = current;
                 if (current is WaitForSeconds w) _resumeAt = Time.time + w.seconds;
-                if (current is WaitForSecondsRealtime r) _resumeAt = Time.realtimeSinceStartup + r.waitTime;
                 return;
             }
         }
@@ -102,8 +98,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -120,26 +114,8 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !_predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        readonly float _until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < _until; } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-        public virtual float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

@@ -30,10 +30,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { _runtime.Clear(); }
 
-        public int GetPersistentEventCount() { return persistent.Count; }
-
-        public string GetPersistentMethodName(int index) { return persistent[index].Method.Name; }
-
         protected void Call(params object[] args)
         {
             foreach (var d in persistent.Concat(_runtime).ToList())
@@ -86,14 +82,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { Call(arg0, arg1, arg2); }
     }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { Call(arg0, arg1, arg2, arg3); }
-    }
 }
 
 namespace UnityEditor.Events
@@ -104,7 +92,5 @@ namespace UnityEditor.Events
     public static class UnityEventTools
     {
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.AddPersistent(call); }
-        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.AddPersistent(call); }
-        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) { unityEvent.AddPersistent(call); }
     }
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
-        public bool isStatic { get; set; }
 
         public bool activeInHierarchy
         {
@@ -43,8 +42,6 @@ namespace UnityEngine
                 return parent == null || parent.gameObject.activeInHierarchy;
             }
         }
-
-        public UnityEngine.SceneManagement.Scene scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene(); } }
 
         internal void Attach(Component c)
         {
@@ -58,8 +55,6 @@ namespace UnityEngine
             activeSelfValue = value;
             Player.Refresh(this);
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -83,21 +78,11 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
 
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
-        }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -131,13 +116,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            for (var t = _transform; t != null; t = t.parent) found.AddRange(t.gameObject.GetComponents<T>());
-            return found.ToArray();
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
@@ -148,11 +126,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in GetComponentsInChildren<MonoBehaviour>(true).ToList()) c.Receive(methodName, parameter);
-        }
 
         public static GameObject Find(string name)
         {
@@ -174,19 +147,11 @@ namespace UnityEngine
             return parent == null ? go.name : PathOf(parent.gameObject) + "/" + go.name;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Player.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
-
-        public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

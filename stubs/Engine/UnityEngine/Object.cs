@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get { return _name; } set { _name = value ?? ""; } }
 
-        public int GetInstanceID() { return _id; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -43,12 +41,6 @@ namespace UnityEngine
             Player.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
-        {
-            if (IsNull(obj)) return;
-            Player.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -57,8 +49,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
@@ -80,23 +70,9 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
 
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null); }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, Tuple.Create(position, rotation)); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, Tuple.Create(position, rotation)); }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null); }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, Tuple.Create(position, rotation)); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, Tuple.Create(position, rotation)); }
 
         static Object Clone(Object original, Transform parent, bool worldSpace, Tuple<Vector3, Quaternion> placement)
         {
@@ -245,18 +221,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -265,11 +229,5 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }

@@ -33,8 +33,6 @@ namespace UnityEngine
         /// <summary>Registers the builder of a prefab that Resources.Load returns for the path.</summary>
         public static void RegisterPrefab(string path, Func<GameObject> builder) { _prefabBuilders[path] = builder; _prefabs.Remove(path); }
 
-        public static bool HasScene(string name) { return _sceneBuilders.ContainsKey(name); }
-
         /// <summary>Loads a scene at once (SceneManager.LoadScene waits for the next frame).</summary>
         public static void LoadSceneNow(string name)
         {
@@ -126,7 +124,7 @@ namespace UnityEngine
             if (pressed && !Input.mouseHeld) Input.mouseDown = true;
             if (!pressed && Input.mouseHeld) Input.mouseUp = true;
             Input.mouseHeld = pressed;
-            var touch = new Touch { fingerId = 0, position = position, rawPosition = position, tapCount = 1, deltaTime = Time.deltaTime };
+            var touch = new Touch { position = position };
             if (Input.touchList.Length == 0)
             {
                 if (!pressed) return;
@@ -308,11 +306,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
             _invokes.RemoveAll(i => i.Target == (object)target && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return _invokes.Any(i => i.Target == (object)target && (method == null || i.Method == method));
         }
 
         static void RunInvokes()

@@ -8,25 +8,18 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public sealed class Texture2D : Texture
     {
-        byte[] _data;
-
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
-        /// <summary>Reads the size from a PNG header; the pixels are kept as they came.</summary>
+        /// <summary>Reads the size from a PNG header.</summary>
         public bool LoadImage(byte[] data)
         {
-            _data = data;
             if (data != null && data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
             {
                 width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
@@ -35,11 +28,6 @@ namespace UnityEngine
             }
             return data != null && data.Length > 0;
         }
-
-        public byte[] EncodeToPNG() { return _data ?? new byte[0]; }
-        public void Apply() { }
-        public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) { return Color.white; }
     }
 
     public enum SpriteMeshType { FullRect, Tight }
@@ -50,7 +38,6 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
@@ -75,17 +62,7 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; }
-
-        public void SetColor(string name, Color value) { if (name == "_Color") color = value; else _properties[name] = value; }
-        public Color GetColor(string name) { return name == "_Color" ? color : _properties.TryGetValue(name, out var v) ? (Color)v : Color.white; }
-        public void SetFloat(string name, float value) { _properties[name] = value; }
-        public float GetFloat(string name) { return _properties.TryGetValue(name, out var v) ? (float)v : 0f; }
-        public void SetInt(string name, int value) { _properties[name] = value; }
-        public void SetTexture(string name, Texture value) { _properties[name] = value; }
         public void SetTextureScale(string name, Vector2 value) { _properties[name + "_ST"] = value; }
-        public bool HasProperty(string name) { return name == "_Color" || _properties.ContainsKey(name); }
     }
 
     public class Renderer : Component
@@ -93,30 +70,20 @@ namespace UnityEngine
         Material _material;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
         public Material sharedMaterial { get; set; }
         public Material material
         {
             get { return _material ?? (_material = sharedMaterial != null ? new Material(sharedMaterial) : new Material(Shader.Find("Sprites/Default"))); }
             set { _material = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
-
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public SpriteDrawMode drawMode { get; set; }
-        public Vector2 size { get; set; }
 
         public override Bounds bounds
         {
@@ -130,29 +97,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class MeshRenderer : Renderer { }
-
-    public sealed class LineRenderer : Renderer
-    {
-        public int positionCount { get; set; }
-        public void SetPosition(int index, Vector3 position) { }
-    }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public sealed class Font : Object { }
-
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
-        public TextAnchor anchor { get; set; }
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
@@ -170,18 +118,7 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>An orthographic projection: the camera's position is the screen's centre.</summary>
@@ -204,49 +141,21 @@ namespace UnityEngine
             var s = WorldToScreenPoint(position);
             return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-        }
-
-        public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), transform.forward); }
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public sealed class AudioClip : Object
     {
-        public float length { get; set; }
     }
 
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool isPlaying { get; private set; }
         /// <summary>The clips played, for the host to read.</summary>
         public readonly List<AudioClip> Played = new List<AudioClip>();
 
-        public void Play() { isPlaying = clip != null; if (clip != null) Played.Add(clip); }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
+        public void Play() { if (clip != null) Played.Add(clip); }
+        public void Stop() { }
         public void PlayOneShot(AudioClip c, float volumeScale = 1f) { if (c != null) Played.Add(c); }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public static class Gizmos
@@ -255,8 +164,5 @@ namespace UnityEngine
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

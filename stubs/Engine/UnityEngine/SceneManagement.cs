@@ -9,9 +9,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return name == Player.ActiveScene; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(name); }
-        public int buildIndex { get { return 0; } }
     }
 
     public static class SceneManager
@@ -20,16 +17,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>The scene is built at the start of the next frame, as in Unity.</summary>
         public static void LoadScene(string sceneName) { Player.QueueScene(sceneName); }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Player.QueueScene(sceneName); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            Player.QueueScene(sceneName);
-            return new AsyncOperation { isDone = true };
-        }
-
-        public static Scene GetActiveScene() { return new Scene { name = Player.ActiveScene }; }
 
         internal static void RaiseLoaded(string name)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public bool hasChanged { get; set; }
 
         internal virtual void CopyLocalFrom(Transform other)
         {
@@ -73,9 +72,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { if (_parent != null) SetSiblingIndex(_parent.children.Count); }
-        public void DetachChildren() { foreach (var c in Children()) c.SetParent(null); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
         public Transform Find(string n)
         {
@@ -87,8 +83,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform FindChild(string n) { return Find(n); }
 
         public Quaternion rotation
         {
@@ -109,15 +103,10 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -126,44 +115,12 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
     }
 
     public enum Space { World, Self }
@@ -215,58 +172,6 @@ namespace UnityEngine
                 }
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-            set
-            {
-                var offsetMax = this.offsetMax;
-                sizeDelta = offsetMax - value;
-                anchoredPosition = value + Vector2.Scale(sizeDelta, pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set
-            {
-                var offsetMin = this.offsetMin;
-                sizeDelta = value - offsetMin;
-                anchoredPosition = offsetMin + Vector2.Scale(sizeDelta, pivot);
-            }
-        }
-
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var ps = ParentSize();
-            var d = sizeDelta;
-            if (axis == Axis.Horizontal) d.x = size - (anchorMax.x - anchorMin.x) * ps.x;
-            else d.y = size - (anchorMax.y - anchorMin.y) * ps.y;
-            sizeDelta = d;
-        }
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin);
-            corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax);
-            corners[3] = new Vector3(r.xMax, r.yMin);
         }
     }
 }

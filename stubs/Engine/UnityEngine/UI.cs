@@ -8,19 +8,10 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
         public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
         public static void ForceUpdateCanvases() { }
     }
 
@@ -30,12 +21,6 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        public float GetAlpha() { return GetComponent<UI.Graphic>()?.color.a ?? 1f; }
-        public void SetAlpha(float alpha) { var g = GetComponent<UI.Graphic>(); if (g != null) { var c = g.color; c.a = alpha; g.color = c; } }
     }
 }
 
@@ -51,7 +36,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
     public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
@@ -67,9 +51,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get; set; }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public struct RaycastResult
@@ -77,37 +58,21 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; set; }
         public Vector3 worldPosition { get; set; }
         public Vector2 screenPosition { get; set; }
-        public float distance { get; set; }
-        public bool isValid { get { return gameObject != null; } }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public int pointerId { get; set; }
-        public int clickCount { get; set; } = 1;
-        public float clickTime { get; set; }
         public bool dragging { get; set; }
-        public bool eligibleForClick { get; set; }
-        public bool useDragThreshold { get; set; } = true;
-        public InputButton button { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public Camera enterEventCamera { get; set; }
-        public Camera pressEventCamera { get; set; }
-        public List<GameObject> hovered { get; } = new List<GameObject>();
         public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
     }
 
@@ -119,22 +84,6 @@ namespace UnityEngine.EventSystems
         {
             get { return _current != null ? _current : (_current = FindObjectOfType<EventSystem>()); }
             set { _current = value; }
-        }
-
-        public GameObject currentSelectedGameObject { get; private set; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
-        public bool alreadySelecting { get { return false; } }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
-
-        /// <summary>The stand-in draws nothing, so it hits the pointer's current target only.</summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            if (eventData.pointerCurrentRaycast.gameObject != null) raycastResults.Add(eventData.pointerCurrentRaycast);
         }
     }
 
@@ -151,8 +100,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, e) => h.OnBeginDrag((PointerEventData)e);
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, e) => h.OnDrag((PointerEventData)e);
         public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, e) => h.OnEndDrag((PointerEventData)e);
-        public static EventFunction<IDropHandler> dropHandler { get; } = (h, e) => h.OnDrop((PointerEventData)e);
-        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, e) => h.OnScroll((PointerEventData)e);
 
         /// <summary>Sends the event to every enabled component of the object that handles it.</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
@@ -196,10 +143,7 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
 
         /// <summary>The stand-in fades at once: the alpha lands on its target.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -209,13 +153,6 @@ namespace UnityEngine.UI
             color = c;
         }
 
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a);
-        }
-
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
         public virtual void SetNativeSize() { }
     }
 
@@ -241,16 +178,10 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return _override ?? sprite; } set { _override = value; } }
-        Sprite _override;
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
         public bool preserveAspect { get; set; }
 
         public override void SetNativeSize()
@@ -259,54 +190,26 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-    }
-
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
-
     public class Text : MaskableGraphic
     {
         string _text = "";
         public virtual string text { get { return _text; } set { _text = value ?? ""; } }
-        public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public HorizontalWrapMode horizontalOverflow { get; set; }
-        public VerticalWrapMode verticalOverflow { get; set; }
-        public float lineSpacing { get; set; } = 1f;
         /// <summary>The stand-in measures text as 0.6 of the font size a character.</summary>
         public float preferredWidth { get { return text.Length * fontSize * 0.6f; } }
         public float preferredHeight { get { return fontSize * 1.2f; } }
     }
 
-    public class Outline : Shadow { }
-
-    public class Shadow : MonoBehaviour
-    {
-        public Color effectColor { get; set; } = Color.black;
-        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
-    }
-
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
-        public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray, colorMultiplier = 1f, fadeDuration = 0.1f }; } }
+        public Color normalColor;
+        public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white }; } }
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
-
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
-        public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 
@@ -326,7 +229,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
-        public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -351,12 +253,6 @@ namespace UnityEngine.UI
         ToggleGroup _group;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public Graphic graphic { get; set; }
-
-        public ToggleGroup group
-        {
-            get { return _group; }
-            set { _group?.toggles.Remove(this); _group = value; if (value != null && !value.toggles.Contains(this)) value.toggles.Add(this); }
-        }
 
         public bool isOn
         {
@@ -384,50 +280,6 @@ namespace UnityEngine.UI
     {
         internal readonly List<Toggle> toggles = new List<Toggle>();
         public bool allowSwitchOff { get; set; }
-        public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
-        public void SetAllTogglesOff() { foreach (var t in toggles) t.isOn = false; }
-    }
-
-    public class Slider : Selectable
-    {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
-        float _value;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
-        public RectTransform fillRect { get; set; }
-        public float normalizedValue { get { return maxValue == minValue ? 0f : (value - minValue) / (maxValue - minValue); } set { this.value = minValue + value * (maxValue - minValue); } }
-
-        public float value
-        {
-            get { return _value; }
-            set
-            {
-                var v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
-                if (v == _value) return;
-                _value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
-    }
-
-    public class Scrollbar : Selectable
-    {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-        public float value { get; set; }
-        public float size { get; set; }
-    }
-
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic { get; set; } = true;
     }
 
     /// <summary>Clips its maskable graphics to its rectangle once a frame (after LateUpdate in Unity; here in it).</summary>
@@ -445,7 +297,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
 
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -458,13 +309,7 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
-        public float elasticity { get; set; } = 0.1f;
         public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
-        public float scrollSensitivity { get; set; } = 1f;
-        public Vector2 velocity { get; set; }
-        public Scrollbar horizontalScrollbar { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
         protected RectTransform viewRect { get { return viewport != null ? viewport : (RectTransform)transform; } }
@@ -494,8 +339,6 @@ namespace UnityEngine.UI
             set { SetNormalized(1, value); }
         }
 
-        protected virtual void SetNormalizedPosition(float value, int axis) { SetNormalized(axis, value); }
-
         void SetNormalized(int axis, float value)
         {
             if (content == null) return;
@@ -516,8 +359,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void StopMovement() { velocity = Vector2.zero; }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
+        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
@@ -544,41 +386,22 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnScroll(PointerEventData data) { }
-        public virtual void Rebuild(CanvasUpdate executing) { }
-        public virtual void LayoutComplete() { }
-        public virtual void GraphicUpdateComplete() { }
     }
-
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender }
 
     public class RectOffset
     {
         public int left, right, top, bottom;
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
     }
 
     public abstract class LayoutGroup : UIBehaviour
     {
         public RectOffset padding { get; set; } = new RectOffset();
-        public TextAnchor childAlignment { get; set; }
-        public virtual void SetLayoutHorizontal() { }
-        public virtual void SetLayoutVertical() { }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-        public float preferredWidth { get; protected set; }
-        public float preferredHeight { get; protected set; }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-        public bool childControlWidth { get; set; } = true;
-        public bool childControlHeight { get; set; } = true;
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -587,27 +410,18 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
         public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }
-        public Corner startCorner { get; set; }
-        public Axis startAxis { get; set; }
         public Constraint constraint { get; set; }
         public int constraintCount { get; set; } = 2;
     }
 
     public class LayoutElement : UIBehaviour
     {
-        public bool ignoreLayout { get; set; }
-        public float minWidth { get; set; } = -1f;
-        public float minHeight { get; set; } = -1f;
         public float preferredWidth { get; set; } = -1f;
         public float preferredHeight { get; set; } = -1f;
-        public float flexibleWidth { get; set; } = -1f;
-        public float flexibleHeight { get; set; } = -1f;
     }
 
     public class ContentSizeFitter : UIBehaviour
@@ -630,21 +444,5 @@ namespace UnityEngine.UI
     public class AspectRatioFitter : UIBehaviour
     {
         public float aspectRatio { get; set; } = 1f;
-    }
-
-    public class CanvasScaler : UIBehaviour
-    {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public ScaleMode uiScaleMode { get; set; }
-        public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-        public float matchWidthOrHeight { get; set; }
-    }
-
-    public class GraphicRaycaster : UIBehaviour { }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName ?? "", value ?? "")); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents)); }
 
         public byte[] data
         {
@@ -26,11 +25,6 @@ namespace UnityEngine
             {
                 return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
             }
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
         }
     }
 
@@ -108,17 +102,8 @@ namespace UnityEngine
 
         public WWW(string url) { this.url = url; _transfer = new Transfer("GET", url, null, null, null); }
 
-        public WWW(string url, WWWForm form)
-        {
-            this.url = url;
-            _transfer = new Transfer("POST", url, form.data, "application/x-www-form-urlencoded", null);
-        }
-
-        public WWW(string url, byte[] postData) { this.url = url; _transfer = new Transfer("POST", url, postData, null, null); }
-
         public string url { get; }
         public bool isDone { get { return _transfer.done; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !_transfer.done; } }
 
         public string error
@@ -132,7 +117,6 @@ namespace UnityEngine
         }
 
         public byte[] bytes { get { return isDone ? _transfer.body : new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
         public Texture2D texture
         {
@@ -146,12 +130,6 @@ namespace UnityEngine
                 return _texture;
             }
         }
-
-        public AssetBundle assetBundle { get { return isDone && error == null ? AssetBundle.Parse(bytes) : null; } }
-
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 
         public void Dispose() { }
     }
@@ -171,12 +149,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        public bool Contains(string name) { return _assets.Contains(name); }
-        public string[] GetAllAssetNames() { return _assets.ToArray(); }
-
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-
         /// <summary>A blank sprite of that name when the bundle holds it, null otherwise.</summary>
         public Object LoadAsset(string name, Type type)
         {
@@ -193,11 +165,7 @@ namespace UnityEngine
             return null;
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type)); }
-
-        public Object[] LoadAllAssets() { return _assets.Select(n => LoadAsset(n, typeof(Sprite))).ToArray(); }
 
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -205,16 +173,12 @@ namespace UnityEngine
             _loaded.Clear();
             destroyed = true;
         }
-
-        public static AssetBundle LoadFromMemory(byte[] binary) { return Parse(binary); }
-        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? Parse(File.ReadAllBytes(path)) : null; }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         internal AssetBundleRequest(Object asset) { this.asset = asset; isDone = true; }
         public Object asset { get; }
-        public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
     }
 }
 
@@ -223,7 +187,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal UnityWebRequest request;
-        public UnityWebRequest webRequest { get { return request; } }
         public override bool isDone { get { return request.isDone; } }
     }
 
@@ -231,9 +194,7 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequest request;
         internal byte[] body { get { return request != null && request.isDone ? request.transfer.body : new byte[0]; } }
-        public byte[] data { get { return body; } }
         public string text { get { return Encoding.UTF8.GetString(body); } }
-        public bool isDone { get { return request == null || request.isDone; } }
         public void Dispose() { }
     }
 
@@ -242,17 +203,14 @@ namespace UnityEngine.Networking
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
         AssetBundle _bundle;
-        public DownloadHandlerAssetBundle(string url, uint crc) { }
         public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
         public AssetBundle assetBundle { get { return _bundle ?? (_bundle = request != null && request.responseCode == 200 ? AssetBundle.Parse(body) : null); } }
-        public static AssetBundle GetContent(UnityWebRequest www) { return ((DownloadHandlerAssetBundle)www.downloadHandler).assetBundle; }
     }
 
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
         Texture2D _texture;
         public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
 
         public Texture2D texture
         {
@@ -293,8 +251,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequest() { }
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url;
@@ -305,8 +261,6 @@ namespace UnityEngine.Networking
 
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
-        public int timeout { get; set; }
-        public bool chunkedTransfer { get; set; }
         public UploadHandler uploadHandler { get; set; }
 
         public DownloadHandler downloadHandler
@@ -318,10 +272,7 @@ namespace UnityEngine.Networking
         internal Transfer transfer { get { return _transfer; } }
         public bool isDone { get { return _transfer != null && _transfer.done; } }
         public bool isNetworkError { get { return isDone && _transfer.error != null; } }
-        public bool isHttpError { get { return isDone && _transfer.error == null && _transfer.status >= 400; } }
         public long responseCode { get { return isDone ? _transfer.status : -1; } }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
 
         public string error
         {
@@ -332,9 +283,6 @@ namespace UnityEngine.Networking
                 return _transfer.status >= 400 ? "HTTP/1.1 " + _transfer.status : null;
             }
         }
-
-        public void SetRequestHeader(string name, string value) { _headers[name] = value; }
-        public string GetRequestHeader(string name) { return _headers.TryGetValue(name, out var v) ? v : null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -349,7 +297,6 @@ namespace UnityEngine.Networking
         [Obsolete("Use SendWebRequest")]
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
 
-        public void Abort() { }
         public void Dispose() { }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
@@ -360,37 +307,16 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
         }
 
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
-        public static UnityWebRequest GetAssetBundle(string uri) { return GetAssetBundle(uri, 0); }
-
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc)
-        {
-            return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-        }
-
         public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
         {
             return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
         }
 
         public static UnityWebRequest GetTexture(string uri) { return UnityWebRequestTexture.GetTexture(uri); }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
     }
 
     public static class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null); }
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable) { return GetTexture(uri); }
-    }
-
-    public static class UnityWebRequestAssetBundle
-    {
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) { return UnityWebRequest.GetAssetBundle(uri, version, crc); }
     }
 }
