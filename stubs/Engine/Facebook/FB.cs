@@ -15,44 +15,31 @@ namespace Facebook.Unity
 
     public interface IResult
     {
-        string Error { get; }
         string RawResult { get; }
-        bool Cancelled { get; }
-        IDictionary<string, object> ResultDictionary { get; }
     }
 
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
-    public interface IAppRequestResult : IResult { string RequestID { get; } IEnumerable<string> To { get; } }
+    public interface ILoginResult : IResult { }
+    public interface IAppRequestResult : IResult { IEnumerable<string> To { get; } }
     public interface IAppInviteResult : IResult { }
-    public interface IShareResult : IResult { string PostId { get; } }
+    public interface IShareResult : IResult { }
 
     class Result : ILoginResult, IAppRequestResult, IAppInviteResult, IShareResult
     {
-        public string Error { get; set; }
         public string RawResult { get; set; } = "";
-        public bool Cancelled { get; set; }
-        public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
-        public AccessToken AccessToken { get; set; }
-        public string RequestID { get; set; }
         public IEnumerable<string> To { get; set; }
-        public string PostId { get; set; }
     }
 
     public class AccessToken
     {
-        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+        public AccessToken(string tokenString, string userId)
         {
             TokenString = tokenString;
             UserId = userId;
-            ExpirationTime = expirationTime;
-            Permissions = permissions;
         }
 
         public static AccessToken CurrentAccessToken { get; internal set; }
         public string TokenString { get; }
         public string UserId { get; }
-        public DateTime ExpirationTime { get; }
-        public IEnumerable<string> Permissions { get; }
     }
 
     public static class FB
@@ -111,7 +98,6 @@ namespace Facebook.Unity
             Requests.Clear();
         }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
-        public static string AppId { get { return "stand-in"; } }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
@@ -123,7 +109,7 @@ namespace Facebook.Unity
 
         static AccessToken NewToken()
         {
-            return new AccessToken(StandInToken, StandInUserId, DateTime.UtcNow.AddDays(60), new[] { "public_profile", "user_friends" });
+            return new AccessToken(StandInToken, StandInUserId);
         }
 
         public static void ActivateApp() { }
@@ -133,12 +119,7 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = NewToken();
             File.WriteAllText(SessionFile, StandInUserId);
             Debug.Log("Facebook: logged in as " + StandInUserId);
-            callback?.Invoke(new Result { AccessToken = AccessToken.CurrentAccessToken, RawResult = "{\"user_id\":\"" + StandInUserId + "\"}" });
-        }
-
-        public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
-        {
-            LogInWithReadPermissions(permissions, callback);
+            callback?.Invoke(new Result { RawResult = "{\"user_id\":\"" + StandInUserId + "\"}" });
         }
 
         public static void LogOut()
@@ -159,10 +140,8 @@ namespace Facebook.Unity
             var id = "request-" + Requests.Count;
             callback?.Invoke(new Result
             {
-                RequestID = id,
                 To = recipients.Count == 0 ? null : recipients, // a picker with no one to choose is cancelled: no "to"
-                RawResult = "{\"request\":\"" + id + "\",\"to\":\"" + string.Join(",", recipients) + "\"}",
-                Cancelled = recipients.Count == 0
+                RawResult = "{\"request\":\"" + id + "\",\"to\":\"" + string.Join(",", recipients) + "\"}"
             });
         }
 
@@ -171,13 +150,7 @@ namespace Facebook.Unity
             Requests.Add("ShareLink: " + contentTitle + " - " + contentDescription);
             Debug.Log(Requests.Last());
             var id = StandInUserId + "_" + Requests.Count;
-            callback?.Invoke(new Result { PostId = id, RawResult = "{\"postId\":\"" + id + "\"}" });
-        }
-
-        public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "",
-            Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
-        {
-            ShareLink(link, linkName, linkDescription, picture, callback);
+            callback?.Invoke(new Result { RawResult = "{\"postId\":\"" + id + "\"}" });
         }
 
         public static class Mobile

@@ -12,7 +12,6 @@ namespace UnityEngine.UI
     public class LoopScrollPrefabSource
     {
         public string prefabName;
-        public int poolSize = 5;
 
         public virtual GameObject GetObject() { return Object.Instantiate(Resources.Load<GameObject>(prefabName)); }
         public virtual void ReturnObject(Transform go) { Object.Destroy(go.gameObject); }
@@ -22,8 +21,6 @@ namespace UnityEngine.UI
     {
         public LoopScrollPrefabSource prefabSource = new LoopScrollPrefabSource();
         public int totalCount;
-        public bool reverseDirection;
-        public float rubberScale = 1f;
 
         /// <summary>This project's addition: called with each cell the list creates, before its index is sent.</summary>
         public UnityAction<GameObject> OnCellCreatedAction;
@@ -32,7 +29,6 @@ namespace UnityEngine.UI
         public bool Available { get; set; } = true;
 
         readonly List<GameObject> _cells = new List<GameObject>();
-        int _offset;
 
         public void ClearCells()
         {
@@ -43,7 +39,6 @@ namespace UnityEngine.UI
         public void RefillCells(int offset = 0)
         {
             ClearCells();
-            _offset = Math.Max(0, offset);
             for (int i = Math.Max(0, offset); i < totalCount; i++)
             {
                 var cell = prefabSource.GetObject();
@@ -53,14 +48,6 @@ namespace UnityEngine.UI
                 cell.SendMessage("ScrollCellIndex", i, SendMessageOptions.DontRequireReceiver);
             }
         }
-
-        public void RefreshCells()
-        {
-            for (int i = 0; i < _cells.Count; i++)
-                if (_cells[i] != null) _cells[i].SendMessage("ScrollCellIndex", _offset + i, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public void SrollToCell(int index, float speed) { }
 
         /// <summary>This project's addition: the grid's column count follows the list's width again.</summary>
         public void ResetContentConstraintCount()
@@ -80,10 +67,5 @@ namespace UnityEngine.UI
     public class LoopVerticalScrollRect : LoopScrollRect
     {
         public LoopVerticalScrollRect() { horizontal = false; }
-    }
-
-    public class LoopHorizontalScrollRect : LoopScrollRect
-    {
-        public LoopHorizontalScrollRect() { vertical = false; }
     }
 }

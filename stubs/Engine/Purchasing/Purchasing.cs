@@ -27,8 +27,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     /// <summary>The store the stand-in sells through: it pays, or it refuses, and it checks receipts.</summary>
@@ -52,36 +50,24 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; }
         public string id { get; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
-    }
-
-    public class ProductMetadata
-    {
-        public string localizedPriceString { get; internal set; } = "";
-        public string isoCurrencyCode { get; internal set; } = "USD";
-        public decimal localizedPrice { get; internal set; }
     }
 
     public class Product
     {
         internal Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; }
-        public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase { get { return true; } }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
     }
 
     public class ProductCollection
     {
         readonly List<Product> _products;
         internal ProductCollection(IEnumerable<Product> products) { _products = products.ToList(); }
-        public Product[] all { get { return _products.ToArray(); } }
-        public Product WithID(string id) { return _products.FirstOrDefault(p => p.definition.id == id); }
         public Product WithStoreSpecificID(string id) { return _products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
     }
 
@@ -128,8 +114,6 @@ namespace UnityEngine.Purchasing
             readonly IStoreListener _listener;
             public StoreController(IStoreListener listener, IEnumerable<Product> products) { _listener = listener; this.products = new ProductCollection(products); }
             public ProductCollection products { get; }
-            public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
-            public void ConfirmPendingPurchase(Product product) { }
 
             public void InitiatePurchase(Product product)
             {

@@ -12,7 +12,5 @@ namespace PaperPlaneTools
         {
             Debug.Log("RateBox: show");
         }
-
-        public void ForceShow() { Show(); }
     }
 }

@@ -52,5 +52,4 @@ public class SQLiteQuery
     public int GetInteger(string field) { return IsNULL(field) ? 0 : Convert.ToInt32(_reader.GetValue(Ordinal(field))); }
     public long GetLong(string field) { return IsNULL(field) ? 0 : Convert.ToInt64(_reader.GetValue(Ordinal(field))); }
     public float GetFloat(string field) { return IsNULL(field) ? 0f : Convert.ToSingle(_reader.GetValue(Ordinal(field))); }
-    public double GetDouble(string field) { return IsNULL(field) ? 0d : Convert.ToDouble(_reader.GetValue(Ordinal(field))); }
 }

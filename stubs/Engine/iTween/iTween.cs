@@ -33,24 +33,11 @@ public class iTween : MonoBehaviour
     public static void ScaleBy(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale, true); }
     public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale, false); }
     public static void RotateBy(GameObject target, Hashtable args) { Launch(target, args, Kind.Rotate, true); }
-    public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Rotate, false); }
     public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Value, false); }
-
-    public static Hashtable Hash(params object[] args)
-    {
-        var table = new Hashtable();
-        for (int i = 0; i + 1 < args.Length; i += 2) table[args[i]] = args[i + 1];
-        return table;
-    }
 
     public static void Stop(GameObject target)
     {
         foreach (var tween in target.GetComponents<iTween>()) Destroy(tween);
-    }
-
-    public static void Stop(GameObject target, bool includechildren)
-    {
-        foreach (var tween in target.GetComponentsInChildren<iTween>(true)) Destroy(tween);
     }
 
     static Hashtable Clean(Hashtable args)
