@@ -12,7 +12,6 @@ public class MWStoreUI : MonoBehaviour
 
     public Transform ItemsParent;
     public GameObject ItemPrefab;
-    public List<Item> Items;
 
     /// <summary>The hair salon's order panel (mall stores only).</summary>
     public Order HairOrder;
@@ -24,7 +23,6 @@ public class MWStoreUI : MonoBehaviour
 
     public void FillItemsView(List<Item> items)
     {
-        Items = items;
         foreach (Transform child in ItemsParent)
         {
             Destroy(child.gameObject);

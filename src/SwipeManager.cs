@@ -9,11 +9,6 @@ public class SwipeManager : MonoBehaviour
 {
     public static event System.Action<Swipe> OnSwipeDetected;
 
-    /// <summary>
-    /// The shortest drag, in screen pixels, that counts as a swipe.
-    /// </summary>
-    public float MinSwipeLength = 100f;
-
     private Vector2 _start;
     private bool _pressed;
 
@@ -39,7 +34,7 @@ public class SwipeManager : MonoBehaviour
 
     private Swipe GetSwipe(Vector2 delta)
     {
-        if (delta.magnitude < MinSwipeLength)
+        if (delta.magnitude < 100f)
         {
             return Swipe.None;
         }

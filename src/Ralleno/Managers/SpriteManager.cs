@@ -4,8 +4,7 @@ namespace Ralleno.Managers
 {
     public enum SpriteSize
     {
-        SMALL = 0,
-        LARGE = 1
+        SMALL = 0
     }
 
     /// <summary>
