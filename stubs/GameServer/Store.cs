@@ -34,14 +34,6 @@ namespace GameServer
             {
                 var p = r.Player;
                 var item = catalogue.Get(r.QLong("itemId"));
-                var storeId = r.QLong("storeId");
-                if (storeId != p.Id)
-                {
-                    var mall = data.Malls.FirstOrDefault(m => m.id == storeId) ?? throw GameError.NotFound("No such store: " + storeId);
-                    if (mall.closed) throw GameError.Bad("This mall is closed");
-                    if (mall.overlay && !p.User.IsVip) throw GameError.Bad("This mall is for VIP Club Members only");
-                    if (!OnSale(data.MallStores.GetValueOrDefault(storeId) ?? new Store(), item.Id)) throw GameError.Bad("This store does not sell item " + item.Id);
-                }
                 if (IsDecoration(item) && p.Stockroom.Decorations.Contains(item.Id)) throw GameError.Bad("You already own this item.", -15);
                 p.PayFor(item, data.Game);
                 p.Give(item);
@@ -200,12 +192,6 @@ namespace GameServer
         static Collection Collection(Data data, long id)
         {
             return data.Collections.FirstOrDefault(c => c.Id == id) ?? throw GameError.NotFound("No such collection: " + id);
-        }
-
-        static bool OnSale(Store store, long itemId)
-        {
-            return store.Items.ContainsValue(itemId) || store.Merchandise.ContainsKey(itemId.ToString(CultureInfo.InvariantCulture))
-                || store.Goods.Values.Any(g => g.ContainsValue(itemId));
         }
 
         static void Customise(Customization customization, Item item)
