@@ -94,7 +94,7 @@ namespace UnityEngine
             public bool enabled { get { return system._emission; } set { system._emission = value; } }
         }
 
-        bool _emission = true, _loop = true;
+        bool _emission = true;
 
         public bool isPlaying { get; private set; }
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }

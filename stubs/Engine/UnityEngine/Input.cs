@@ -13,7 +13,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+    public enum KeyCode { Mouse0 = 323 }
 
     public sealed class Gyroscope
     {

@@ -11,7 +11,7 @@ namespace UnityEngine
         public TextureWrapMode wrapMode { get; set; }
     }
 
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureWrapMode { Repeat }
 
     public sealed class Texture2D : Texture
     {

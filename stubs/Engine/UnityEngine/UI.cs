@@ -296,7 +296,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Unrestricted, Elastic }
 
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -390,7 +390,7 @@ namespace UnityEngine.UI
 
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int left, right, top;
         public RectOffset() { }
     }
 
@@ -410,7 +410,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public enum Constraint { Flexible, FixedColumnCount }
 
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }

@@ -8,13 +8,13 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart,
-        easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo,
-        easeOutExpo, easeInOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, linear, spring, easeInBounce, easeOutBounce,
-        easeInOutBounce, easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic, punch
+        easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInQuart, easeOutQuart,
+        easeInQuint, easeOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo,
+        easeOutExpo, easeInCirc, easeOutCirc, linear, easeInBounce, easeOutBounce,
+        easeInBack, easeOutBack, easeInElastic, easeOutElastic
     }
 
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none, pingPong }
 
     enum Kind { Move, Scale, Rotate, Value }
 
