@@ -250,7 +250,6 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         bool _isOn;
-        ToggleGroup _group;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public Graphic graphic { get; set; }
 
@@ -262,8 +261,6 @@ namespace UnityEngine.UI
                 if (_isOn == value) return;
                 _isOn = value;
                 if (graphic != null) graphic.gameObject.SetActive(value);
-                if (value && _group != null)
-                    foreach (var other in _group.toggles.ToList()) if (other != this) other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
@@ -271,15 +268,8 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable()) return;
-            if (_isOn && _group != null && !_group.allowSwitchOff) return;
             isOn = !isOn;
         }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        internal readonly List<Toggle> toggles = new List<Toggle>();
-        public bool allowSwitchOff { get; set; }
     }
 
     /// <summary>Clips its maskable graphics to its rectangle once a frame (after LateUpdate in Unity; here in it).</summary>
