@@ -26,8 +26,8 @@ namespace GameServer
         public int NextIdentifier { get; set; } = 1;
 
         public long Id { get { return User.Info.user_id; } }
-        public Stats Stats { get { return User.Stats; } }
-        public Stockroom Stockroom { get { return User.Stockroom; } }
+        [Newtonsoft.Json.JsonIgnore] public Stats Stats { get { return User.Stats; } }
+        [Newtonsoft.Json.JsonIgnore] public Stockroom Stockroom { get { return User.Stockroom; } }
 
         /// <summary>Level = how many LevelsTable thresholds the experience has reached (at least 1).</summary>
         public int Level(Ralleno.Entities.Game game)

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Example;
 using Ralleno.Scenes.Home.EditMode;
 using UnityEngine;
@@ -107,6 +108,42 @@ namespace Game.Tests
 
                 HomeTests.Tap(game, "[INVENTORY]");
                 Assert.Equal("x5", Text(game, "2002/Tag/TextTag"));
+            }
+        }
+
+        [Fact]
+        public void ADeliveryOrderedBeforeRestartsArrivesOnce()
+        {
+            var state = Path.Combine(Directory.CreateTempSubdirectory("server-").FullName, "server-players.json");
+            Environment.SetEnvironmentVariable(GameServer.Server.StateSetting, state);
+            try
+            {
+                string dataPath;
+                using (var game = HomeTests.AtHome())
+                {
+                    Order(game, new int[0], 2, TimeSpan.FromMinutes(30)); // 5 Striped Tees, due now
+                    dataPath = game.DataPath;
+                }
+                var saved = File.ReadAllText(state);
+                for (var i = 0; i < 2; i++)
+                {
+                    var restarted = GameServer.Server.Start();
+                    restarted.Players.Save();
+                    restarted.Stop();
+                }
+                Assert.Equal(saved, File.ReadAllText(state));
+
+                using (var game = new GameSession(GameServer.Server.Start(), dataPath))
+                {
+                    game.RunUntilScene("Home");
+                    HomeTests.OpenList(game, "ButtonStockroom", "DELIVERY");
+                    Assert.Equal(5, game.ServerPlayer.Stockroom.Inventory[2002]);
+                    Assert.Empty(game.ServerPlayer.Stockroom.Deliveries);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(GameServer.Server.StateSetting, null);
             }
         }
 
