@@ -73,6 +73,9 @@ namespace GameServer
         public string FacebookToken { get; }
         /// <summary>Draws mystery boxes and wheel sectors; a test may seed it.</summary>
         public Random Random { get; set; } = new Random();
+        /// <summary>Checks a purchase receipt (receipt, transactionId) with its store: the transaction paid, or null. No
+        /// store can be asked here, so every receipt is refused; only a test sets another.</summary>
+        public Func<string, string, string> VerifyReceipt { get; set; } = (receipt, transactionId) => null;
 
         /// <summary>The server's clock (UTC): real time moved on by <see cref="Advance"/>.</summary>
         public DateTime Now { get { return DateTime.UtcNow + _clockOffset; } }

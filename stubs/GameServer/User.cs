@@ -1,6 +1,5 @@
 // Stand-in for the game's server: sign-in, the game config, and the player's own endpoints (user, user/*).
 using System.Globalization;
-using Newtonsoft.Json.Linq;
 using Ralleno.Entities;
 
 namespace GameServer
@@ -137,7 +136,7 @@ namespace GameServer
                 var productId = r.Q("productId");
                 var package = new[] { "credit", "coins" }.SelectMany(t => game.CurrencyPackages.GetValueOrDefault(t) ?? new List<InGameCurrency>())
                     .FirstOrDefault(c => c.Product == productId) ?? throw GameError.Bad("No such product: " + productId);
-                var transaction = AcceptedReceipt(r.FOr("receipt", ""), r.FOr("transactionId", ""));
+                var transaction = server.VerifyReceipt(r.FOr("receipt", ""), r.FOr("transactionId", ""));
                 if (transaction == null) throw GameError.Bad("Receipt refused");
                 if (!transactions.Add(transaction)) throw GameError.Bad("Receipt already used");
                 if (package.Type == "credit") p.Stats.credit += package.Amount + package.Bonus;
@@ -180,20 +179,6 @@ namespace GameServer
             r.Player.Pay((int)Math.Ceiling(package.Price), 0);
             add(r.Player.Stats, package.Amount + package.Bonus);
             return Changed(r.Player);
-        }
-
-        /// <summary>The receipt's transaction id when it looks like a paid store's receipt (a JSON object with Store,
-        /// TransactionID and Payload, for the transaction the client names), else null.</summary>
-        static string AcceptedReceipt(string receipt, string transactionId)
-        {
-            try
-            {
-                var json = JObject.Parse(receipt);
-                var fields = new[] { "Store", "TransactionID", "Payload" }.Select(f => (string)json[f]).ToList();
-                if (fields.Any(string.IsNullOrEmpty)) return null;
-                return transactionId == "" || transactionId == fields[1] ? fields[1] : null;
-            }
-            catch (Exception) { return null; }
         }
 
         /// <summary>The bonus items of a package's Pdd group ("OnePdd", "TwoPdd", "FourPdd").</summary>
