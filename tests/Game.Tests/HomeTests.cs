@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Example;
 using Ralleno.Common;
@@ -67,7 +66,7 @@ namespace Game.Tests
                 Assert.True(game.Find("ButtonCloset") != null);
                 Assert.Null(game.Find("ButtonGifts"));
                 Assert.Null(game.Find("ButtonNeighbors"));
-                Assert.Null(game.Find("ButtonFloor"));
+                Assert.Equal("1", game.Find("ButtonFloor/CGIcon/TextCurrectFloor").GetComponent<UnityEngine.UI.Text>().text);
                 Assert.Null(game.Find("RegisterSales(Clone)")); // hidden early in the tutorial
             }
         }
@@ -243,19 +242,6 @@ namespace Game.Tests
         {
             using (var game = AtHome())
             {
-                var player = game.ServerPlayer;
-                var floor = GameServer.Data.Copy(player.Floors[1]);
-                floor.Identifiers = new Dictionary<string, long> { { "5", 1031 } };
-                floor.Positions = new Dictionary<string, Ralleno.Entities.Position> { { "5", new Ralleno.Entities.Position { GridX = 1, GridY = 4 } } };
-                floor.Goods.Clear();
-                floor.Merchandise.Clear();
-                floor.Customization.Counter = 1112;
-                floor.Customization.CounterX = 3;
-                player.Floors[2] = floor;
-                player.User.Floors = 2;
-                game.NewStart();
-                game.RunUntilScene("Home");
-
                 Tap(game, "ButtonFloor/Button");
                 try
                 {
@@ -264,7 +250,7 @@ namespace Game.Tests
                     Assert.Equal(2, HomeStore.Floor);
                     Assert.Equal("2", game.Find("CGIcon/TextCurrectFloor").GetComponent<UnityEngine.UI.Text>().text);
                     Assert.True(game.Find("[5, 1] : Wall/Potted Fern") != null);
-                    Assert.True(game.Find("[7, 3] : Floor/Marble Counter") != null);
+                    Assert.True(game.Find("[7, 3] : Floor/Classic Counter") != null);
                     Assert.Null(game.Find("Pine Wall Shelf"));
                 }
                 finally

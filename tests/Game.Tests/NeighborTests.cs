@@ -122,26 +122,15 @@ namespace Game.Tests
                 Assert.True(game.Find("[4, 6] : Wall/Silk Camisole") != null);
                 Assert.Equal(new[] { "Chain Clutch", "Silk Camisole" },
                     game.Find("ItemsForSale").transform.Cast<Transform>().Select(cell => cell.GetComponentInChildren<Text>().text));
-                Assert.Null(game.Find("ButtonFloor"));
 
-                // A second floor: the floor button shows and switches to it.
-                var neighbour = game.Server.Players[100002];
-                var floor = GameServer.Data.Copy(neighbour.Floors[1]);
-                floor.Identifiers.Remove("2");
-                neighbour.Floors[2] = floor;
-                neighbour.User.Floors = 2;
-                game.Click("ButtonHome");
-                game.RunUntilScene("Home");
-                game.Click("ButtonNeighbors");
-                game.Click("ActionButton#2");
-                game.RunUntilScene("NeighborStore");
+                // The second floor: the floor button switches to it.
                 game.Click("ButtonFloor/Button");
                 Player.Wait(0.6f);
                 game.Click("ButtonFloor2");
                 game.RunUntilScene("NeighborStore");
                 Assert.Equal(2, Ralleno.Scenes.Neighbors.NeighborStore.Floor);
                 Assert.Null(game.Find("[4, 6] : Wall/Silk Camisole"));
-                Assert.True(game.Find("[4, 2] : Wall/Chain Clutch") != null);
+                Assert.True(game.Find("[5, 1] : Wall/Potted Fern") != null);
             }
         }
 
