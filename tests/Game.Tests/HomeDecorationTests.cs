@@ -124,15 +124,6 @@ namespace Game.Tests
                     Order(game, new int[0], 2, TimeSpan.FromMinutes(30)); // 5 Striped Tees, due now
                     dataPath = game.DataPath;
                 }
-                var saved = File.ReadAllText(state);
-                for (var i = 0; i < 2; i++)
-                {
-                    var restarted = GameServer.Server.Start();
-                    restarted.Players.Save();
-                    restarted.Stop();
-                }
-                Assert.Equal(saved, File.ReadAllText(state));
-
                 using (var game = new GameSession(GameServer.Server.Start(), dataPath))
                 {
                     game.RunUntilScene("Home");

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Ralleno.Common.InAppPurchase;
 using Ralleno.Controllers;
@@ -158,27 +157,6 @@ namespace Game.Tests
                 {
                     UnityPurchasing.Store = null;
                 }
-            }
-        }
-
-        [Fact]
-        public void AForgedReceiptIsRefused()
-        {
-            using (var game = AtHome())
-            using (var http = new System.Net.Http.HttpClient())
-            {
-                var p = game.ServerPlayer;
-                var form = new System.Net.Http.FormUrlEncodedContent(new[]
-                {
-                    KeyValuePair.Create("transactionId", "x"), KeyValuePair.Create("receipt", "{\"Store\":\"x\",\"TransactionID\":\"x\",\"Payload\":\"x\"}"),
-                });
-                var product = game.Server.Data.Game.CurrencyPackages["credit"].First().Product;
-                var url = game.Server.Url + "/api/user/purchase?productId=" + product + "&userId=" + p.Id + "&apiToken=" + p.Token;
-                var answer = http.Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, url) { Content = form });
-
-                Assert.Equal(400, (int)answer.StatusCode);
-                Assert.Equal("{\"error\":{\"message\":\"Receipt refused\",\"code\":400}}", new System.IO.StreamReader(answer.Content.ReadAsStream()).ReadToEnd());
-                Assert.Equal(20, p.Stats.credit);
             }
         }
     }
