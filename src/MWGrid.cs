@@ -69,7 +69,7 @@ public class MWGrid : MonoBehaviour
             MWShelf shelf = cell.Shelf;
             if (shelf == null || shelf.Cell != cell || shelf.MaxGoods == 0 || shelf.IsHanger != hangs)
                 continue;
-            if (row < cell.Row || row >= cell.Row + shelf.GridSlotsHeight || column < cell.Column || column >= cell.Column + shelf.GridSlotsWidth)
+            if (!Covers(shelf, row, column))
                 continue;
             if (shelf.GetFreeSpotIndex(column - cell.Column + 1) < 1)
                 return null;
@@ -78,6 +78,13 @@ public class MWGrid : MonoBehaviour
             return shelf;
         }
         return null;
+    }
+
+    /// <summary>Whether the cell at row, column lies in the shelf's footprint.</summary>
+    static bool Covers(MWShelf shelf, int row, int column)
+    {
+        return row >= shelf.Cell.Row && row < shelf.Cell.Row + shelf.GridSlotsHeight
+            && column >= shelf.Cell.Column && column < shelf.Cell.Column + shelf.GridSlotsWidth;
     }
 
     public bool TryHighlightStoreItem(int row, int column, int heightSlots, int widthSlots, ItemSubCategory category)
@@ -92,9 +99,7 @@ public class MWGrid : MonoBehaviour
         {
             for (int c = column; c < column + widthSlots; c++)
             {
-                bool own = moving != null && r >= moving.Cell.Row && r < moving.Cell.Row + moving.GridSlotsHeight
-                    && c >= moving.Cell.Column && c < moving.Cell.Column + moving.GridSlotsWidth;
-                if (!IsGeneralGridCoordinateValid(c, r) || (!counter && Grid[r, c].Occupied && !own))
+                if (!IsGeneralGridCoordinateValid(c, r) || (!counter && Grid[r, c].Occupied && !(moving != null && Covers(moving, r, c))))
                     return false;
             }
         }
