@@ -343,7 +343,7 @@ public class AvatarDressingController : MonoBehaviour
                 keys.Add(asset.Id.ToString());
             }
 
-            if (asset.Version == PlayerInfoGetMakeUpVersion(((int)AvatarSubBoneType.EYEBROWS).ToString()) && asset.PieceId == (int)AvatarSubBoneType.EYEBROWS)
+            if (asset.Version == PlayerInfoGetMakeUpVersion(((int)AvatarSubBoneType.HAIR).ToString()) && asset.PieceId == (int)AvatarSubBoneType.EYEBROWS)
             {
                 keys.Add(asset.Id.ToString());
             }

@@ -66,6 +66,7 @@ public class CLApplyMakeup : MonoBehaviour {
     }
 
     public void RestoreDefaultMakeup(ItemSubCategory type) {
+        this.MakeupItem = null;
         this.ApplyMakeupRequest(this.MakeupItem, type);
     }
 

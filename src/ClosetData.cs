@@ -30,7 +30,7 @@ public class ClosetData : MonoBehaviour
     private IEnumerator FillClosetCoroutine()
     {
         //Fill the avatar cloths and items
-        Items = UserController.Instance.User.Wardrobe.Closet;
+        Items = new List<long>(UserController.Instance.User.Wardrobe.Closet);
 
         List<int> categories = new List<int>
         {

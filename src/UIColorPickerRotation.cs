@@ -169,6 +169,10 @@ public class UIColorPickerRotation : MonoBehaviour,
             ItemsAll.Add(x);
         }
         scrollIndexFirst = 0;
+        if (ItemsAll.Count == 0)
+        {
+            return;
+        }
         scrollItemFirst = ItemsAll[ItemsAll.Count - 1];
         SetItemPositionByIndex(scrollItemFirst, scrollIndexFirst);
         scrollItemFirst.SetActive(true);

@@ -36,6 +36,18 @@ namespace Game.Tests
             Loaded();
         }
 
+        /// <summary>Changes the player's copy of the catalogue as a newer one would read.</summary>
+        public static void ChangeCatalogue(GameSession game, string sql)
+        {
+            using (var db = new SqliteConnection("Data Source=" + Path.Combine(game.DataPath, "Cache/Dadabases/catalogue.db") + ";Pooling=False"))
+            {
+                db.Open();
+                var command = db.CreateCommand();
+                command.CommandText = sql;
+                command.ExecuteNonQuery();
+            }
+        }
+
         /// <summary>Runs frames until no art is pending: the scene's blocker has lifted.</summary>
         public static void Loaded()
         {
@@ -82,13 +94,7 @@ namespace Game.Tests
             {
                 game.RunUntilScene("Home");
                 // A newer catalogue puts the tee's body on a piece this avatar has no bone for.
-                using (var db = new SqliteConnection("Data Source=" + Path.Combine(game.DataPath, "Cache/Dadabases/catalogue.db") + ";Pooling=False"))
-                {
-                    db.Open();
-                    var command = db.CreateCommand();
-                    command.CommandText = "UPDATE mobiledb_item_asset SET pieceId = 999 WHERE assetId = 300602";
-                    command.ExecuteNonQuery();
-                }
+                ChangeCatalogue(game, "UPDATE mobiledb_item_asset SET pieceId = 999 WHERE assetId = 300602");
                 OpenCloset(game);
 
                 Assert.Empty(Worn(201));

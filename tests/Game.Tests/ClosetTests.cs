@@ -59,6 +59,7 @@ namespace Game.Tests
             }))
             {
                 Assert.Equal(new[] { "Category: CLOTHES", "Category: JEWELRY", "Category: CHARACTER", "Category: MAKEUP" }, Children(game, "CategoryButtons"));
+                Assert.Equal(game.ServerPlayer.User.Wardrobe.Closet, UserController.Instance.User.Wardrobe.Closet);  // the menu lists the body items too, the wardrobe gains none
 
                 OpenSubCategory(game, "CLOTHES", 503);
                 Assert.Equal(new[] { "503", "504", "505", "506", "509", "513", "514", "515", "516", "520", "522" }, Children(game, "SubCategoryButtons"));
@@ -145,6 +146,15 @@ namespace Game.Tests
                 Assert.Equal(1, game.ServerPlayer.User.Avatar.Makeup["101"]["version"]);
                 Assert.Equal(new[] { "420102" }, Worn(101));
                 Assert.Empty(Player.Exceptions);
+
+                // A look's popup opened and closed again: the restore still posts the default and the look stays owned.
+                Tap(game, "Cherry");
+                Tap(game, "PanelApplyMakeup/ButtonClose");
+                Tap(game, "ButtonUndressSelected");
+                Loaded();
+                Assert.Equal(1, game.ServerPlayer.User.Avatar.Makeup["101"]["version"]);
+                Assert.Equal(1, game.ServerPlayer.User.Wardrobe.Makeup.Makeup["101"]["3"]);
+                Assert.Equal(new[] { "420102" }, Worn(101));
             }
         }
 
@@ -256,6 +266,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHairstyleInAColourTheWheelLacksLeavesTheWheelEmptyAndTheHairstylesListed()
+        {
+            using (var game = new GameSession())
+            {
+                game.RunUntilScene("Home");
+                // A newer catalogue has the worn hairstyle in one colour only, one the wheel has no swatch of.
+                ChangeCatalogue(game, "UPDATE mobiledb_hair_item SET info = '{\"1\":{\"Version\":1,\"Name\":\"Auburn\",\"Type\":\"Dollar\",\"Cost\":0,\"Hex\":\"0x8B3A1A\",\"Url\":\"\"}}' WHERE id = 4001");
+                OpenCloset(game);
+
+                OpenSubCategory(game, "CHARACTER", 601);
+                Assert.Empty(Children(game, "HairColorPicker/Wheel"));
+                Assert.Equal(new[] { "PIXIE CUT", "LONG WAVES" }, Cells().Select(c => c.ItemName.text));
+                TapItem(game, "PIXIE CUT");
+                Assert.Equal(new[] { "Jet Black", "Chocolate", "Honey Blonde", "Copper" }, Children(game, "HairColorPicker/Wheel"));
+                Assert.Empty(Player.Exceptions);
+            }
+        }
+
+        [Fact]
         public void AnOwnedLookIsAppliedThroughTheServerAndALockedOneIsBought()
         {
             using (var game = AtCloset())
@@ -307,6 +336,7 @@ namespace Game.Tests
 
                 TapItem(game, "HIGH PONYTAIL");
                 Assert.Equal(new[] { "400306" }, Worn(104));
+                Assert.Equal(new[] { "400307" }, Worn(109));  // its eyebrows, in the hair's colour
                 Assert.True(game.Find("Jet Black/Lock") != null && game.Find("Honey Blonde/Lock") == null);
 
                 Tap(game, "BackButton");
