@@ -11,6 +11,7 @@ public class AvatarAnimationsController : MonoBehaviour, IPointerDownHandler, IP
     public int TotalPoses;
     [SerializeField]
     private int m_currentPose = 0;
+    private Coroutine m_newPoseRoutine;
 
     public bool IsIdle {
         // Idle means layer 0 is in the Idle state and is not blending into another state.
@@ -18,8 +19,8 @@ public class AvatarAnimationsController : MonoBehaviour, IPointerDownHandler, IP
     }
 
     public void NewPose() {
-        StopCoroutine(DelayNewPose());
-        StartCoroutine(DelayNewPose());
+        if (m_newPoseRoutine != null) StopCoroutine(m_newPoseRoutine);
+        m_newPoseRoutine = StartCoroutine(DelayNewPose());
     }
 
     IEnumerator DelayNewPose() {

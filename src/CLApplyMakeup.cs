@@ -49,6 +49,7 @@ public class CLApplyMakeup : MonoBehaviour {
         this.TextMakeupName.text = makeupItem.FixedName;
         if (makeupItem.ImagePreview.sprite != null) {
             ImageIcon.sprite = makeupItem.ImagePreview.sprite;
+            ImageIcon.color = Color.white;
         } else if (!string.IsNullOrEmpty(makeupItem.ColorHex)) {
             ImageIcon.color = SpriteHelper.HexToColor(makeupItem.ColorHex);
         }

@@ -141,6 +141,7 @@ public class ClosetUI : MonoBehaviour
 
         if (assetId != null && !keeper.Assets.TryGetValue(assetId, out sprite))
         {
+            buttonClosetItem.IsLoading = false;
             return;
         }
         buttonClosetItem.IsLoading = false;
@@ -436,6 +437,7 @@ public class ClosetUI : MonoBehaviour
             Debug.Log("This item is already dressed");
             return;
         }
+        _applyAlredyActiveItem = false;
 
         switch (item.Category)
         {

@@ -43,6 +43,8 @@ public class HairColors : MonoBehaviour
                 request.Url = url;
                 StartCoroutine(SpriteRequester(request));
             }
+            else
+                request.Invoke(null);
         }
     }
 
@@ -67,6 +69,7 @@ public class HairColors : MonoBehaviour
             Debug.Log(www.error);
             request.Invoke(null);
         }
+        www.Dispose();
     }
 }
 
