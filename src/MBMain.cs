@@ -236,7 +236,11 @@ public class MBMain : MonoBehaviour
         {
             AvatarDressingController.DressUpAvatar(avatar);
         }
-        catch(Exception) {}
+        catch(Exception)
+        {
+            TransitionManager.Instance.BlockInput = false;
+            OnAvatarDressUpFinished();
+        }
     }
  
     void OnAvatarDressUpFinished()
@@ -269,7 +273,7 @@ public class MBMain : MonoBehaviour
             List<Asset> assets = CatalogController.Instance.GetAssets(itemId);
             Asset smallIcon = assets.FirstOrDefault(x => x.DisplayType == ItemDisplayType.ST.ToString());
             if (smallIcon == null)
-                return;
+                continue;
             
             var url = UrlManager.BuildAssetBundleUrl(itemId, AssetBundleType.Preview);
             var assetsList = new List<string> { smallIcon.Id.ToString() };
@@ -421,7 +425,6 @@ public class MBMain : MonoBehaviour
     void OnGuessMysteryBoxSuccess(List<MysteryBox> boxes, Stats stats)
     {
         TransitionManager.Instance.BlockInput = false;
-        _listenBoxTapped = true;
 
         BoxesController.StopJumpingBox(_currentBox);
 

@@ -76,7 +76,7 @@ public class PopupsManager : Singleton<PopupsManager>
 
 		var canvasTransform = canvas.GetComponent<RectTransform>();
 		_screenLockerTRansform.sizeDelta = new Vector2(canvasTransform.rect.width, canvasTransform.rect.height);
-		_screenLockerTRansform.parent = canvasTransform;
+		_screenLockerTRansform.SetParent(canvasTransform, false);
 
 	}
 

@@ -113,7 +113,7 @@ public class ScrollRectAdvancedSE : MonoBehaviour
 				StartDragOnPositionX( touch.position.x );
 			}
 
-			if( touch.phase == TouchPhase.Ended )
+			if( touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled )
 			{
 				StopDrag();
 			}

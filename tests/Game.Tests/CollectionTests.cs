@@ -18,9 +18,10 @@ namespace Game.Tests
     public class CollectionTests
     {
         /// <summary>A new guest reaches Home, where the tutorial stands at the step given (0: finished); then Home opens the scene.</summary>
-        static GameSession Open(int step = 0, System.Action<GameServer.Player> setUp = null)
+        static GameSession Open(int step = 0, System.Action<GameServer.Player> setUp = null, System.Action<GameServer.Data> data = null)
         {
             var game = new GameSession();
+            data?.Invoke(game.Server.Data);
             game.RunUntilScene("Home");
             if (setUp != null)
             {
@@ -69,6 +70,20 @@ namespace Game.Tests
                 Assert.Equal(new[] { "Riviera Resort" }, Cards(game));
                 Assert.Equal("30", Text(game, "Card1/LockBlock/PriceInCredits/Text"));
                 Assert.Equal("Vip_icon_down", game.Find("type(Clone)#3").GetComponent<Image>().sprite.name);
+            }
+        }
+
+        [Fact]
+        public void ACardShowsNoCreditPriceForALevelLockSoldForCoinsOnly()
+        {
+            // Autumn Walk: level 3, coins only. Lowest: Starlight (12 credits) on Card2; Highest: Autumn Walk there.
+            using (var game = Open(0, null, d => { var autumn = d.Collections.Single(c => c.Name == "Autumn Walk"); autumn.RequiredLevel = 3; autumn.CostInCredits = ""; }))
+            {
+                Assert.Equal("12", Text(game, "Card2/LockBlock/PriceInCredits/Text"));
+                game.Click("FilterButton");
+                Assert.Equal("Autumn Walk", Text(game, "Card2/TitleBanner/Title"));
+                Assert.Equal("Level 3", Text(game, "Card2/LockBlock/RequiredLevel"));
+                Assert.Null(game.Find("Card2/LockBlock/PriceInCredits"));
             }
         }
 

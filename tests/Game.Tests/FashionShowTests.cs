@@ -87,6 +87,7 @@ namespace Game.Tests
             using (var game = OpenFashionShow())
             {
                 var canvas = PopupsManager.Instance.transform;
+                canvas.position = new Vector3(960, 540, 0); // a screen-space canvas is centred on the screen
                 var popups = new[] { "First", "Second" }.Select(title =>
                 {
                     var popup = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Popup")).GetComponent<PopupBase>();
@@ -99,6 +100,7 @@ namespace Game.Tests
 
                 var dimmer = canvas.GetComponentInChildren<ScreenLocker>();
                 Assert.Equal(0.3f, dimmer.GetComponent<Image>().color.a);
+                Assert.Equal(Vector3.zero, dimmer.transform.localPosition);
                 Assert.Equal(canvas, popups[0].transform.parent);
                 Assert.Equal("First news", popups[0].transform.Find("TextBody").GetComponent<Text>().text);
                 Assert.Null(popups[1].transform.parent);

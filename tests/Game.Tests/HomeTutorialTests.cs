@@ -94,6 +94,13 @@ namespace Game.Tests
         {
             using (var game = HomeTests.AtHome())
             {
+                // Closed and opened again, the panel closes with one click sound.
+                game.Click("ButtonSettings");
+                game.Click("CloseButton");
+                game.Click("ButtonSettings");
+                var played = SoundManager.Instance.EffectsSource.Played.Count;
+                game.Click("CloseButton");
+                Assert.Equal(played + 1, SoundManager.Instance.EffectsSource.Played.Count);
                 game.Click("ButtonSettings");
                 Assert.True(game.Find("BlockRaycast") != null);
                 Assert.Equal("Player ID: " + game.ServerPlayer.Id, Text(game, "UserId"));

@@ -87,6 +87,8 @@ namespace Game.Tests
                 game.Click("MBBox(Clone)");
                 Assert.Equal(16, UserController.Instance.Credits);
                 Assert.Equal(game.ServerPlayer.Stats.coins, UserController.Instance.Coins);
+                game.Click("MBBox(Clone)#3"); // a tap on another box while the prize opens buys nothing
+                Assert.Equal(16, game.ServerPlayer.Stats.credit);
                 Assert.True(Player.RunUntil(() => box.Reward.GetComponent<Image>().sprite.name == "200101"), "the good's preview");
                 Assert.False(box.IsUnclosed);
                 Assert.True(Player.RunUntil(() => game.Find("Reward(Clone)") != null));

@@ -67,6 +67,11 @@ namespace Scenes.Common
             CloseButton.onClick.AddListener(OnClose);
         }
 
+        private void OnDisable()
+        {
+            CloseButton.onClick.RemoveListener(OnClose);
+        }
+
         public void OnClose()
         {
             SoundManager.Instance.PlaySingle(SoundManager.Instance.ClickSound);

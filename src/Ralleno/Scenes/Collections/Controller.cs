@@ -301,6 +301,7 @@ namespace Ralleno.Scenes.Collections
                     {
                         levelLock.SetActive(true);
                         priceInCoins.SetActive(false);
+                        priceInCredits.SetActive(false);
                         if (string.IsNullOrEmpty(collection.CostInCredits) == false)
                         { 
                             priceInCredits.SetActive(true);
@@ -314,6 +315,7 @@ namespace Ralleno.Scenes.Collections
                         if (ActiveGroup.Type == CollectionSceneCategory.Regular)
                         {
                             priceInCredits.SetActive(false);
+                            priceInCoins.SetActive(false);
                             if (string.IsNullOrEmpty(collection.CostInCoins) == false)
                             {
                                 priceInCoins.SetActive(true);
@@ -322,6 +324,7 @@ namespace Ralleno.Scenes.Collections
                         }
                         else
                         {
+                            priceInCredits.SetActive(false);
                             if (string.IsNullOrEmpty(collection.CostInCredits) == false)
                             {
                                 priceInCredits.SetActive(true);

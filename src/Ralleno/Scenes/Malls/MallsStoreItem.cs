@@ -131,7 +131,7 @@ namespace Ralleno.Scenes.Malls
                 return;
             }
             
-            if(gameObject.activeInHierarchy == false)
+            if(gameObject.activeInHierarchy == false || keeper.Id != _mall.id)
                 return;
             
             string assetId = keeper.AssetsIds.FirstOrDefault();
