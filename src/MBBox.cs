@@ -170,7 +170,7 @@ public class MBBox : MonoBehaviour
         _startRotation = rot;
         _startPosition = rt.position;
        
-        rot.z -= MBConstants.BOX_SPRINGING_AMPLITUDE;
+        rot *= Quaternion.Euler(0f, 0f, -MBConstants.BOX_SPRINGING_AMPLITUDE * 360f);
 
         rt.localRotation = rot;
 

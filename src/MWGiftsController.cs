@@ -77,6 +77,9 @@ public class MWGiftsController : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (Instance != this)
+            return;
+
         if (AssetBundleLoader.Instance != null)
         {
             AssetBundleLoader.Instance.StopAllDownloading();

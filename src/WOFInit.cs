@@ -244,7 +244,7 @@ public class WOFInit : MonoBehaviour
             return;
         }
 
-        AnimateReward(preview, Target.Closet);
+        AnimateReward(preview, Target.Stockroom);
     }
 
     private void OnSpriteGiftRequestComplete(AssetBundleKeeper keeper)
@@ -257,7 +257,7 @@ public class WOFInit : MonoBehaviour
             return;
         }
 
-        AnimateReward(preview, Target.Stockroom);
+        AnimateReward(preview, Target.Closet);
     }
 
     public enum Target

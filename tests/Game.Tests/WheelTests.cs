@@ -82,12 +82,12 @@ namespace Game.Tests
                 Assert.Equal(goods + 1, game.ServerPlayer.Stockroom.Inventory[2001]);
                 Assert.Equal(SoundManager.Instance.WinPrizeSound, SoundManager.Instance.EffectsSource.Played.Last());
 
-                // The good's preview pops up on the canvas, then flies to its HUD target and goes.
+                // The good's preview pops up on the canvas, then flies to the Stockroom button and goes.
                 Assert.True(Player.RunUntil(() => game.Find("RewardView(Clone)") != null));
                 var view = game.Find("RewardView(Clone)").transform;
                 Assert.Equal(WOFInit.Instance.TransformCanvas, view.parent);
                 Assert.True(Player.RunUntil(() => view.GetComponent<WOFRewardView>().ItemIcon.sprite?.name == "200101"));
-                var target = WOFInit.Instance.TargetCloset.position;
+                var target = WOFInit.Instance.TargetStockroom.position;
                 var distance = (view.position - target).magnitude;
                 Player.Wait(2.2f);
                 Assert.True((view.position - target).magnitude < distance);

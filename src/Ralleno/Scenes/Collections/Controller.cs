@@ -87,6 +87,8 @@ namespace Ralleno.Scenes.Collections
 
         private void OnDestroy()
         {
+            SwipeManager.OnSwipeDetected -= OnSwipeDetected;
+
             if (AssetBundleLoader.Instance != null)
             {
                 AssetBundleLoader.Instance.StopAllDownloading();
@@ -472,7 +474,7 @@ namespace Ralleno.Scenes.Collections
                 }
                 else
                 {
-                    group.Tab.Button.onClick.RemoveListener(() => { OnTabClick(group.Type); });
+                    group.Tab.Button.onClick.RemoveAllListeners();
                 }
             }
 
@@ -485,8 +487,8 @@ namespace Ralleno.Scenes.Collections
             else
             {
                 FilterButton.transform.GetComponent<Button>().onClick.RemoveListener(OnFilterClick);
-                PreviousButton.transform.GetComponent<Button>().onClick.RemoveListener(() => { OnCursorClick(CollectionNavigation.Previous); });
-                NextButton.transform.GetComponent<Button>().onClick.RemoveListener(() => { OnCursorClick(CollectionNavigation.Next); });
+                PreviousButton.transform.GetComponent<Button>().onClick.RemoveAllListeners();
+                NextButton.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             }
         }
 

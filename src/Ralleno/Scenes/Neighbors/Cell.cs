@@ -149,7 +149,7 @@ namespace Ralleno.Scenes.Neighbors
             Photo.gameObject.SetActive(false);
             const string url = "https://graph.facebook.com/{0}/picture?width=128&height=128";
             var targetUrl = url.Replace("{0}", friend.Id.ToString());
-            TextureLoader.Instance.Download(targetUrl, OnTextureRequestComplete, new Vector2(0.5f, 0.5f));
+            TextureLoader.Instance.Download(targetUrl, sprite => { if (Friend == friend) OnTextureRequestComplete(sprite); }, new Vector2(0.5f, 0.5f));
         }
 
         /// <summary>

@@ -70,11 +70,9 @@ namespace Ralleno.Scenes.Neighbors
 
         private void OnDisable()
         {
-            NeighborsTab.onClick
-                .RemoveListener(() => OnTabClick(NeighborsSceneCategory.Neighbors));
+            NeighborsTab.onClick.RemoveAllListeners();
 
-            FriendsTab.onClick
-                .RemoveListener(() => OnTabClick(NeighborsSceneCategory.Friends));
+            FriendsTab.onClick.RemoveAllListeners();
         }
 
         /// <summary>

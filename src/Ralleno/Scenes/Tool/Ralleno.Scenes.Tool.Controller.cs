@@ -104,7 +104,6 @@ namespace Ralleno.Scenes.Tool
                                 break;
 
                             default:
-                                storesAssetsIds = new List<string>();
                                 break;
                         }
                     }
