@@ -87,6 +87,8 @@ namespace Ralleno.Scenes.Collections
 
         private void OnDestroy()
         {
+            SwipeManager.OnSwipeDetected -= OnSwipeDetected;
+
             if (AssetBundleLoader.Instance != null)
             {
                 AssetBundleLoader.Instance.StopAllDownloading();
@@ -301,6 +303,7 @@ namespace Ralleno.Scenes.Collections
                     {
                         levelLock.SetActive(true);
                         priceInCoins.SetActive(false);
+                        priceInCredits.SetActive(false);
                         if (string.IsNullOrEmpty(collection.CostInCredits) == false)
                         { 
                             priceInCredits.SetActive(true);
@@ -314,6 +317,7 @@ namespace Ralleno.Scenes.Collections
                         if (ActiveGroup.Type == CollectionSceneCategory.Regular)
                         {
                             priceInCredits.SetActive(false);
+                            priceInCoins.SetActive(false);
                             if (string.IsNullOrEmpty(collection.CostInCoins) == false)
                             {
                                 priceInCoins.SetActive(true);
@@ -322,6 +326,7 @@ namespace Ralleno.Scenes.Collections
                         }
                         else
                         {
+                            priceInCredits.SetActive(false);
                             if (string.IsNullOrEmpty(collection.CostInCredits) == false)
                             {
                                 priceInCredits.SetActive(true);
@@ -469,7 +474,7 @@ namespace Ralleno.Scenes.Collections
                 }
                 else
                 {
-                    group.Tab.Button.onClick.RemoveListener(() => { OnTabClick(group.Type); });
+                    group.Tab.Button.onClick.RemoveAllListeners();
                 }
             }
 
@@ -482,8 +487,8 @@ namespace Ralleno.Scenes.Collections
             else
             {
                 FilterButton.transform.GetComponent<Button>().onClick.RemoveListener(OnFilterClick);
-                PreviousButton.transform.GetComponent<Button>().onClick.RemoveListener(() => { OnCursorClick(CollectionNavigation.Previous); });
-                NextButton.transform.GetComponent<Button>().onClick.RemoveListener(() => { OnCursorClick(CollectionNavigation.Next); });
+                PreviousButton.transform.GetComponent<Button>().onClick.RemoveAllListeners();
+                NextButton.transform.GetComponent<Button>().onClick.RemoveAllListeners();
             }
         }
 
