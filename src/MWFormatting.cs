@@ -9,7 +9,8 @@ public static class MWFormatting
 	
 	public static string ApplyDecimalFormatting (string text)
 	{
-		return string.Format("{0:n0}", text);
+		long number;
+		return long.TryParse(text, out number) ? ApplyDecimalFormatting(number) : text;
 	}
 	
     public static string ApplyAlphabeticalFormatting(int number)

@@ -21,6 +21,7 @@ public class MWHomeCameraDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, 
         {
             ID = pointerId;
             Position = position;
+            PreviousPosition = position;
         }
 
         public int ID;

@@ -217,7 +217,7 @@ public class MWHomeEditScrollItemUI : MonoBehaviour, IBeginDragHandler, IDragHan
         else
         {
             DeliveryBarObj.SetActive(false);
-            Button.interactable = true;
+            Button.interactable = !_dragBlocked;
         }
 
     }
@@ -398,6 +398,11 @@ public class MWHomeEditScrollItemUI : MonoBehaviour, IBeginDragHandler, IDragHan
 
     private void OnAssetBundleDowloaded(AssetBundleKeeper keeper)
     {
+        if (keeper.Id != Item.Id)
+        {
+            return;
+        }
+
         string firstAsset = keeper.AssetsIds.FirstOrDefault();
 
         Sprite sprite = new Sprite();

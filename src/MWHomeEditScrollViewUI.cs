@@ -336,6 +336,10 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         {
             ItemsLists[ItemSubCategory.INVENTORY].Add(storeItem.Item.Id, storeItem.Quantity);
         }
+        else
+        {
+            ItemsLists[ItemSubCategory.INVENTORY][storeItem.Item.Id] += storeItem.Quantity;
+        }
         if (!StoreController.Instance.Store.Goods.Values.Any(goods => goods != null && goods.ContainsValue(storeItem.Item.Id)))
             StoreController.Instance.Store.Merchandise.Remove(storeItem.Item.Id.ToString());
 

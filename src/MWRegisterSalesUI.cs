@@ -5,7 +5,7 @@
  * onto the canvas and hides it early in the tutorial. While the badge is enabled, Update
  * re-projects the register's tooltip point every frame and coin-balance change events refresh the
  * text. The Busy flag and SetState dim the badge and block taps while a collect request is
- * pending; a successful reply copies the new totals and restores it.
+ * pending; a successful reply copies the new totals and restores it, and a failed one restores it.
  */
 using Ralleno.Common.Enums;
 using Ralleno.Controllers;
@@ -208,7 +208,8 @@ public class MWRegisterSalesUI : MonoBehaviour, IPointerClickHandler
 
     void OnPostCoinBalanceError(Error error)
     {
-        
+        Busy = false;
+        SetState(true);
     }
 
     void SetState(bool state)

@@ -107,7 +107,7 @@ public class MWStore : MonoBehaviour
 		if (Store.Merchandise != null)
 		{
 			//decor shelves (kiosk, trash, lamp, flower, alt outlet)
-			itemsIds.AddRange(Store.Merchandise.Select(item => long.Parse(item.Key)).ToList());
+			itemsIds.AddRange(Store.Merchandise.Where(item => !string.IsNullOrEmpty(item.Key)).Select(item => long.Parse(item.Key)).ToList());
 		}
 
 		// Hangers, dance poles and so on
@@ -277,7 +277,7 @@ public class MWStore : MonoBehaviour
 		if (Store.Merchandise != null)
 		{
 			//decor shelves (kiosk, trash, lamp, flower, alt outlet)
-			itemsIds.AddRange(Store.Merchandise.Select(item => long.Parse(item.Key)).ToList());
+			itemsIds.AddRange(Store.Merchandise.Where(item => !string.IsNullOrEmpty(item.Key)).Select(item => long.Parse(item.Key)).ToList());
 		}
 
 		// Hangers, dance poles and so on
@@ -666,6 +666,9 @@ public class MWStore : MonoBehaviour
 				break;
 			case ItemSubCategory.REGISTER:
 				_counter.SetItem(item, 1);
+				break;
+			default:
+				ApplyingTemporaryCustomization = false;
 				break;
 		}
 	}

@@ -98,7 +98,8 @@ public class MWStoreItem :
     }
     private void OnDraggingSr(bool state)
     {
-        _boxCollider.enabled = !state;
+        if (_boxCollider != null)
+            _boxCollider.enabled = !state;
     }
 
     static MWStoreItem()

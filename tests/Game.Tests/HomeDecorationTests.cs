@@ -46,7 +46,11 @@ namespace Game.Tests
         {
             using (var game = HomeTests.AtHome())
             {
-                HomeTests.OpenList(game, "ButtonDecorations", "FLOOR");
+                HomeTests.OpenList(game, "ButtonFurniture", "SHELVES");
+                game.Click("1001"); // a piece of furniture: nothing to preview
+                HomeTests.Tap(game, "ButtonBack");
+                HomeTests.Tap(game, "ButtonDecorations");
+                HomeTests.Tap(game, "[FLOOR]");
                 game.Click("1132");
                 Assert.True(game.Find("201 1132_0") != null);
                 HomeTests.Tap(game, "ButtonDone");
@@ -70,6 +74,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGoodMovesWhileAPreviewedRegisterIsStillLoading()
+        {
+            using (var game = HomeTests.AtHome())
+            {
+                HomeTests.Tap(game, "ButtonEdit");
+                game.Click("Chain Clutch");
+                HomeTests.Tap(game, "ButtonDecorations");
+                HomeTests.Tap(game, "[REGISTER]");
+                Assert.True(Host.Click("1102")); // the Neon Register's picture is on its way
+                HomeTests.Drag(game, "Chain Clutch", "[4, 3] : Wall");
+                Assert.Empty(Player.Exceptions);
+                Assert.Equal(2011, Floor(game).Goods["1"]["2"]);
+            }
+        }
+
+        [Fact]
         public void AGoodOnAShelfIsRestockedFromTheInventoryAndAReturnedOneIsNot()
         {
             using (var game = HomeTests.AtHome())
@@ -85,6 +105,7 @@ namespace Game.Tests
                 Assert.Null(game.Find("2008/ButtonRestock"));
 
                 Assert.Equal("Restock x1", Text(game, "2011/ButtonRestock/Text"));
+                Assert.False(game.Find("2011").GetComponent<MWHomeEditScrollItemUI>().Button.interactable);
                 game.Click("2011/ButtonRestock");
                 Assert.Equal(5, Floor(game).Merchandise["2011"]);
                 Assert.False(game.ServerPlayer.Stockroom.Inventory.ContainsKey(2011));

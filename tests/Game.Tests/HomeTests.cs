@@ -202,6 +202,9 @@ namespace Game.Tests
         {
             using (var game = AtHome())
             {
+                game.ServerPlayer.Stockroom.Inventory[2011] = 1; // one more Chain Clutch waits to restock the shelf's 4
+                game.NewStart();
+                game.RunUntilScene("Home");
                 OpenList(game, "ButtonStockroom", "INVENTORY");
                 Drag(game, "2001", "[5, 8] : Wall"); // the rack's third slot
                 var blouse = game.Find("[4, 6] : Wall/Floral Blouse").GetComponent<MWStoreItem>();
@@ -220,8 +223,9 @@ namespace Game.Tests
                 game.Click("Chain Clutch");
                 game.Click("ButtonReturnStoreItem");
                 Assert.Null(game.Find("Chain Clutch"));
-                Assert.Equal(4, game.ServerPlayer.Stockroom.Inventory[2011]);
+                Assert.Equal(5, game.ServerPlayer.Stockroom.Inventory[2011]);
                 Assert.Equal("Chain Clutch", game.Find("2011/Name").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("x5", game.Find("2011/Tag/TextTag").GetComponent<UnityEngine.UI.Text>().text);
             }
         }
 
@@ -241,6 +245,18 @@ namespace Game.Tests
                 Drag(game, "Basic Clothes Rack", "[3, 13] : Wall");
                 Assert.True(game.Find("[2, 11] : Wall/Floral Blouse") != null);
                 Assert.Equal(3, game.Find("[2, 11] : Wall/Silk Camisole").GetComponent<MWStoreItem>().Quantity);
+            }
+        }
+
+        [Fact]
+        public void AMerchandiseEntryWithNoItemIsPassedOver()
+        {
+            using (var game = AtHome())
+            {
+                Floor(game).Merchandise[""] = 0; // an entry of no item
+                game.NewStart();
+                game.RunUntilScene("Home");
+                Assert.True(game.Find("[4, 2] : Wall/Chain Clutch") != null);
             }
         }
 
@@ -291,6 +307,9 @@ namespace Game.Tests
                 Assert.True(Host.Drag("Background", -5000f, 0f));
                 Assert.Equal(12f - camera.orthographicSize * camera.aspect, camera.transform.position.x, 2);
 
+                var size = camera.orthographicSize;
+                Assert.True(Host.Pinch("Background", 2f));
+                Assert.InRange(camera.orthographicSize, size - 2f, size - 1f); // two pixels apart: a little closer, no jump
                 Assert.True(Host.Pinch("Background", 400f));
                 Assert.Equal(3f, camera.orthographicSize); // the closest
                 Assert.True(Host.Pinch("Background", -150f));

@@ -116,6 +116,7 @@ namespace Game.Tests
         {
             using (var game = AtTheNeighbors())
             {
+                GameServer.SocialApi.Neighbour(game.Server, game.Server.Players[100001], 100002).Floor(1).Merchandise[""] = 0; // an entry of no item
                 game.Click("ActionButton#2");
                 game.RunUntilScene("NeighborStore");
                 Assert.Equal(100002, TransitionManager.UserId);
