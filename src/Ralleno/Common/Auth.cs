@@ -75,7 +75,7 @@ namespace Ralleno.Common
 		{
 			get
 			{
-				return String.IsNullOrEmpty(PlayerPrefs.GetString(UserPlayedGamePrefsKey)) ? true : false;
+				return PlayerPrefs.GetString(UserPlayedGamePrefsKey) == true.ToString();
 			}
 			set
 			{
@@ -88,7 +88,7 @@ namespace Ralleno.Common
 		{
 			get
 			{
-				return String.IsNullOrEmpty(PlayerPrefs.GetString(UserVisitedHomeScenePrefsKey)) ? true : false;
+				return PlayerPrefs.GetString(UserVisitedHomeScenePrefsKey) == true.ToString();
 			}
 			set
 			{

@@ -45,7 +45,7 @@ namespace Ralleno.Scenes.Home
         // Use this for initialization
         void Start()
         {
-            if (!Auth.VisitedHomeScene)
+            if (Auth.VisitedHomeScene)
             {
                 Analytics.CustomEvent("Tutorial Step 34 - Logged In");
                 Auth.ForgetVisitedHomeScene();

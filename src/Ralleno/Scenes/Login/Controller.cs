@@ -76,8 +76,8 @@ namespace Ralleno.Scenes.Login
             SoundManager.Instance.PlaySingle(SoundManager.Instance.ClickSound);
 
             // Records the Facebook choice for the tutorial's final step only when PlayedGame is
-            // false; the guest button does the same.
-            if (!Auth.PlayedGame)
+            // set; the guest button does the same.
+            if (Auth.PlayedGame)
             {
                 Analytics.CustomEvent("Tutorial Step 33 - Log in with Facebook");
                 Auth.ForgetPlayedGame();
@@ -106,7 +106,7 @@ namespace Ralleno.Scenes.Login
         {
             SoundManager.Instance.PlaySingle(SoundManager.Instance.ClickSound);
 
-            if (!Auth.PlayedGame)
+            if (Auth.PlayedGame)
             {
                 Analytics.CustomEvent("Tutorial Step 33 - Continue as Guest");
                 Auth.ForgetPlayedGame();
