@@ -95,6 +95,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFailedAutomaticRegistrationOrLoginShowsTheLoginPanelAgain()
+        {
+            var stopped = GameServer.Server.Start();
+            stopped.Stop();
+            using (var game = new GameSession(stopped))
+            {
+                Player.Settle();
+                Assert.True(game.Find("LoginModePanel") != null, "no connection: the guest and Facebook buttons come back");
+                Assert.Null(game.Find("TransitionModePanel"));
+            }
+
+            var server = GameServer.Server.Start();
+            server.Route("POST", "guest/login", false, r => throw new GameServer.GameError(503, 503, "Down for maintenance"));
+            using (var game = new GameSession(server))
+            {
+                Player.Settle();
+                Assert.Single(server.Players.All);
+                Assert.True(game.Find("LoginModePanel") != null, "the guest registered but could not log in");
+                Assert.Null(game.Find("TransitionModePanel"));
+                Assert.Equal(0, Auth.UserId);
+            }
+        }
+
+        [Fact]
         public void ExpiredTokenLogsOutAndReloadsLogin()
         {
             using (var game = new GameSession())

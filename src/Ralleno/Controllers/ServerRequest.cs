@@ -14,7 +14,7 @@ namespace Ralleno.Controllers
     /// <summary>
     /// One request to the game's server, answered as the controllers answer theirs: 200 hands the body on; any other
     /// code parses the error, logs out on code 190 (an expired token) and calls the error callback; a network error
-    /// is only logged.
+    /// calls the error callback too.
     /// </summary>
     public static class ServerRequest
     {
@@ -39,6 +39,11 @@ namespace Ralleno.Controllers
                 if (request.isNetworkError)
                 {
                     Debug.Log(request.error);
+
+                    if (onError != null)
+                    {
+                        onError(new Error { Message = request.error });
+                    }
                     yield break;
                 }
 

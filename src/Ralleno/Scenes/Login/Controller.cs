@@ -247,6 +247,7 @@ namespace Ralleno.Scenes.Login
         {
             TransitionManager.Instance.BlockInput = false;
             Debug.Log(error.Message);
+            LoginMode();
         }
 
         void LoginGuest()
@@ -276,6 +277,7 @@ namespace Ralleno.Scenes.Login
         {
             TransitionManager.Instance.BlockInput = false;
             Debug.Log(error.Message);
+            LoginMode();
         }
 
         //---- Helpers
