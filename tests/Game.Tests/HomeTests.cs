@@ -370,5 +370,24 @@ namespace Game.Tests
                 Assert.False(PlayerPrefs.HasKey("mw_access_token"));
             }
         }
+
+        [Fact]
+        public void ALostConnectionLeavesTheStoreAsItWasAndTheNextStoreLoadGoesToLogin()
+        {
+            using (var game = AtHome())
+            {
+                OpenList(game, "ButtonStockroom", "INVENTORY");
+                game.Server.Stop();
+                Drag(game, "2001", "[5, 8] : Wall");
+                Assert.Null(game.Find("[4, 6] : Wall/Floral Blouse"));
+                Assert.Null(game.Find("Draggable: 2001"));
+                Assert.False(TransitionManager.Instance.LoadingAnimation);
+
+                Tap(game, "ButtonDone");
+                Tap(game, "ButtonFloor/Button");
+                game.Click("ButtonFloor2");
+                Assert.True(Player.RunUntil(() => Player.ActiveScene == "Login" && game.Find("LoginModePanel") != null && !Player.Busy));
+            }
+        }
     }
 }

@@ -84,6 +84,10 @@ namespace Ralleno.Controllers {
 
 					Debug.Log(request.error);
 
+					Auth.LogOut();
+
+					TransitionManagerExtensions.LoadScene(TransitionManager.Scene.Login, false);
+
 				} else {
 
 					try {
@@ -133,6 +137,11 @@ namespace Ralleno.Controllers {
 				if (request.isNetworkError) {
 
 					Debug.Log(request.error);
+
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
 
 				} else {
 
@@ -194,6 +203,11 @@ namespace Ralleno.Controllers {
 
 					Debug.Log(request.error);
 
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
+
 				} else {
 
 					try {
@@ -251,6 +265,11 @@ namespace Ralleno.Controllers {
 				if (request.isNetworkError) {
 
 					Debug.Log(request.error);
+
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
 
 				} else {
 
@@ -311,6 +330,11 @@ namespace Ralleno.Controllers {
 				if (request.isNetworkError) {
 
 					Debug.Log(request.error);
+
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
 
 				} else {
 
@@ -374,6 +398,11 @@ namespace Ralleno.Controllers {
 
 					Debug.Log(request.error);
 
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
+
 				} else {
 
 					try {
@@ -434,6 +463,11 @@ namespace Ralleno.Controllers {
 
 					Debug.Log(request.error);
 
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
+
 				} else {
 
 					try {
@@ -493,6 +527,11 @@ namespace Ralleno.Controllers {
 				if (request.isNetworkError) {
 
 					Debug.Log(request.error);
+
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
 
 				} else {
 
@@ -555,6 +594,11 @@ namespace Ralleno.Controllers {
 				if (request.isNetworkError) {
 
 					Debug.Log(request.error);
+
+					if (errorCallback != null) {
+
+						errorCallback(new Error { Message = request.error });
+					}
 
 				} else {
 
