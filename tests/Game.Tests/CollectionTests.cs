@@ -284,5 +284,24 @@ namespace Game.Tests
                 Assert.Equal(21, TutorialManager.Step);
             }
         }
+
+        [Fact]
+        public void ALostConnectionEndsTheWaitOfABuyOrAnOrder()
+        {
+            using (var game = Open())
+            {
+                game.Server.Stop();
+                game.Click("Card2");
+                game.Click("ActionButton");
+                Assert.False(TransitionManager.Instance.LoadingAnimation);
+                Assert.True(game.Find("Card2/LockBlock") != null);
+
+                game.Click("Card1");
+                game.Click("OrderButton");
+                game.Click("ActionButton");
+                Assert.False(TransitionManager.Instance.LoadingAnimation);
+                Assert.True(game.Find("Order") != null);
+            }
+        }
     }
 }

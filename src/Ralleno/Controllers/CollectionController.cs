@@ -62,6 +62,10 @@ namespace Ralleno.Controllers
 
                 if (request.isNetworkError) {
                     Debug.Log(request.error);
+
+                    Auth.LogOut();
+
+                    TransitionManager.Scene.Login.LoadScene();
                 } else {
                     try
                     {
@@ -103,6 +107,8 @@ namespace Ralleno.Controllers
                 if (request.isNetworkError)
                 {
                     Debug.Log(request.error);
+
+                    if (errorCallback != null) errorCallback.Invoke(new Error() { Message = request.error });
                 }
                 else
                 {
@@ -149,6 +155,8 @@ namespace Ralleno.Controllers
                 if (request.isNetworkError)
                 {
                     Debug.Log(request.error);
+
+                    if (errorCallback != null) errorCallback.Invoke(new Error() { Message = request.error });
                 }
                 else
                 {
