@@ -176,6 +176,8 @@ namespace Ralleno.Controllers
                 if (request.isNetworkError)
                 {
                     Debug.Log(request.error);
+
+                    if (callback != null) callback.Invoke();
                 }
                 else
                 {
@@ -231,8 +233,14 @@ namespace Ralleno.Controllers
                     while ((strCmd = sr.ReadLine()) != null)
                     {
                         SQLiteQuery qobj = new SQLiteQuery(_db, strCmd);
-                        qobj.Step();
-                        qobj.Release();
+                        try
+                        {
+                            qobj.Step();
+                        }
+                        finally
+                        {
+                            qobj.Release();
+                        }
                     }
                 }
             }
@@ -564,9 +572,9 @@ namespace Ralleno.Controllers
             return items;
         }
 
-        public List<Item> GetAllAssets()
+        public List<Asset> GetAllAssets()
         {
-            List<Item> assets = new List<Item>();
+            List<Asset> assets = new List<Asset>();
 
             try 
             {
@@ -575,8 +583,8 @@ namespace Ralleno.Controllers
 
                 while (qobj.Step())
                 {
-                    var item = PackItem(qobj);
-                    assets.Add(item);
+                    var asset = PackAsset(qobj);
+                    assets.Add(asset);
                 }
 
                 qobj.Release();

@@ -138,8 +138,8 @@ namespace Ralleno.Scenes.Login
 
             LoadingMode();
             // This is the first link of the callback chain Get → CopyDatabase → Initilize +
-            // Upgrade → Home scene. Only success callbacks are passed, so a failing step leaves
-            // the loading panel on screen.
+            // Upgrade → Home scene. Only success callbacks are passed, so a failing step with no
+            // way back of its own leaves the loading panel on screen.
             GameController.Instance.Get(OnGetGameSuccess);
         }       
 
