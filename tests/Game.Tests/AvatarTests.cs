@@ -154,6 +154,13 @@ namespace Game.Tests
                 Loaded();
                 Assert.Equal(2, done.Count);
                 Assert.Empty(AssetBundleManager.Processing);
+
+                // Two keepers wait for the missing bundle: the blocker lifts and neither is left waiting.
+                var more = new List<AssetBundleKeeper> { new AssetBundleKeeper(3006, missing.Url, 1, missing.AssetsIds, done.Add), new AssetBundleKeeper(3006, missing.Url, 1, missing.AssetsIds, done.Add) };
+                TransitionManager.Instance.SetBlockerState(true);
+                more.ForEach(AssetBundleLoader.Instance.Download);
+                Loaded();
+                Assert.Empty(AssetBundleManager.Waiting);
             }
         }
 

@@ -60,8 +60,10 @@ namespace Ralleno.Managers
             }
             else
             {
+                var failed = AssetBundleManager.Waiting.Where(x => x.UniqueKey == keeper.UniqueKey).ToList();
+                failed.ForEach(AssetBundleManager.RemoveFromWaiting);
                 AssetBundleManager.RemoveFromProcessing(keeper.UniqueKey);
-                AssetBundleManager.RemoveFromGlobalWaiting();
+                AssetBundleManager.RemoveFromGlobalWaiting(failed.Count);
             }
         }
 
