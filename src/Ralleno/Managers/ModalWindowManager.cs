@@ -59,6 +59,7 @@ namespace Ralleno.Managers
             // wait untill window not in closing animation
             yield return new WaitUntil(() => !DialogueObject.activeInHierarchy);
 
+            BlockSceneZoom(true);
             BlockRaycast.SetActive(true);
             DialogueObject.SetActive(true);
 
