@@ -19,6 +19,8 @@ namespace Game.Tests
                 // Awake found no credentials: the transition panel replaced the login panel.
                 Assert.True(game.Find("TransitionModePanel") != null);
                 Assert.Null(game.Find("LoginModePanel"));
+                Assert.True(Auth.PlayedGame, "the new player is marked as playing");
+                Assert.False(Auth.VisitedHomeScene);
 
                 Assert.True(Player.RunUntil(() => game.Find("LoadingModePanel") != null), "the loading panel shows while the data loads");
                 game.RunUntilScene("Home");
@@ -88,6 +90,30 @@ namespace Game.Tests
                 Assert.Equal("Login", Player.ActiveScene);
                 Assert.True(game.Find("LoginModePanel") != null);
                 Assert.Contains(Debug.Lines, line => line.Contains("password"));
+                Assert.Equal(0, Auth.UserId);
+            }
+        }
+
+        [Fact]
+        public void AFailedAutomaticRegistrationOrLoginShowsTheLoginPanelAgain()
+        {
+            var stopped = GameServer.Server.Start();
+            stopped.Stop();
+            using (var game = new GameSession(stopped))
+            {
+                Player.Settle();
+                Assert.True(game.Find("LoginModePanel") != null, "no connection: the guest and Facebook buttons come back");
+                Assert.Null(game.Find("TransitionModePanel"));
+            }
+
+            var server = GameServer.Server.Start();
+            server.Route("POST", "guest/login", false, r => throw new GameServer.GameError(503, 503, "Down for maintenance"));
+            using (var game = new GameSession(server))
+            {
+                Player.Settle();
+                Assert.Single(server.Players.All);
+                Assert.True(game.Find("LoginModePanel") != null, "the guest registered but could not log in");
+                Assert.Null(game.Find("TransitionModePanel"));
                 Assert.Equal(0, Auth.UserId);
             }
         }

@@ -76,8 +76,8 @@ namespace Ralleno.Scenes.Login
             SoundManager.Instance.PlaySingle(SoundManager.Instance.ClickSound);
 
             // Records the Facebook choice for the tutorial's final step only when PlayedGame is
-            // false; the guest button does the same.
-            if (!Auth.PlayedGame)
+            // set; the guest button does the same.
+            if (Auth.PlayedGame)
             {
                 Analytics.CustomEvent("Tutorial Step 33 - Log in with Facebook");
                 Auth.ForgetPlayedGame();
@@ -106,7 +106,7 @@ namespace Ralleno.Scenes.Login
         {
             SoundManager.Instance.PlaySingle(SoundManager.Instance.ClickSound);
 
-            if (!Auth.PlayedGame)
+            if (Auth.PlayedGame)
             {
                 Analytics.CustomEvent("Tutorial Step 33 - Continue as Guest");
                 Auth.ForgetPlayedGame();
@@ -138,8 +138,8 @@ namespace Ralleno.Scenes.Login
 
             LoadingMode();
             // This is the first link of the callback chain Get → CopyDatabase → Initilize +
-            // Upgrade → Home scene. Only success callbacks are passed, so a failing step leaves
-            // the loading panel on screen.
+            // Upgrade → Home scene. Only success callbacks are passed, so a failing step with no
+            // way back of its own leaves the loading panel on screen.
             GameController.Instance.Get(OnGetGameSuccess);
         }       
 
@@ -247,6 +247,7 @@ namespace Ralleno.Scenes.Login
         {
             TransitionManager.Instance.BlockInput = false;
             Debug.Log(error.Message);
+            LoginMode();
         }
 
         void LoginGuest()
@@ -276,6 +277,7 @@ namespace Ralleno.Scenes.Login
         {
             TransitionManager.Instance.BlockInput = false;
             Debug.Log(error.Message);
+            LoginMode();
         }
 
         //---- Helpers
