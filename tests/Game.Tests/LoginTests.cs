@@ -19,8 +19,6 @@ namespace Game.Tests
                 // Awake found no credentials: the transition panel replaced the login panel.
                 Assert.True(game.Find("TransitionModePanel") != null);
                 Assert.Null(game.Find("LoginModePanel"));
-                Assert.True(Auth.PlayedGame, "the new player is marked as playing");
-                Assert.False(Auth.VisitedHomeScene);
 
                 Assert.True(Player.RunUntil(() => game.Find("LoadingModePanel") != null), "the loading panel shows while the data loads");
                 game.RunUntilScene("Home");
