@@ -139,12 +139,11 @@ public class ClosetUI : MonoBehaviour
         string assetId = keeper.AssetsIds.FirstOrDefault();
         Sprite sprite = new Sprite();
 
+        buttonClosetItem.IsLoading = false;
         if (assetId != null && !keeper.Assets.TryGetValue(assetId, out sprite))
         {
-            buttonClosetItem.IsLoading = false;
             return;
         }
-        buttonClosetItem.IsLoading = false;
 
         buttonClosetItem.SetSprite(sprite);
     }
