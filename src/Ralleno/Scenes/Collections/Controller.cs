@@ -175,10 +175,10 @@ namespace Ralleno.Scenes.Collections
 
             foreach (var current in Groups)
             {
-                var inner = GameObject.FindGameObjectsWithTag("CollectionTabWrapper")[0];
+                var tabWrapper = GameObject.FindGameObjectsWithTag("CollectionTabWrapper")[0];
 
                 current.Tab.Image.sprite = @group == current ? current.Tab.ActiveIcon : current.Tab.InactiveIcon;
-                current.Tab.Transform.SetParent(inner.transform);
+                current.Tab.Transform.SetParent(tabWrapper.transform);
                 current.Tab.Transform.localScale = Vector3.one;
             }
 
@@ -204,29 +204,29 @@ namespace Ralleno.Scenes.Collections
 
         private void FilterActiveGroupContent(CollectionFilter filter)
         {
-            List<Collection> inner;
+            List<Collection> filtered;
             switch (filter)
             {
                 case CollectionFilter.Lowest:
-                    inner = ActiveGroup.Collections.OrderBy(q => q.RequiredLevel).ThenBy(x => x.Id).ToList();
+                    filtered = ActiveGroup.Collections.OrderBy(q => q.RequiredLevel).ThenBy(x => x.Id).ToList();
                     break;
                 case CollectionFilter.Highest:
-                    inner = ActiveGroup.Collections.OrderByDescending(q => q.RequiredLevel).ThenByDescending(x => x.Id).ToList();
+                    filtered = ActiveGroup.Collections.OrderByDescending(q => q.RequiredLevel).ThenByDescending(x => x.Id).ToList();
                     break;
                 case CollectionFilter.Locked:
-                    inner = ActiveGroup.Collections.Where(x => x.ForceUnlock == false).OrderBy(q => q.RequiredLevel).ThenBy(x => x.Id).ToList();
+                    filtered = ActiveGroup.Collections.Where(x => x.ForceUnlock == false).OrderBy(q => q.RequiredLevel).ThenBy(x => x.Id).ToList();
                     break;
                 case CollectionFilter.Unlocked:
-                    inner = ActiveGroup.Collections.Where(x => x.ForceUnlock == true).OrderBy(q => q.RequiredLevel).ThenBy(x => x.Id).ToList();
+                    filtered = ActiveGroup.Collections.Where(x => x.ForceUnlock == true).OrderBy(q => q.RequiredLevel).ThenBy(x => x.Id).ToList();
                     break;
                 default:
-                    inner = new List<Collection>();
+                    filtered = new List<Collection>();
                     break;
             }
 
             FilterButton.transform.GetComponentInChildren<Text>().text = filter.ToString();
             ActiveFilter = filter;
-            ActiveGroup.Collections = inner;
+            ActiveGroup.Collections = filtered;
         }
 
         private void SetGroupContent(List<Collection> collections, int total = 0)
@@ -245,11 +245,11 @@ namespace Ralleno.Scenes.Collections
 
             for (var i = 0; i < collections.Count; i++)
             {
-                var group = parent.GetChild(i).gameObject;
-                group.SetActive(true);
+                var card = parent.GetChild(i).gameObject;
+                card.SetActive(true);
 
                 var current = collections[i];
-                var element = group.GetComponent(typeof(Element)) as Element;
+                var element = card.GetComponent(typeof(Element)) as Element;
 
                 if (element != null && current != null)
                 {
@@ -375,11 +375,11 @@ namespace Ralleno.Scenes.Collections
             var pAssets = PreviousPool.SelectMany(collection => collection.Avatar.Items).Distinct().ToList();
             var cAssets = CurrentPool.SelectMany(collection => collection.Avatar.Items).Distinct().ToList();
             var nAssets = NextPool.SelectMany(collection => collection.Avatar.Items).Distinct().ToList();
-            var exc = cAssets.Union(nAssets).ToList();
-            var result = pAssets.Except(exc).ToList();
-            var items = CatalogController.Instance.GetItems(result);
+            var keptItems = cAssets.Union(nAssets).ToList();
+            var unusedItems = pAssets.Except(keptItems).ToList();
+            var items = CatalogController.Instance.GetItems(unusedItems);
 
-            foreach (var item in result)
+            foreach (var item in unusedItems)
             {
                 if (items.ContainsKey(item) == false) continue;
                 var catalogItem = items[item];
@@ -387,12 +387,12 @@ namespace Ralleno.Scenes.Collections
                 if (catalogItem.Category == 605) continue;
 
                 string url = UrlManager.BuildAssetBundleUrl(catalogItem.Id, AssetBundleType.Item);
-                AssetBundleKeeper filterItem = new AssetBundleKeeper(catalogItem.Id, url, 1u, controller.SelectAssetKeys(catalogItem));
-                AssetBundleManager.Unload(filterItem, true);
+                AssetBundleKeeper itemKeeper = new AssetBundleKeeper(catalogItem.Id, url, 1u, controller.SelectAssetKeys(catalogItem));
+                AssetBundleManager.Unload(itemKeeper, true);
 
                 string urlPreview = UrlManager.BuildAssetBundleUrl(catalogItem.Id, AssetBundleType.Preview);
-                AssetBundleKeeper filterPreview = new AssetBundleKeeper(catalogItem.Id, urlPreview, 1u, controller.SelectAssetKeys(catalogItem));
-                AssetBundleManager.Unload(filterPreview, true);
+                AssetBundleKeeper previewKeeper = new AssetBundleKeeper(catalogItem.Id, urlPreview, 1u, controller.SelectAssetKeys(catalogItem));
+                AssetBundleManager.Unload(previewKeeper, true);
             }
 
         }
@@ -446,7 +446,7 @@ namespace Ralleno.Scenes.Collections
 
         private List<Collection> GetByType(CollectionSceneCategory type)
         {
-            var collection = new List<Collection>();
+            var collections = new List<Collection>();
 
             foreach (var entry in Catalog)
             {
@@ -457,11 +457,11 @@ namespace Ralleno.Scenes.Collections
 
                 if (entry.Type == type.ToString().ToLower())
                 {
-                    collection.Add(entry);
+                    collections.Add(entry);
                 }
             }
 
-            return collection;
+            return collections;
         }
 
         private void InitializeListeners(bool state)
@@ -507,8 +507,8 @@ namespace Ralleno.Scenes.Collections
         private void OnFilterClick()
         {
             SoundManager.Instance.PlaySingle(SoundManager.Instance.ClickSound);
-            CollectionFilter type = GetNextFilter(ActiveFilter);
-            ShowGroup(ActiveGroup.Type, type);
+            CollectionFilter next = GetNextFilter(ActiveFilter);
+            ShowGroup(ActiveGroup.Type, next);
         }
 
         private void OnTabClick(CollectionSceneCategory type)
@@ -528,14 +528,14 @@ namespace Ralleno.Scenes.Collections
 
         public Color GetActiveMultiplierColor(float transparency = 1f)
         {
-            Color setze = SpriteHelper.HexToColor("63AD5EFF");
-            return new Color(setze.r, setze.g, setze.b, transparency);
+            Color color = SpriteHelper.HexToColor("63AD5EFF");
+            return new Color(color.r, color.g, color.b, transparency);
         }
 
         public Color GetInactiveMultiplierColor(float transparency = 1f)
         {
-            Color setze = SpriteHelper.HexToColor("3C393EFF");
-            return new Color(setze.r, setze.g, setze.b, transparency);
+            Color color = SpriteHelper.HexToColor("3C393EFF");
+            return new Color(color.r, color.g, color.b, transparency);
         }
 
         private void OnCursorClick(CollectionNavigation type)
