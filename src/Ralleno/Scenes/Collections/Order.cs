@@ -69,11 +69,11 @@ namespace Ralleno.Scenes.Collections
         private void Start()
         {
             this.DeliveryTimes = GameController.Instance.Game.DeliveryTimes;
-            var activeMultiplier = this.DeliveryTimes.FirstOrDefault();
+            var firstDeliveryTime = this.DeliveryTimes.FirstOrDefault();
 
-            if (activeMultiplier != null)
+            if (firstDeliveryTime != null)
             {
-                this.ActiveMultiplier = activeMultiplier.Quantity;
+                this.ActiveMultiplier = firstDeliveryTime.Quantity;
             }
 
             this.OnCollectionChange += CollectionChangeHandler;
@@ -345,14 +345,14 @@ namespace Ralleno.Scenes.Collections
 
             foreach (var time in this.DeliveryTimes)
             {
-                var obj = Instantiate(Resources.Load("Prefabs/Collection/Multiplier")) as GameObject;
+                var multiplierObject = Instantiate(Resources.Load("Prefabs/Collection/Multiplier")) as GameObject;
 
-                if (obj == null)
+                if (multiplierObject == null)
                 {
                     continue;
                 }
 
-                var multiplier = obj.GetComponent(typeof(Multiplier)) as Multiplier;
+                var multiplier = multiplierObject.GetComponent(typeof(Multiplier)) as Multiplier;
 
                 if (multiplier == null)
                 {
@@ -365,13 +365,13 @@ namespace Ralleno.Scenes.Collections
                 if (time.Quantity == 1)
                 {
                     multiplier.Active = true;
-                    obj.GetComponent<Button>().targetGraphic.GetComponent<Image>().color = Controller.Instance.GetActiveMultiplierColor();
+                    multiplierObject.GetComponent<Button>().targetGraphic.GetComponent<Image>().color = Controller.Instance.GetActiveMultiplierColor();
                     this.ActiveMultiplier = time.Quantity;
                 }
                 else
                 {
                     multiplier.Active = false;
-                    obj.GetComponent<Button>().targetGraphic.GetComponent<Image>().color = Controller.Instance.GetInactiveMultiplierColor();
+                    multiplierObject.GetComponent<Button>().targetGraphic.GetComponent<Image>().color = Controller.Instance.GetInactiveMultiplierColor();
                 }
 
                 ShowOffer(multiplier, time);
@@ -381,12 +381,12 @@ namespace Ralleno.Scenes.Collections
             }
         }
 
-        private static void ShowOffer(Multiplier multiplier, DeliveryTime dt)
+        private static void ShowOffer(Multiplier multiplier, DeliveryTime deliveryTime)
         {
-            if (dt.Discount < 1)
+            if (deliveryTime.Discount < 1)
             {
                 multiplier.Offer.SetActive(true);
-                multiplier.Discount.text = Math.Round((1 - dt.Discount) * 100) + "%";
+                multiplier.Discount.text = Math.Round((1 - deliveryTime.Discount) * 100) + "%";
             }
             else
             {
@@ -443,17 +443,17 @@ namespace Ralleno.Scenes.Collections
             }
             else
             {
-                var left = "m";
+                var unit = "m";
                 var seconds = GetTimeByMultiplier(this.ActiveMultiplier);
                 var minutes = seconds/60;
 
                 if (minutes > 90)
                 {
                     minutes = minutes/60;
-                    left = "h";
+                    unit = "h";
                 }
 
-                DeliveryInText.text = this.IsDeliveryInstant ? "Instant" : minutes + left;
+                DeliveryInText.text = this.IsDeliveryInstant ? "Instant" : minutes + unit;
                 DeliverySlotsText.text = this.IsDeliveryInstant ? "~" : ActiveItems.Count + "/" + freeDeliverySlots;
 
                 this.DeliveryPrice = this.IsDeliveryInstant ? ActiveItems.Count : 0;
@@ -548,14 +548,14 @@ namespace Ralleno.Scenes.Collections
 
                 i++;
 
-                var obj = Instantiate(Resources.Load("Prefabs/Collection/item")) as GameObject;
+                var itemObject = Instantiate(Resources.Load("Prefabs/Collection/item")) as GameObject;
 
-                if (obj == null)
+                if (itemObject == null)
                 {
                     continue;
                 }
 
-                var uiItem = obj.GetComponent(typeof (Item)) as Item;
+                var uiItem = itemObject.GetComponent(typeof (Item)) as Item;
 
                 if (uiItem == null)
                 {

@@ -102,8 +102,8 @@ namespace Ralleno.Scenes.Collections
                     var order = Controller.Instance.Order.transform.GetComponent<Order>();
                     var multipliers = order.Multipliers;
 
-                    var xMulti = multipliers.transform.GetChild(2).gameObject.GetComponent<Multiplier>();
-                    xMulti.OnClick();
+                    var multiplier = multipliers.transform.GetChild(2).gameObject.GetComponent<Multiplier>();
+                    multiplier.OnClick();
 
                     break;
 
