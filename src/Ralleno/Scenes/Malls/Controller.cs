@@ -71,17 +71,17 @@ namespace Ralleno.Scenes.Malls
             RefreshData(Vip, true);
         }
 
-        void EnableVip(bool flag)
+        void EnableVip(bool isVip)
         {
             string path = "Sprites/Malls/";
             Image image = ButtonVip.GetComponent<Image>();
             // The selected tab gets its "_down" sprite and the other tab its normal one: VIP
             // selected loads Vip_icon_down and Reg_icon.
-            string spriteName = flag ? "Vip_icon_down" : "Vip_icon";
+            string spriteName = isVip ? "Vip_icon_down" : "Vip_icon";
             image.sprite = Resources.Load<Sprite>(path + spriteName);            
 
             image = ButtonRegular.GetComponent<Image>();
-            spriteName = flag ? "Reg_icon" : "Reg_icon_down";
+            spriteName = isVip ? "Reg_icon" : "Reg_icon_down";
             image.sprite = Resources.Load<Sprite>(path + spriteName);
         }        
 
@@ -106,9 +106,9 @@ namespace Ralleno.Scenes.Malls
             }
             _currentContent = isVip ? ContentVip : ContentRegular;
 
-            var controller = _currentContent.GetComponent<MallsContent>();
-            controller.Stores = malls;
-            controller.IsVip = isVip;
+            var content = _currentContent.GetComponent<MallsContent>();
+            content.Stores = malls;
+            content.IsVip = isVip;
 
             _currentContent.SetActive(true);            
             _currentContent.SendMessage("WillShow");

@@ -32,20 +32,20 @@ namespace Ralleno.Scenes.Malls
             _cellSize = Vector2.zero;
             _cellSize.x = itemWidth;
 
-            Vector2 sping = new Vector2(spacing, spacing);
+            Vector2 gridSpacing = new Vector2(spacing, spacing);
 
-            float w;
+            float designWidth;
             if (IsVip)
             {
-                w = 600;
+                designWidth = 600;
             }
             else
             {
-                w = 572;
+                designWidth = 572;
             }
 
-            float h = 433;
-            _cellSize.y = _cellSize.x / (w / h);
+            float designHeight = 433;
+            _cellSize.y = _cellSize.x / (designWidth / designHeight);
 
             _loopScrollRect = gameObject.GetComponent<LoopVerticalScrollRect>();
             _loopScrollRect.OnCellCreatedAction = OnCellCreated;
@@ -53,7 +53,7 @@ namespace Ralleno.Scenes.Malls
             GridLayoutGroup grid = _loopScrollRect.content.GetComponent<GridLayoutGroup>();
             grid.constraintCount = cellPerRow;
             grid.cellSize = _cellSize;
-            grid.spacing = sping;
+            grid.spacing = gridSpacing;
             grid.padding.right = padding;
             grid.padding.left = padding;
             grid.padding.top = padding;

@@ -14,7 +14,7 @@ namespace Ralleno.Scenes.Malls
 {
     public class Order : MonoBehaviour
     {
-        public delegate void OnItemChangeDelegate(Item itemId);
+        public delegate void OnItemChangeDelegate(Item item);
         public event OnItemChangeDelegate OnItemChange;
 
         private Item _item;
@@ -167,11 +167,11 @@ namespace Ralleno.Scenes.Malls
                     }
                 }
                 
-                var version = Instantiate(Resources.Load("Prefabs/Malls/HairVersion")) as GameObject;
+                var versionObject = Instantiate(Resources.Load("Prefabs/Malls/HairVersion")) as GameObject;
 
-                if (version == null)
+                if (versionObject == null)
                     continue;
-                var hairVersionComponent = version.GetComponent(typeof(HairVersion)) as HairVersion;
+                var hairVersionComponent = versionObject.GetComponent(typeof(HairVersion)) as HairVersion;
 
                 if (hairVersionComponent == null)
                     continue;
@@ -189,8 +189,8 @@ namespace Ralleno.Scenes.Malls
                     ActiveVersion(hairVersionComponent);
                 }
 
-                version.transform.SetParent(VersionsContent.transform);
-                version.transform.localScale = Vector3.one;
+                versionObject.transform.SetParent(VersionsContent.transform);
+                versionObject.transform.localScale = Vector3.one;
             }
         }
 
@@ -221,7 +221,7 @@ namespace Ralleno.Scenes.Malls
             Price.text = MWFormatting.PriceFormat(hairVersion.Price);
             hairVersion.BorderImage.color = SpriteHelper.ColorGreen;
             
-            // update the buy buttonnn
+            // update the buy button
             Text buyButtonText = BuyButton.GetComponentInChildren<Text>();
             if (hairVersion.Own)
             {
