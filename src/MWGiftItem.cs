@@ -44,9 +44,9 @@ public class MWGiftItem : MonoBehaviour
 
         // The callback receives the keeper, with the downloaded assets keyed by the ids listed
         // here.
-        var request = new AssetBundleKeeper(itemId, url, 1, ids, OnAssetBundleDowloaded);
+        var keeper = new AssetBundleKeeper(itemId, url, 1, ids, OnAssetBundleDowloaded);
 
-        AssetBundleLoader.Instance.Download(request);
+        AssetBundleLoader.Instance.Download(keeper);
     }
 
     public void OnGiveGiftClick()
@@ -97,7 +97,7 @@ public class MWGiftItem : MonoBehaviour
             }
         }
         
-        var invite = sendingList.ToArray();
+        var invitees = sendingList.ToArray();
 
         var parameters = new Dictionary<string, string>
         {
@@ -110,7 +110,7 @@ public class MWGiftItem : MonoBehaviour
         var formData = new WWWForm();
         formData.AddField("giftType", "FR");
         // The ids are joined with commas, for example "111,222".
-        formData.AddField("invitees", string.Join(",", invite));
+        formData.AddField("invitees", string.Join(",", invitees));
 
         TransitionManager.Instance.LoadingAnimation = true;
         

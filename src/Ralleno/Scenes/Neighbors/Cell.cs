@@ -445,7 +445,7 @@ namespace Ralleno.Scenes.Neighbors
             float animationTime = time;
             while (animationTime > 0f) {
                 animationTime -= Time.deltaTime;
-                (image).fillAmount = animationTime / time;
+                image.fillAmount = animationTime / time;
                 yield return null;
             }
         }

@@ -30,9 +30,9 @@ namespace Ralleno.Scenes.Tool
         {
             int index = 0;
 
-            foreach (var data in CatalogController.Instance.GetAllItems())
+            foreach (var entry in CatalogController.Instance.GetAllItems())
             {
-                Item item = data.Value;
+                Item item = entry.Value;
 
                 index++;
                 Debug.Log("Start Process: " + index);
