@@ -384,7 +384,7 @@ namespace Ralleno.Scenes.Collections
                 if (items.ContainsKey(item) == false) continue;
                 var catalogItem = items[item];
                 if (catalogItem == null) continue;
-                if (catalogItem.Category == 605) continue;
+                if (catalogItem.Category == (int)ItemSubCategory.SKIN) continue;
 
                 string url = UrlManager.BuildAssetBundleUrl(catalogItem.Id, AssetBundleType.Item);
                 AssetBundleKeeper itemKeeper = new AssetBundleKeeper(catalogItem.Id, url, 1u, controller.SelectAssetKeys(catalogItem));

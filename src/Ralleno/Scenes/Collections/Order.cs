@@ -541,7 +541,7 @@ namespace Ralleno.Scenes.Collections
                     continue;
                 }
 
-                if (item.Type == 4 || item.CostInCoins == 0)
+                if (item.Type == (int)ItemType.AvatarPart || item.CostInCoins == 0)
                 {
                     continue;
                 }
