@@ -13,10 +13,10 @@ namespace Ralleno.Managers
             public uint Version;
             public string Url;
 
-            public AssetBundleReference(string strUrlIn, uint intVersionIn)
+            public AssetBundleReference(string url, uint version)
             {
-                Url = strUrlIn;
-                Version = intVersionIn;
+                Url = url;
+                Version = version;
             }
         }
 
@@ -124,21 +124,21 @@ namespace Ralleno.Managers
                 yield break;
             }
 
-            var asset = bundle.LoadAssetAsync(name, typeof(Sprite));
-            yield return asset;
-            if (asset == null || asset.asset == null)
+            var request = bundle.LoadAssetAsync(name, typeof(Sprite));
+            yield return request;
+            if (request == null || request.asset == null)
             {
                 yield break;
             }
 
-            Sprite texture = asset.asset as Sprite;
+            Sprite sprite = request.asset as Sprite;
             if (AssetReferences.ContainsKey(name))
             {
-                AssetReferences[name] = texture;
+                AssetReferences[name] = sprite;
             }
             else
             {
-                AssetReferences.Add(name, texture);
+                AssetReferences.Add(name, sprite);
             }
         }
 
