@@ -37,14 +37,14 @@ namespace Ralleno.Common.InAppPurchase
         private void OnAssetBundleDowloaded(AssetBundleKeeper keeper)
         {
             string key = keeper.AssetsIds.FirstOrDefault();
-            Sprite assetBundle = new Sprite();
-            if (key != null && !keeper.Assets.TryGetValue(key, out assetBundle))
+            Sprite sprite = new Sprite();
+            if (key != null && !keeper.Assets.TryGetValue(key, out sprite))
                 return;
 
-            if (assetBundle == null)
+            if (sprite == null)
                 return;
 
-            Preview.sprite = assetBundle;
+            Preview.sprite = sprite;
             Preview.color = Color.white;
             Preview.preserveAspect = true;
         }
