@@ -599,7 +599,7 @@ namespace Ralleno.Controllers
 
         public List<Asset> GetAssets(long id)
         {
-            var items = new List<Asset>();
+            var assets = new List<Asset>();
 
             try 
             {
@@ -610,7 +610,7 @@ namespace Ralleno.Controllers
                 while (qobj.Step())
                 {
                     var asset = PackAsset(qobj);
-                    items.Add(asset);
+                    assets.Add(asset);
                 }
 
                 qobj.Release();
@@ -620,7 +620,7 @@ namespace Ralleno.Controllers
                 Debug.Log(e.Message);
             }
 
-            return items;
+            return assets;
         }
 
         public Item GetItemWithAssets(long id)
@@ -642,7 +642,7 @@ namespace Ralleno.Controllers
 
         private static Item PackItem(SQLiteQuery query)
         {
-            var item = new Item()
+            return new Item()
             {
                 Id = query.GetLong("id"),
                 Name = query.GetString("name"),
@@ -674,13 +674,11 @@ namespace Ralleno.Controllers
                 GoodsContainerX = SafeGetFloat(query, "goodsContainerX"),
                 GoodsContainerY = SafeGetFloat(query, "goodsContainerY"),
             };
-
-            return item;
         }
 
         private static Asset PackAsset(SQLiteQuery query)
         {
-            var asset = new Asset()
+            return new Asset()
             {
                 ItemId = query.GetLong("itemId"),
                 Id = query.GetInteger("assetId"),
@@ -690,8 +688,6 @@ namespace Ralleno.Controllers
                 OffsetX = query.GetFloat("offsetX"),
                 OffsetY = query.GetFloat("offsetY"),
             };
-
-            return asset;
         }
 
         private static string SafeGetString(SQLiteQuery query, string fieldName)
