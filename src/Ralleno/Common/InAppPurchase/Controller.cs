@@ -326,18 +326,18 @@ namespace Ralleno.Common.InAppPurchase
                 var ids = UserController.Instance.GetPddGroup(package.Pdd);
                 foreach (var id in ids)
                 {
-                    var pre = Resources.Load("Prefabs/Common/InAppPurchase/BonusItem");
-                    if (pre == null) return null;
+                    var bonusItemPrefab = Resources.Load("Prefabs/Common/InAppPurchase/BonusItem");
+                    if (bonusItemPrefab == null) return null;
 
-                    var obj = Instantiate(pre) as GameObject;
-                    if (obj == null) return null;
+                    var bonusItemObject = Instantiate(bonusItemPrefab) as GameObject;
+                    if (bonusItemObject == null) return null;
 
-                    var item = obj.GetComponent<BonusItem>();
+                    var item = bonusItemObject.GetComponent<BonusItem>();
                     if (item == null) return null;
 
                     item.ItemId = id;
-                    obj.transform.SetParent(product.BonusItems.transform);
-                    obj.transform.localScale = Vector3.one;
+                    bonusItemObject.transform.SetParent(product.BonusItems.transform);
+                    bonusItemObject.transform.localScale = Vector3.one;
                 }
             }
             else
