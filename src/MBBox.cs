@@ -103,8 +103,6 @@ public class MBBox : MonoBehaviour
     public void Unclose()
     {
         Hashtable ht = new Hashtable();
-
-        ht = new Hashtable();
         ht.Add("y", MBConstants.BOX_UNCLOSE_OFFSET);
         ht.Add("time", MBConstants.BOX_UNCLOSE_DURATION);
         ht.Add("easetype", iTween.EaseType.easeInBack);

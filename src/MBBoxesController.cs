@@ -61,11 +61,11 @@ public class MBBoxesController : MonoBehaviour
     {
         MBBox result = null;
 
-        int tryingnumber = MBConstants.COLLECTION_ITEMS_COUNT * 5;
+        int triesLeft = MBConstants.COLLECTION_ITEMS_COUNT * 5;
 
-        while (result == null && tryingnumber > 0)
+        while (result == null && triesLeft > 0)
         {
-            tryingnumber -= 1;
+            triesLeft -= 1;
             int index = Random.Range(0, _boxes.Count);
 
             GameObject box = _boxes[index];
@@ -171,7 +171,7 @@ public class MBBoxesController : MonoBehaviour
     {
         MBBox boxController = box.GetComponent<MBBox>();
 
-        GameObject reward = Instantiate(boxController.Reward) as GameObject;
+        GameObject reward = Instantiate(boxController.Reward);
 
         RectTransform boxRT = box.GetComponent<RectTransform>();
         RectTransform rewardRT = reward.GetComponent<RectTransform>();
@@ -378,11 +378,11 @@ public class MBBoxesController : MonoBehaviour
         return result;
     }
 
-    private bool NoUnshuffledValues(List<int> l1, List<int> l2)
+    private bool NoUnshuffledValues(List<int> shuffled, List<int> original)
     {
-        for (int i = 0; i < l1.Count; i++)
+        for (int i = 0; i < shuffled.Count; i++)
         {
-            if (l1[i] == l2[i])
+            if (shuffled[i] == original[i])
             {
                 return false;
             } 
@@ -413,15 +413,15 @@ public class MBBoxesController : MonoBehaviour
 
     private GameObject SpawnBox()
     {
-        GameObject boxPrefab = Instantiate(Resources.Load("Prefabs/Mystery Box/MBBoxPrefab")) as GameObject;
-        RectTransform intRectTransform = boxPrefab.GetComponent<RectTransform>();
+        GameObject box = Instantiate(Resources.Load("Prefabs/Mystery Box/MBBoxPrefab")) as GameObject;
+        RectTransform boxRectTransform = box.GetComponent<RectTransform>();
 
-        intRectTransform.SetParent(this.transform);
+        boxRectTransform.SetParent(this.transform);
 
         float scale = 1;
-        intRectTransform.localScale = new Vector3(scale, scale, scale);
+        boxRectTransform.localScale = new Vector3(scale, scale, scale);
 
-        return boxPrefab;
+        return box;
     }
 
     private void OnBoxTappedHandler(GameObject box)

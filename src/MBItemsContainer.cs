@@ -49,9 +49,9 @@ public class MBItemsContainer : MonoBehaviour
         return ImagesContainer.Find("image_" + index).gameObject;
     }
 
-    public void SetItemHighlighted(bool flag, int index, bool animated)
+    public void SetItemHighlighted(bool highlighted, int index, bool animated)
     {
-        float alpha = flag ? 1f : 0.3f;
+        float alpha = highlighted ? 1f : 0.3f;
         float duration = animated ? 0.5f : 0f;
 
         GameObject img = ImagesContainer.Find("image_" + index).gameObject;

@@ -48,7 +48,7 @@ public class MBMain : MonoBehaviour
         _closetItems = UserController.Instance.User.Wardrobe.Closet;
         BoxesController.BoxTappedEvent += BoxTappedHandler;
 
-        StartCoroutine(Waiter());
+        StartCoroutine(WaitAndStartGame());
     }
 
     void OnDestroy()
@@ -59,7 +59,7 @@ public class MBMain : MonoBehaviour
         AssetBundleManager.ForceClean();
     }
 
-    IEnumerator Waiter()
+    IEnumerator WaitAndStartGame()
     {
         yield return new WaitForSeconds(0.1f);
         StartGame();
@@ -285,9 +285,7 @@ public class MBMain : MonoBehaviour
 
     void LoadGuessResults(List<long> items)
     {
-        var ids = items;
-
-        foreach(long itemId in ids)
+        foreach(long itemId in items)
         {
             // get big and small images
             List<Asset> assets = CatalogController.Instance.GetAssets(itemId);

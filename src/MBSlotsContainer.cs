@@ -29,12 +29,12 @@ public class MBSlotsContainer : MonoBehaviour
             return new Vector3(0, 0, 1);
         
         var slot = Slots[slotIndex];
-        Vector3 owner = new Vector3();
-        owner.x = slot.transform.position.x;
-        owner.y = slot.transform.position.y - 20;
-        owner.z = 1f;
+        Vector3 position = new Vector3();
+        position.x = slot.transform.position.x;
+        position.y = slot.transform.position.y - 20;
+        position.z = 1f;
 
-        return owner;
+        return position;
     }
 
 }

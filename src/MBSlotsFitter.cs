@@ -12,14 +12,14 @@ public class MBSlotsFitter : MonoBehaviour
 
     void Update()
     {
-        float defW = MainCamera.aspect * multiplier + 214;
-        SlotsContainer.sizeDelta = new Vector2(defW, SlotsContainer.sizeDelta.y);
+        float containerWidth = MainCamera.aspect * multiplier + 214;
+        SlotsContainer.sizeDelta = new Vector2(containerWidth, SlotsContainer.sizeDelta.y);
 
         // fix grid
 
-        float d = defW / 3f;
-        float h = d * 1.167f;
-        Grid.cellSize = new Vector2(d, h);
+        float cellWidth = containerWidth / 3f;
+        float cellHeight = cellWidth * 1.167f;
+        Grid.cellSize = new Vector2(cellWidth, cellHeight);
     }
 
 }
