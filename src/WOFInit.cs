@@ -126,11 +126,11 @@ public class WOFInit : MonoBehaviour
 
         string url = UrlManager.BuildApiUrl(UrlManager.UserSpinWheel, parameters);
 
-        WWWForm params1 = new WWWForm();
-        params1.AddField(string.Empty, string.Empty);
+        WWWForm form = new WWWForm();
+        form.AddField(string.Empty, string.Empty);
 
         TransitionManager.Instance.BlockInput = true;
-        UserController.Instance.SpinWheel(url, params1, OnSpinWheelSuccess, OnSpinWheelError);
+        UserController.Instance.SpinWheel(url, form, OnSpinWheelSuccess, OnSpinWheelError);
     }
 
     private void OnSpinWheelSuccess(Reward reward, Stats stats)
@@ -160,14 +160,14 @@ public class WOFInit : MonoBehaviour
         UserController.Instance.Coins = ChangeStats.coins;
         UserController.Instance.Credits = ChangeStats.credit;
         
-        WOFRewardType LastRewardType = (WOFRewardType)Enum.Parse(typeof(WOFRewardType), SpinResults.Type, true);
+        WOFRewardType lastRewardType = (WOFRewardType)Enum.Parse(typeof(WOFRewardType), SpinResults.Type, true);
         Sprite spriteToShow = null;
-        switch (LastRewardType)
+        switch (lastRewardType)
         {
             case WOFRewardType.Mojo:
                 SoundManager.Instance.PlaySingle(SoundManager.Instance.WinPrizeSound);
 
-                WOFPopups.PopUpRewardTypeIcon mojoIcon = WOFPopups.Instance.RewardIcons.FirstOrDefault(x => x.Type == LastRewardType);
+                WOFPopups.PopUpRewardTypeIcon mojoIcon = WOFPopups.Instance.RewardIcons.FirstOrDefault(x => x.Type == lastRewardType);
                 if (mojoIcon != null)
                 {
                     spriteToShow = mojoIcon.Icon;
@@ -184,10 +184,10 @@ public class WOFInit : MonoBehaviour
             case WOFRewardType.Collection:
                 SoundManager.Instance.PlaySingle(SoundManager.Instance.WinPrizeSound);
 
-                WOFPopups.PopUpRewardTypeIcon collection = WOFPopups.Instance.RewardIcons.FirstOrDefault(x => x.Type == LastRewardType);
-                if (collection != null)
+                WOFPopups.PopUpRewardTypeIcon collectionIcon = WOFPopups.Instance.RewardIcons.FirstOrDefault(x => x.Type == lastRewardType);
+                if (collectionIcon != null)
                 {
-                    spriteToShow = collection.Icon;
+                    spriteToShow = collectionIcon.Icon;
                 }
                 AnimateReward(spriteToShow);
                 break;

@@ -56,10 +56,10 @@ public class WOFPopups : MonoBehaviour
             case WOFRewardType.Collection:
                 Item item = CatalogController.Instance.GetItem(spinResults.Item);
                 PopUpRewardText.text = "Just unlocked a collection:\n" + item.Name;
-                PopUpRewardTypeIcon collection = RewardIcons.FirstOrDefault(x => x.Type == LastRewardType);
-                if (collection != null)
+                PopUpRewardTypeIcon collectionIcon = RewardIcons.FirstOrDefault(x => x.Type == LastRewardType);
+                if (collectionIcon != null)
                 {
-                    PopUpRewardIcon.sprite = collection.Icon;
+                    PopUpRewardIcon.sprite = collectionIcon.Icon;
                 }
                 PopUpRewardAmount.text = string.Empty;
                 PopUpRewardObject.SetActive(true);

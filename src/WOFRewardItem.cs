@@ -77,10 +77,10 @@ public class WOFRewardItem : MonoBehaviour
         float width = TitleIcon.bounds.size.x;
         float height = TitleIcon.bounds.size.y;
 
-        float scaleTo = width > height ? width : height;
+        float longerSide = width > height ? width : height;
 
         // The longer bounds side is scaled to 28, so bounds 4 wide and 2 tall give a scale of 7.
-        float scale = 28 / scaleTo;
+        float scale = 28 / longerSide;
 
         TitleIcon.GetComponentInParent<Transform>().localScale = new Vector3(scale, scale, scale);
 

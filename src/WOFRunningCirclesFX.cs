@@ -28,45 +28,45 @@ public class WOFRunningCirclesFX : MonoBehaviour
     private void InitializeCircles()
     {
         // With AngleStep 8 this makes 45 circles, halfAmount 22 and colorFadeStep 1/22.
-        int circles = (int)(360 / AngleStep);
+        int circleCount = (int)(360 / AngleStep);
 
-        halfAmount = circles / 2;
+        halfAmount = circleCount / 2;
 
-        Circles = new SpriteRenderer[circles];
-        CirclesT = new Transform[circles];
+        Circles = new SpriteRenderer[circleCount];
+        CirclesT = new Transform[circleCount];
 
         float angle = 0;
-        float colorStep = 1;
+        float alpha = 1;
 
         float colorFadeStep = 1 / (float)halfAmount;
 
-        for (int i = 0; i < circles; i++)
+        for (int i = 0; i < circleCount; i++)
         {
-            GameObject go = Instantiate(Prefab);
-            go.name = i.ToString();
-            Transform t = go.GetComponent<Transform>();
-            t.SetParent(Parent);
-            t.localScale = Vector3.one;
-            t.localPosition = new Vector3(Radius * Mathf.Cos(angle * Mathf.Deg2Rad), Radius * Mathf.Sin(angle * Mathf.Deg2Rad), 0);
+            GameObject circle = Instantiate(Prefab);
+            circle.name = i.ToString();
+            Transform circleTransform = circle.GetComponent<Transform>();
+            circleTransform.SetParent(Parent);
+            circleTransform.localScale = Vector3.one;
+            circleTransform.localPosition = new Vector3(Radius * Mathf.Cos(angle * Mathf.Deg2Rad), Radius * Mathf.Sin(angle * Mathf.Deg2Rad), 0);
 
             angle += AngleStep;
 
-            SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
-            Circles[i] = sr;
-            CirclesT[i] = sr.transform;
+            SpriteRenderer circleRenderer = circle.GetComponent<SpriteRenderer>();
+            Circles[i] = circleRenderer;
+            CirclesT[i] = circleRenderer.transform;
 
-            Color c = sr.color;
-            c.a = colorStep;
-            sr.color = c;
+            Color color = circleRenderer.color;
+            color.a = alpha;
+            circleRenderer.color = color;
 
             // Alpha falls by 2/22 per circle, so it drops from 1 to about -0.91 by circle 21 and
             // then restarts near 1, which gives two bright-to-dark ramps.
             if (halfAmount == i + 1)
             {
-                colorStep = 1;
+                alpha = 1;
             }
 
-            colorStep -= colorFadeStep * 2;
+            alpha -= colorFadeStep * 2;
         }
     }
 
@@ -74,9 +74,9 @@ public class WOFRunningCirclesFX : MonoBehaviour
     {
         for (int i = 0; i < Circles.Length; i++)
         {
-            SpriteRenderer sRend = Circles[i];
+            SpriteRenderer circleRenderer = Circles[i];
 
-            Color color = sRend.color;
+            Color color = circleRenderer.color;
             color.a -= Time.deltaTime;
 
             // Alpha cycles through -1..1 every 2 seconds, and the circle is invisible while alpha
@@ -86,7 +86,7 @@ public class WOFRunningCirclesFX : MonoBehaviour
                 color.a += 2;
             }
 
-            sRend.color = color;
+            circleRenderer.color = color;
 
             if (color.a > 0)
             {
