@@ -28,9 +28,9 @@ public class ButtonFashionMatchLightsCenter : ButtonElementAnimation
 		}
 	}
 
-	private float AlphaFromTime(float time, float iterator)
+	private float AlphaFromTime(float time, float index)
 	{
-		time = (time + CycleLength * (iterator / Divisions)) % CycleLength;
+		time = (time + CycleLength * (index / Divisions)) % CycleLength;
 		return Mathf.Lerp(MinAlpha, 1f, time/CycleLength);
 	}
 

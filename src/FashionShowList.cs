@@ -53,9 +53,9 @@ public class FashionShowList : MonoBehaviour {
 		itemScript.onIndexChangedAction = OnIndexChangedAction;
 
 		// The cell's LayoutElement gets the same preferred size as the grid cell.
-		LayoutElement layouytElement = cell.GetComponent<LayoutElement>();
-		layouytElement.preferredWidth = this._cellSize.x;
-		layouytElement.preferredHeight = this._cellSize.y;
+		LayoutElement layoutElement = cell.GetComponent<LayoutElement>();
+		layoutElement.preferredWidth = this._cellSize.x;
+		layoutElement.preferredHeight = this._cellSize.y;
 	}
 
 	void OnIndexChangedAction(GameObject cell, int index)

@@ -19,8 +19,8 @@ public class GyroscopeCamera : MonoBehaviour
 
     void Update()
     {
-        Vector3 drift = Input.gyro.rotationRateUnbiased;
-        Vector3 delta = new Vector3(-drift.x, -drift.y, 0) * DeltaMultiplier;
+        Vector3 rotationRate = Input.gyro.rotationRateUnbiased;
+        Vector3 delta = new Vector3(-rotationRate.x, -rotationRate.y, 0) * DeltaMultiplier;
 
         CameraHolder.Rotate(delta);
         

@@ -14,8 +14,8 @@ public class PopupBase : MonoBehaviour
 
     public void SetBody(string text)
     {
-        var title = ChildWithName ("TextBody").GetComponent<Text>();
-        title.text = text;
+        var body = ChildWithName ("TextBody").GetComponent<Text>();
+        body.text = text;
     }
 
     public void Close()

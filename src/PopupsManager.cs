@@ -68,15 +68,15 @@ public class PopupsManager : Singleton<PopupsManager>
 		_screenLocker = new GameObject();
 		_screenLocker.AddComponent<ScreenLocker>();
 		var canvas = canvasObject.GetComponent<Canvas>();
-		var _screenLockerTRansform = _screenLocker.GetComponent<RectTransform>();
-		if (_screenLockerTRansform == null)
+		var screenLockerTransform = _screenLocker.GetComponent<RectTransform>();
+		if (screenLockerTransform == null)
 		{
-			_screenLockerTRansform = _screenLocker.AddComponent<RectTransform>();
+			screenLockerTransform = _screenLocker.AddComponent<RectTransform>();
 		}
 
 		var canvasTransform = canvas.GetComponent<RectTransform>();
-		_screenLockerTRansform.sizeDelta = new Vector2(canvasTransform.rect.width, canvasTransform.rect.height);
-		_screenLockerTRansform.SetParent(canvasTransform, false);
+		screenLockerTransform.sizeDelta = new Vector2(canvasTransform.rect.width, canvasTransform.rect.height);
+		screenLockerTransform.SetParent(canvasTransform, false);
 
 	}
 

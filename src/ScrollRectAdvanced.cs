@@ -142,12 +142,12 @@ public class ScrollRectAdvanced : ScrollRect
 		content.anchoredPosition = Vector3.Lerp( content.anchoredPosition, targetPosition, CenteringStrength * Time.deltaTime );
 	}
 
-	void OnCenterOnObjectChanged( RectTransform centerOnObect )
+	void OnCenterOnObjectChanged( RectTransform centerOnObject )
 	{
 		for( int i = 0; i < contentChildren.Count; i++ )
 		{
 			var child = contentChildren[i];
-			child.GetComponent<ButtonAdvaned>().Enabled = child == centerOnObect;
+			child.GetComponent<ButtonAdvaned>().Enabled = child == centerOnObject;
 		}
 	}
 }

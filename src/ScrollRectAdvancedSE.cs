@@ -228,18 +228,17 @@ public class ScrollRectAdvancedSE : MonoBehaviour
 		{
 			Vector2 targetPosition = (Vector2) transform.InverseTransformPoint( content.position ) 
 				- (Vector2) transform.InverseTransformPoint( CenterOn.position );
-			var velo = Mathf.Abs(targetPosition.x - content.anchoredPosition.x);
-			return velo;
+			return Mathf.Abs(targetPosition.x - content.anchoredPosition.x);
 		}
 		return 0;
 	}
 	
-	void OnCenterOnObjectChanged( RectTransform centerOnObect )
+	void OnCenterOnObjectChanged( RectTransform centerOnObject )
 	{
 		for( int i = 0; i < contentChildren.Count; i++ )
 		{
 			var child = contentChildren[i];
-			child.GetComponent<ButtonAdvaned>().Enabled = child == centerOnObect;
+			child.GetComponent<ButtonAdvaned>().Enabled = child == centerOnObject;
 		}
 	}
 }

@@ -17,25 +17,25 @@ namespace PaperPlaneTools {
             RectTransform myTransform = GetComponent<RectTransform>();
             RectTransform parentTransform = (transform.parent != null) ? transform.parent.GetComponent<RectTransform>() : null;
 
-            float scaleFactor = 1f;
+            float widthScale = 1f;
             float width       = myTransform.rect.width;
             float parentWidth = (parentTransform != null) ? parentTransform.rect.width : 0;
             if (width > 0) {
                 // Example: parent width 400, maxWidth 0.5 and own width 400 give 400*0.5/400 =
                 // 0.5. With no parent, parentWidth is 0, so the scale drops to 0.
-                scaleFactor = Mathf.Min(1f, parentWidth * maxWidth / width);
+                widthScale = Mathf.Min(1f, parentWidth * maxWidth / width);
             }
 
-            float scaleFactor2 = 1f;
+            float heightScale = 1f;
             float height       = myTransform.rect.height;
             float parentHeight = (parentTransform != null) ? parentTransform.rect.height : 0;
             if (height > 0) {
-                scaleFactor2 = Mathf.Min(1f, parentHeight * maxHeight / height);
+                heightScale = Mathf.Min(1f, parentHeight * maxHeight / height);
             }
 
             // The smaller factor wins so that both axes fit, and z stays at 1.
-            float scaleFactor3 = Mathf.Min(scaleFactor, scaleFactor2);
-            transform.localScale = new Vector3(scaleFactor3, scaleFactor3, 1);
+            float scale = Mathf.Min(widthScale, heightScale);
+            transform.localScale = new Vector3(scale, scale, 1);
         }
     }
 }
