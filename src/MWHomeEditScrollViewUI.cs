@@ -123,7 +123,12 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         ItemsLists = new Dictionary<ItemSubCategory, Dictionary<long, int>>();
 
         // Create a list of all available items (i.e. in Catalog plus all user inventories).
-        List<int> categories = new List<int>() { 101, 102, 103, 104, 105, 106, 108, 110, 202, 201, 205 };
+        List<int> categories = new List<int>()
+        {
+            (int)ItemSubCategory.SHELVES, (int)ItemSubCategory.RACKS, (int)ItemSubCategory.COUNTER, (int)ItemSubCategory.REGISTER,
+            (int)ItemSubCategory.DECORATIONS, (int)ItemSubCategory.DISPLAYS, (int)ItemSubCategory.PLANTS, (int)ItemSubCategory.DECORATIVES,
+            (int)ItemSubCategory.WALLPAPER, (int)ItemSubCategory.FLOOR, (int)ItemSubCategory.LIGHTING
+        };
         Dictionary<long, Item> dataItemsPack = CatalogController.Instance.GetItemsByCategories(categories, false);
 
         List<Delivery> dataDeliveries = UserController.Instance.User.Stockroom.Deliveries;

@@ -300,7 +300,7 @@ public class MWStockroomActions : MonoBehaviour
                 return;
             }
             Item tempItem = CatalogController.Instance.GetItem(item.ID);
-            if(tempItem.Type != 2)
+            if(tempItem.Type != (int)ItemType.PlayerGoods)
             {
                 continue;
             }
@@ -405,7 +405,7 @@ public class MWStockroomActions : MonoBehaviour
     {
         TransitionManager.Instance.LoadingAnimation = false;
         MWGrid.DeselectStoreItem();
-        if (item.Category == 202 || item.Category == 201 || item.Category == 103 || item.Category == 104) // Display
+        if (item.Category == (int)ItemSubCategory.WALLPAPER || item.Category == (int)ItemSubCategory.FLOOR || item.Category == (int)ItemSubCategory.COUNTER || item.Category == (int)ItemSubCategory.REGISTER) // Display
         {
             MWHomeEditScrollItemUI.LastClicked.MakeOwned();
         }
@@ -475,7 +475,7 @@ public class MWStockroomActions : MonoBehaviour
     private void OnMoveFurnitureSuccess(Item item, Position position, int identifier, IStockroomEntity stockroomEntity)
     {
         TransitionManager.Instance.LoadingAnimation = false;
-        if (item.Category == 202 || item.Category == 201 || item.Category == 103 || item.Category == 104) // Display
+        if (item.Category == (int)ItemSubCategory.WALLPAPER || item.Category == (int)ItemSubCategory.FLOOR || item.Category == (int)ItemSubCategory.COUNTER || item.Category == (int)ItemSubCategory.REGISTER) // Display
         {
             MWGrid.DeselectStoreItem();
             StoreController.Instance.Store.Customization.CounterX = position.GridX;

@@ -206,7 +206,7 @@ public class MWStore : MonoBehaviour
 
 		if(IsMallStore && OwnerId == 58L)
 		{
-			var service = new List<int>{601};
+			var service = new List<int>{(int)ItemSubCategory.HAIRSTYLE};
 			var items = CatalogController.Instance.GetItemsByCategories(service, true);
 			
 			foreach(var keyValuePair in items)
@@ -448,7 +448,7 @@ public class MWStore : MonoBehaviour
 		GameObject go = new GameObject();
 		MWShelf shelf = go.AddComponent<MWShelf>();
 
-		if (item.Category == 103)
+		if (item.Category == (int)ItemSubCategory.COUNTER)
 		{
 			_counter = shelf;
 			StoreStruct.StoreEntity entity = new StoreStruct.StoreEntity();
@@ -460,7 +460,7 @@ public class MWStore : MonoBehaviour
 
 		MWGrid.Instance.SetShelf(x, y, shelf, item, identifier);
 
-		if (item.Category == 103)
+		if (item.Category == (int)ItemSubCategory.COUNTER)
 		{
 			CustomizeRegister(Store.Customization.Register);
 

@@ -125,7 +125,7 @@ public class MWStoreItem :
         Transform.localPosition = Vector3.zero;
         Transform.localScale = Vector3.one;
 
-        IsHangs = ((504 <= (int) Category && (int) Category <= 506) || (513 <= (int) Category && (int) Category <= 516) || Category == ItemSubCategory.TATTOOS || ItemSubCategory.BACKACCESSORY == Category);
+        IsHangs = ((ItemSubCategory.SHIRTS <= Category && Category <= ItemSubCategory.DRESSES) || (ItemSubCategory.SWIMSUITS <= Category && Category <= ItemSubCategory.SKIRTS) || Category == ItemSubCategory.TATTOOS || ItemSubCategory.BACKACCESSORY == Category);
 
         var asset = item.Assets.FirstOrDefault(x => x.DisplayType == ItemDisplayType.SR.ToString());
 

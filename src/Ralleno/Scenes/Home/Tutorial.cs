@@ -159,12 +159,12 @@ namespace Ralleno.Scenes.Home
                     // The next four cases drive the edit scroll view exactly as the player's own
                     // category and subcategory taps would. Each one then shows the overlay for the
                     // following step.
-                    MWHomeEditScrollViewUI.Instance.OnCategoryButtonClick(1);
+                    MWHomeEditScrollViewUI.Instance.OnCategoryButtonClick((int)HomeSceneCategory.STOCKROOM);
                     break;
                 case 24:
                     HideAllSteps();
                     Step25.SetActive(true);
-                    MWHomeEditScrollViewUI.Instance.OnSubCategoryButtonClick(992);
+                    MWHomeEditScrollViewUI.Instance.OnSubCategoryButtonClick((int)ItemSubCategory.INVENTORY);
                     break;
                 case 25:
                     break;
@@ -176,12 +176,12 @@ namespace Ralleno.Scenes.Home
                 case 27:
                     HideAllSteps();
                     Step28.SetActive(true);
-                    MWHomeEditScrollViewUI.Instance.OnCategoryButtonClick(2);
+                    MWHomeEditScrollViewUI.Instance.OnCategoryButtonClick((int)HomeSceneCategory.FURNITURE);
                     break;
                 case 28:// Stockroom Step 5
                     HideAllSteps();
                     Step29.SetActive(true);
-                    MWHomeEditScrollViewUI.Instance.OnSubCategoryButtonClick(101);
+                    MWHomeEditScrollViewUI.Instance.OnSubCategoryButtonClick((int)ItemSubCategory.SHELVES);
                     break;
                 case 29:
                     break;
