@@ -231,18 +231,18 @@ public class MWStoreItem :
     /// <returns></returns>
     private System.Collections.IEnumerator PlaceStoreItem()
     {
-        float itemCounter = 10f;
-        float i = 0f;
-        while (i <= itemCounter)
+        float timeout = 10f;
+        float elapsed = 0f;
+        while (elapsed <= timeout)
         {
-            i += Time.deltaTime;
+            elapsed += Time.deltaTime;
             if (ShelfParent.Renderer.sprite != null || Renderer.sprite != null)
             {
                 Transform.localScale = MWGrid.GraphicsScale;
 
                 if (Renderer.sprite != null)
                 {
-                    float value = Renderer.sprite.bounds.size.x * Transform.localScale.x * 100;
+                    float spriteWidth = Renderer.sprite.bounds.size.x * Transform.localScale.x * 100;
                     if (Asset.DisplayType != ItemDisplayType.SR.ToString())
                     {
                         if (Asset.DisplayType != ItemDisplayType.DR.ToString())
@@ -250,10 +250,9 @@ public class MWStoreItem :
                             if (ShelfParent.Category != ItemSubCategory.RACKS &&
                                 ShelfParent.Category != ItemSubCategory.COUNTER)
                             {
-                                if (ShelfParent.IndividualItemWidth != 0 && value != 0)
+                                if (ShelfParent.IndividualItemWidth != 0 && spriteWidth != 0)
                                 {
-                                    var temp = ((float) ShelfParent.IndividualItemWidth)/value;
-                                    Transform.localScale *= temp;
+                                    Transform.localScale *= ShelfParent.IndividualItemWidth / spriteWidth;
                                 }
                             }
                         }
