@@ -210,10 +210,10 @@ public class MWCell : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     /// <summary>
     /// Calculate the pivot position based on sprite size and transform scale
     /// </summary>
-    public static Vector3 PivotFromCenterToTopLeft(SpriteRenderer _sr, Transform _t)
+    public static Vector3 PivotFromCenterToTopLeft(SpriteRenderer spriteRenderer, Transform spriteTransform)
     {
         // since the pivot is 0.5/0.5, so its gotta be from the center
-        return new Vector3(_sr.sprite.bounds.extents.x * _t.localScale.x, -_sr.sprite.bounds.extents.y * _t.localScale.y);
+        return new Vector3(spriteRenderer.sprite.bounds.extents.x * spriteTransform.localScale.x, -spriteRenderer.sprite.bounds.extents.y * spriteTransform.localScale.y);
     }
 
     public void OnPointerEnter(PointerEventData eventData)

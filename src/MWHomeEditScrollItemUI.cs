@@ -181,9 +181,9 @@ public class MWHomeEditScrollItemUI : MonoBehaviour, IBeginDragHandler, IDragHan
         {
             Button.interactable = false;
             DeliveryBarObj.SetActive(true);
-            DeliveryBar db = DeliveryBarObj.GetComponent<DeliveryBar>();
+            DeliveryBar deliveryBar = DeliveryBarObj.GetComponent<DeliveryBar>();
             var busyDelivery = UserController.Instance.User.Stockroom.Deliveries.FirstOrDefault(d => d.ItemId == item.Id);
-            if (db != null && busyDelivery != null)
+            if (deliveryBar != null && busyDelivery != null)
             {
                 DateTime deliveryTime = Convert.ToDateTime(busyDelivery.Time).ToUniversalTime();
                 if (DateTime.Compare(deliveryTime, DateTime.UtcNow) < 0)
@@ -207,8 +207,8 @@ public class MWHomeEditScrollItemUI : MonoBehaviour, IBeginDragHandler, IDragHan
                 var dTime = GameController.Instance.Game.DeliveryTimes.FirstOrDefault(d => d.Quantity == busyDelivery.Quantity);
                 if (dTime != null)
                 {
-                    db.DeliveryIn = deliveryTime;
-                    db.DeliveryTimes = dTime.Time;
+                    deliveryBar.DeliveryIn = deliveryTime;
+                    deliveryBar.DeliveryTimes = dTime.Time;
                 }
             }
 

@@ -312,10 +312,10 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         }
     }
 
-    public int FromStockroomIntoStore(Item item, string shelfIdentifier, string Itemidentifier)
+    public int FromStockroomIntoStore(Item item, string shelfIdentifier, string itemIdentifier)
     {
         int amount = 0;
-        MWStore.Instance.AddGoodIdentifier(item.Id, shelfIdentifier, Itemidentifier);
+        MWStore.Instance.AddGoodIdentifier(item.Id, shelfIdentifier, itemIdentifier);
         MWStore.Instance.DataItems[item.Id] = item; // a moved shelf re-creates its goods from DataItems
 
         if (ItemsLists[ItemSubCategory.INVENTORY].ContainsKey(item.Id))

@@ -159,13 +159,13 @@ public class MWStockroomActions : MonoBehaviour
     }
 
 
-    /// <param name="item">Differs from targetItem.Item</param>
-    public void MoveGood(Item item, MWShelf targetItem, int shelfSlot)
+    /// <param name="item">Differs from targetShelf.Item</param>
+    public void MoveGood(Item item, MWShelf targetShelf, int shelfSlot)
     {
         string identifier = MWStoreItem.SelectedStoreItem.ShelfParent.StoreIdentifier;
         int index = MWStoreItem.SelectedStoreItem.IndexInShelf + 1;
-        string newIdentifier = targetItem.StoreIdentifier;
-        int newIndex = targetItem.GetFreeSpotIndex(shelfSlot);
+        string newIdentifier = targetShelf.StoreIdentifier;
+        int newIndex = targetShelf.GetFreeSpotIndex(shelfSlot);
 
         Dictionary<string, string> param = new Dictionary<string, string>();
         param.Add("userId", Auth.UserId.ToString());
@@ -180,21 +180,21 @@ public class MWStockroomActions : MonoBehaviour
         form.AddField("newIdentifier", newIdentifier);
         form.AddField("newIndex", newIndex);
         TransitionManager.Instance.LoadingAnimation = true;
-        StoreController.Instance.MoveGood(url, form, MWStoreItem.SelectedStoreItem, targetItem, shelfSlot, OnMoveGoodSuccess, OnMoveGoodError);
+        StoreController.Instance.MoveGood(url, form, MWStoreItem.SelectedStoreItem, targetShelf, shelfSlot, OnMoveGoodSuccess, OnMoveGoodError);
     }
 
-    private void OnMoveGoodSuccess(MWStoreItem item, MWShelf targetItem, int shelfSlot)
+    private void OnMoveGoodSuccess(MWStoreItem item, MWShelf targetShelf, int shelfSlot)
     {
         TransitionManager.Instance.LoadingAnimation = false;
         string identifier = item.ShelfParent.StoreIdentifier;
         int index = item.IndexInShelf + 1;
-        string newIdentifier = targetItem.StoreIdentifier;
-        int newIndex = targetItem.GetFreeSpotIndex(shelfSlot);
+        string newIdentifier = targetShelf.StoreIdentifier;
+        int newIndex = targetShelf.GetFreeSpotIndex(shelfSlot);
         MWStore.Instance.RemoveGoodIdentifier(identifier, index.ToString());
         item.DragReferencePlaced();
         MWGrid.DeselectStoreItem();
         MWStore.Instance.AddGoodIdentifier(item.Item.Id, newIdentifier, newIndex.ToString());
-        MWStoreItem storeItem = targetItem.SetItem(item.Item, newIndex);
+        MWStoreItem storeItem = targetShelf.SetItem(item.Item, newIndex);
         storeItem.Quantity = item.Quantity;
         if (MWStockroomDraggableObject.DraggableObject != null)
         {
@@ -299,8 +299,8 @@ public class MWStockroomActions : MonoBehaviour
             {
                 return;
             }
-            Item tempItem = CatalogController.Instance.GetItem(item.ID);
-            if(tempItem.Type != (int)ItemType.PlayerGoods)
+            Item catalogItem = CatalogController.Instance.GetItem(item.ID);
+            if(catalogItem.Type != (int)ItemType.PlayerGoods)
             {
                 continue;
             }

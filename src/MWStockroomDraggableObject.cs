@@ -187,23 +187,23 @@ public class MWStockroomDraggableObject : MonoBehaviour, IBeginDragHandler, IDra
     private void OnAssetBundleDowloaded(AssetBundleKeeper keeper)
     {
         string assetId = keeper.AssetsIds.FirstOrDefault();
-        Sprite asset = new Sprite();
+        Sprite sprite = new Sprite();
 
         if (assetId != null)
         {
-            if (!keeper.Assets.TryGetValue(assetId, out asset))
+            if (!keeper.Assets.TryGetValue(assetId, out sprite))
             {
                 return;
             }
         }
 
-        if (asset == null)
+        if (sprite == null)
             return;
 
         if (SpriteRenderer == null)
             return;
 
-        SpriteRenderer.sprite = asset;
+        SpriteRenderer.sprite = sprite;
         SpriteRenderer.sortingOrder = 4000;
 
         if (Transform == null)

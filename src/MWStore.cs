@@ -492,16 +492,16 @@ public class MWStore : MonoBehaviour
 						continue; 
 					}
 
-					MWStoreItem i = shelf.SetItem(shopItem, Convert.ToInt32(good.Key));
+					MWStoreItem storeItem = shelf.SetItem(shopItem, Convert.ToInt32(good.Key));
 
-					var key = i.ID.ToString();
+					var key = storeItem.ID.ToString();
 
 					if (!Store.Merchandise.ContainsKey(key))
 					{
 						Store.Merchandise.Add(key, 1);
 					}
 
-					i.Quantity = Store.Merchandise[key];
+					storeItem.Quantity = Store.Merchandise[key];
 				}
 			}
 		}
@@ -731,13 +731,13 @@ public class MWStore : MonoBehaviour
 			for (var i = 0; i < keeper.AssetsIds.Count; i++)
 			{
 				string assetsId = keeper.AssetsIds[i];
-				var tex = new Sprite();
-				if (assetsId != null && !keeper.Assets.TryGetValue(assetsId, out tex))
+				var sprite = new Sprite();
+				if (assetsId != null && !keeper.Assets.TryGetValue(assetsId, out sprite))
 				{
 					continue;
 				}
 
-				Render(item, i, tex);
+				Render(item, i, sprite);
 			}
 		}
 
