@@ -258,7 +258,7 @@ public class MWHomeEditScrollItemUI : MonoBehaviour, IBeginDragHandler, IDragHan
         string url = UrlManager.BuildAssetBundleUrl(Item.Id, assetBundleType);
 
         List<string> assetsIds = new List<string>() { asset.Id.ToString() };
-        AssetBundleKeeper keeper = new AssetBundleKeeper(Item.Id, url, (uint)1, assetsIds, OnAssetBundleDowloaded);
+        AssetBundleKeeper keeper = new AssetBundleKeeper(Item.Id, url, 1, assetsIds, OnAssetBundleDowloaded);
 
         AssetBundleLoader.Instance.Download(keeper);
     }
