@@ -123,7 +123,12 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         ItemsLists = new Dictionary<ItemSubCategory, Dictionary<long, int>>();
 
         // Create a list of all available items (i.e. in Catalog plus all user inventories).
-        List<int> categories = new List<int>() { 101, 102, 103, 104, 105, 106, 108, 110, 202, 201, 205 };
+        List<int> categories = new List<int>()
+        {
+            (int)ItemSubCategory.SHELVES, (int)ItemSubCategory.RACKS, (int)ItemSubCategory.COUNTER, (int)ItemSubCategory.REGISTER,
+            (int)ItemSubCategory.DECORATIONS, (int)ItemSubCategory.DISPLAYS, (int)ItemSubCategory.PLANTS, (int)ItemSubCategory.DECORATIVES,
+            (int)ItemSubCategory.WALLPAPER, (int)ItemSubCategory.FLOOR, (int)ItemSubCategory.LIGHTING
+        };
         Dictionary<long, Item> dataItemsPack = CatalogController.Instance.GetItemsByCategories(categories, false);
 
         List<Delivery> dataDeliveries = UserController.Instance.User.Stockroom.Deliveries;
@@ -307,10 +312,10 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         }
     }
 
-    public int FromStockroomIntoStore(Item item, string shelfIdentifier, string Itemidentifier)
+    public int FromStockroomIntoStore(Item item, string shelfIdentifier, string itemIdentifier)
     {
         int amount = 0;
-        MWStore.Instance.AddGoodIdentifier(item.Id, shelfIdentifier, Itemidentifier);
+        MWStore.Instance.AddGoodIdentifier(item.Id, shelfIdentifier, itemIdentifier);
         MWStore.Instance.DataItems[item.Id] = item; // a moved shelf re-creates its goods from DataItems
 
         if (ItemsLists[ItemSubCategory.INVENTORY].ContainsKey(item.Id))

@@ -206,7 +206,7 @@ public class MWStore : MonoBehaviour
 
 		if(IsMallStore && OwnerId == 58L)
 		{
-			var service = new List<int>{601};
+			var service = new List<int>{(int)ItemSubCategory.HAIRSTYLE};
 			var items = CatalogController.Instance.GetItemsByCategories(service, true);
 			
 			foreach(var keyValuePair in items)
@@ -448,7 +448,7 @@ public class MWStore : MonoBehaviour
 		GameObject go = new GameObject();
 		MWShelf shelf = go.AddComponent<MWShelf>();
 
-		if (item.Category == 103)
+		if (item.Category == (int)ItemSubCategory.COUNTER)
 		{
 			_counter = shelf;
 			StoreStruct.StoreEntity entity = new StoreStruct.StoreEntity();
@@ -460,7 +460,7 @@ public class MWStore : MonoBehaviour
 
 		MWGrid.Instance.SetShelf(x, y, shelf, item, identifier);
 
-		if (item.Category == 103)
+		if (item.Category == (int)ItemSubCategory.COUNTER)
 		{
 			CustomizeRegister(Store.Customization.Register);
 
@@ -492,16 +492,16 @@ public class MWStore : MonoBehaviour
 						continue; 
 					}
 
-					MWStoreItem i = shelf.SetItem(shopItem, Convert.ToInt32(good.Key));
+					MWStoreItem storeItem = shelf.SetItem(shopItem, Convert.ToInt32(good.Key));
 
-					var key = i.ID.ToString();
+					var key = storeItem.ID.ToString();
 
 					if (!Store.Merchandise.ContainsKey(key))
 					{
 						Store.Merchandise.Add(key, 1);
 					}
 
-					i.Quantity = Store.Merchandise[key];
+					storeItem.Quantity = Store.Merchandise[key];
 				}
 			}
 		}
@@ -731,13 +731,13 @@ public class MWStore : MonoBehaviour
 			for (var i = 0; i < keeper.AssetsIds.Count; i++)
 			{
 				string assetsId = keeper.AssetsIds[i];
-				var tex = new Sprite();
-				if (assetsId != null && !keeper.Assets.TryGetValue(assetsId, out tex))
+				var sprite = new Sprite();
+				if (assetsId != null && !keeper.Assets.TryGetValue(assetsId, out sprite))
 				{
 					continue;
 				}
 
-				Render(item, i, tex);
+				Render(item, i, sprite);
 			}
 		}
 
