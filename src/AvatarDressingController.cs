@@ -92,7 +92,7 @@ public class AvatarDressingController : MonoBehaviour
         }
 
         Dictionary<long, Item> items = CatalogController.Instance.GetItems(avatar.Items);
-        int hairstyle = items.Select(x => x.Value.Category).Count(category => category == (int)ItemSubCategory.HAT_JEWERLY);
+        int wigCount = items.Select(x => x.Value.Category).Count(category => category == (int)ItemSubCategory.HAT_JEWERLY);
         foreach (var kvp in items)
         {
             var item = kvp.Value;
@@ -102,7 +102,7 @@ public class AvatarDressingController : MonoBehaviour
             }
 
             //This is for Hair problem that we encountered 
-            if (item.Category == (int)ItemSubCategory.HAIRSTYLE && hairstyle > 0)
+            if (item.Category == (int)ItemSubCategory.HAIRSTYLE && wigCount > 0)
                 continue;
 
             ApplyItem(item);
@@ -481,17 +481,17 @@ public class AvatarDressingController : MonoBehaviour
                 case (int)AvatarSubBoneType.HAIR:
                     avatarAsset.Renderer.sortingOrder = 2001;
                     break;
-                case 106:
-                case 107:
+                case (int)AvatarSubBoneType.EARRINGS:
+                case (int)AvatarSubBoneType.GLASSES:
                     avatarAsset.Renderer.sortingOrder = 2002;
                     break;
-                case 108:
+                case (int)AvatarSubBoneType.HAT:
                     avatarAsset.Renderer.sortingOrder = 2003;
                     break;
-                case 207:
+                case (int)AvatarSubBoneType.BACK_ACCESSORY:
                     avatarAsset.Renderer.sortingOrder = -1;
                     break;
-                case 502:
+                case (int)AvatarSubBoneType.NECK_ACCESSORY:
                     avatarAsset.Renderer.sortingOrder = 2000;
                     break;
                 default:
@@ -771,12 +771,12 @@ public class AvatarDressingController : MonoBehaviour
         var eyeAsset = ((int)AvatarSubBoneType.EYE_WHITE_COLORED).ToString();
         var hairAsset = ((int)AvatarSubBoneType.HAIR).ToString();
 
-        var array = AVATAR_ITEMS.Values.ToArray();
+        var dressedItems = AVATAR_ITEMS.Values.ToArray();
         var items = string.Empty;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < dressedItems.Length; i++)
         {
-            items += array[i].Id.ToString();
-            if (i != array.Length - 1)
+            items += dressedItems[i].Id.ToString();
+            if (i != dressedItems.Length - 1)
             {
                 items += ",";
             }
