@@ -21,7 +21,7 @@ public class AvatarHairPreview : MonoBehaviour
     public GameObject AvatarTemporary;
 
     // Holds the transform for the default avatar
-    private Transform _t;
+    private Transform _transform;
 
     public static AvatarHairPreview Instance { get; private set; }
 
@@ -41,7 +41,7 @@ public class AvatarHairPreview : MonoBehaviour
 
     void Start()
     {
-        _t = this.GetComponent<Transform>();
+        _transform = this.GetComponent<Transform>();
     }
 
     #endregion
@@ -63,7 +63,7 @@ public class AvatarHairPreview : MonoBehaviour
         AvatarTemporary.name = "AvatarTemporary";
 
         var temporaryTransform = AvatarTemporary.GetComponent<Transform>();
-        temporaryTransform.SetParent(_t);
+        temporaryTransform.SetParent(_transform);
         temporaryTransform.localPosition = new Vector3(-76f, 100f, 10f);
 
         var defaultDressingController = AvatarDefault.GetComponent<AvatarDressingController>();

@@ -8,7 +8,7 @@ public class AvatarPreview : MonoBehaviour
 	public GameObject AvatarDefault;
 	public GameObject AvatarTemporary;
 
-	private Transform _t;
+	private Transform _transform;
 
 	public static AvatarPreview Instance{ get; private set; }
 
@@ -25,7 +25,7 @@ public class AvatarPreview : MonoBehaviour
 
 	void Start ()
 	{
-		_t = GetComponent< Transform > ();
+		_transform = GetComponent< Transform > ();
 	}
 
 	public AvatarDressingController GetTemporaryAvatar ()
@@ -33,12 +33,12 @@ public class AvatarPreview : MonoBehaviour
 		if (AvatarTemporary != null)
 			Destroy (AvatarTemporary);
 
-		AvatarTemporary = Instantiate (AvatarDefault) as GameObject;
+		AvatarTemporary = Instantiate (AvatarDefault);
 		AvatarTemporary.name = "AvatarTemporary";
 
-		Transform t = AvatarTemporary.GetComponent< Transform > ();
-		t.SetParent (_t);
-		t.localPosition = new Vector3 (-76f, 76f, 10f);
+		Transform temporaryTransform = AvatarTemporary.GetComponent< Transform > ();
+		temporaryTransform.SetParent (_transform);
+		temporaryTransform.localPosition = new Vector3 (-76f, 76f, 10f);
 		
 		AvatarDressingController originDress = AvatarDefault.GetComponent< AvatarDressingController> ();
 		AvatarDressingController newDress = AvatarTemporary.GetComponent< AvatarDressingController> ();
