@@ -73,10 +73,10 @@ public class ButtonMakeupItem : MonoBehaviour
             switch (Type)
             {
                 case ItemSubCategory.MAKEUP_MOUTH:
-                    return 101.ToString();
+                    return ((int)AvatarSubBoneType.MOUTH).ToString();
 
                 case ItemSubCategory.MAKEUP_EYES:
-                    return 110.ToString();
+                    return ((int)AvatarSubBoneType.EYE_COLOR__EYESHADOW__MAKEUP_EYE).ToString();
 
                 default:
                     return 0.ToString();
@@ -153,15 +153,15 @@ public class ButtonMakeupItem : MonoBehaviour
         {
             case ItemSubCategory.MAKEUP_MOUTH:
 
-                ClosetUI.Instance.AvatarDressing.PlayerInfoAddMakeUp(101.ToString(), Version);
-                ClosetUI.Instance.AvatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[604], null);
+                ClosetUI.Instance.AvatarDressing.PlayerInfoAddMakeUp(((int)AvatarSubBoneType.MOUTH).ToString(), Version);
+                ClosetUI.Instance.AvatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[(int)ItemSubCategory.MOUTH], null);
 
                 break;
 
             case ItemSubCategory.MAKEUP_EYES:
 
-                ClosetUI.Instance.AvatarDressing.PlayerInfoAddMakeUp(110.ToString(), Version);
-                ClosetUI.Instance.AvatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[602], null);
+                ClosetUI.Instance.AvatarDressing.PlayerInfoAddMakeUp(((int)AvatarSubBoneType.EYE_COLOR__EYESHADOW__MAKEUP_EYE).ToString(), Version);
+                ClosetUI.Instance.AvatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[(int)ItemSubCategory.EYES], null);
 
                 break;
         }
@@ -178,15 +178,15 @@ public class ButtonMakeupItem : MonoBehaviour
         {
             case ItemSubCategory.MAKEUP_MOUTH:
 
-                avatarDressing.PlayerInfoAddMakeUp(101.ToString(), Version);
-                avatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[604], null);
+                avatarDressing.PlayerInfoAddMakeUp(((int)AvatarSubBoneType.MOUTH).ToString(), Version);
+                avatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[(int)ItemSubCategory.MOUTH], null);
 
                 break;
 
             case ItemSubCategory.MAKEUP_EYES:
 
-                avatarDressing.PlayerInfoAddMakeUp(110.ToString(), Version);
-                avatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[602], null);
+                avatarDressing.PlayerInfoAddMakeUp(((int)AvatarSubBoneType.EYE_COLOR__EYESHADOW__MAKEUP_EYE).ToString(), Version);
+                avatarDressing.ApplyItem(ClosetUI.Instance.AvatarDressing.AVATAR_ITEMS[(int)ItemSubCategory.EYES], null);
 
                 break;
         }

@@ -84,11 +84,11 @@ public class CLApplyMakeup : MonoBehaviour {
         WWWForm form = new WWWForm();
         switch (type) {
             case ItemSubCategory.MAKEUP_MOUTH:
-                form.AddField("makeupAsset", 101.ToString());
+                form.AddField("makeupAsset", ((int)AvatarSubBoneType.MOUTH).ToString());
                 form.AddField("makeupVersion", version.ToString());
                 break;
             case ItemSubCategory.MAKEUP_EYES:
-                form.AddField("makeupAsset", 110.ToString());
+                form.AddField("makeupAsset", ((int)AvatarSubBoneType.EYE_COLOR__EYESHADOW__MAKEUP_EYE).ToString());
                 form.AddField("makeupVersion", version.ToString());
                 break;
         }

@@ -44,10 +44,10 @@ public class ClosetData : MonoBehaviour
         foreach (var item in avatarItems)
         {
             var currentItem = item.Value;
-            if (currentItem.Type == 4 && currentItem.Status == 0) continue;
+            if (currentItem.Type == (int)ItemType.AvatarPart && currentItem.Status == 0) continue;
             if (currentItem.Category == 0) continue;
 
-            if (currentItem.Category == 601)
+            if (currentItem.Category == (int)ItemSubCategory.HAIR)
             {
                 if (currentItem.HairVersionInfo.Any(x => x.Value.Cost == 0) | UserController.Instance.User.Wardrobe.Makeup.ItemMakeup.ContainsKey(currentItem.Id.ToString()))
                 {

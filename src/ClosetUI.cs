@@ -207,10 +207,10 @@ public class ClosetUI : MonoBehaviour
 
     private void OnAvatarDressUpFinished()
     {
-        if (AvatarDressing.AVATAR_ITEMS.ContainsKey(601))
-            LastSelectedHairItem = AvatarDressing.AVATAR_ITEMS[601];
-        if (AvatarDressing.AVATAR_ITEMS.ContainsKey(602))
-            LastSelectedEyesItem = AvatarDressing.AVATAR_ITEMS[602];
+        if (AvatarDressing.AVATAR_ITEMS.ContainsKey((int)ItemSubCategory.HAIR))
+            LastSelectedHairItem = AvatarDressing.AVATAR_ITEMS[(int)ItemSubCategory.HAIR];
+        if (AvatarDressing.AVATAR_ITEMS.ContainsKey((int)ItemSubCategory.EYES))
+            LastSelectedEyesItem = AvatarDressing.AVATAR_ITEMS[(int)ItemSubCategory.EYES];
     }
 
     public void RenderCreateMainCategory()
@@ -269,10 +269,10 @@ public class ClosetUI : MonoBehaviour
 
     public void SetEyesColor(int color)
     {
-        if (color != AvatarDressing.PlayerInfoGetMakeUpVersion(103.ToString()) && LastSelectedEyesItem != null)
+        if (color != AvatarDressing.PlayerInfoGetMakeUpVersion(((int)AvatarSubBoneType.EYE_WHITE_COLORED).ToString()) && LastSelectedEyesItem != null)
         {
             _applyAlredyActiveItem = true;
-            AvatarDressing.AVATAR_MAKEUP[103.ToString()] = (long)color;
+            AvatarDressing.AVATAR_MAKEUP[((int)AvatarSubBoneType.EYE_WHITE_COLORED).ToString()] = color;
             OnItemButtonClick(LastSelectedEyesItem);
         }
     }
@@ -283,8 +283,8 @@ public class ClosetUI : MonoBehaviour
         {
             _applyAlredyActiveItem = true;
             AvatarDressing.PlayerInfoAddMakeUp(LastSelectedHairItem.Id.ToString(), color);
-            AvatarDressing.AVATAR_MAKEUP[104.ToString()] = (long)color;
-            AvatarDressing.AVATAR_MAKEUP[105.ToString()] = (long)color;
+            AvatarDressing.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR).ToString()] = color;
+            AvatarDressing.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR_BACK).ToString()] = color;
             OnItemButtonClick(LastSelectedHairItem);
         }
     }
@@ -386,7 +386,7 @@ public class ClosetUI : MonoBehaviour
                 break;
         }
 
-        if (_selectedSubCategoryId == 990 || _selectedSubCategoryId == 991)
+        if (_selectedSubCategoryId == (int)ItemSubCategory.MAKEUP_MOUTH || _selectedSubCategoryId == (int)ItemSubCategory.MAKEUP_EYES)
         {
             ClosetMakeupUI.Instance.Show((ItemSubCategory)_selectedSubCategoryId);
             ItemsMakeUpSetState(true);
@@ -395,7 +395,7 @@ public class ClosetUI : MonoBehaviour
         {
             List<long> itemsBySubCat = CatalogController.Instance.GetIdsByCategory(subCategoryId);
 
-			if (_selectedSubCategoryId == 605)
+			if (_selectedSubCategoryId == (int)ItemSubCategory.SKIN)
 			{
                 Items = itemsBySubCat.Intersect(ClosetData.Instance.Items).ToList();
 			}
@@ -440,16 +440,16 @@ public class ClosetUI : MonoBehaviour
 
         switch (item.Category)
         {
-            case 602:
+            case (int)ItemSubCategory.EYES:
                 LastSelectedEyesItem = item;
                 break;
-            case 601:
+            case (int)ItemSubCategory.HAIR:
                 if (LastSelectedHairItem.Id != item.Id)
                 {
                     int version = InitializeHairVersions(item.Id);
                     AvatarDressing.PlayerInfoAddMakeUp(item.Id.ToString(), version);
-                    AvatarDressing.AVATAR_MAKEUP[104.ToString()] = version;
-                    AvatarDressing.AVATAR_MAKEUP[105.ToString()] = version;
+                    AvatarDressing.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR).ToString()] = version;
+                    AvatarDressing.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR_BACK).ToString()] = version;
                 }
                 LastSelectedHairItem = item;
                 break;

@@ -76,8 +76,8 @@ public class UIHairColorPickerButton : MonoBehaviour {
         Ralleno.Entities.Catalog.Item item = ClosetUI.Instance.LastSelectedHairItem;
         AvatarDressingController adc = AvatarPreview.Instance.GetTemporaryAvatar();
         adc.PlayerInfoAddMakeUp(item.Id.ToString(), this.Version);
-        adc.AVATAR_MAKEUP[104.ToString()] = this.Version;
-        adc.AVATAR_MAKEUP[105.ToString()] = this.Version;
+        adc.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR).ToString()] = this.Version;
+        adc.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR_BACK).ToString()] = this.Version;
         adc.ApplyItem(item, null);
 
         // BUY AND APPLY
