@@ -25,9 +25,9 @@ public class AvatarLayersOrderController : MonoBehaviour
 	{
 		for (int i = 0; i < LeftLegGroup.Count; i++)
 		{
-			int t = LeftLegGroup [i].sortingOrder;
+			int leftOrder = LeftLegGroup [i].sortingOrder;
 			LeftLegGroup [i].sortingOrder = RightLetGroup [i].sortingOrder;
-			RightLetGroup [i].sortingOrder = t;
+			RightLetGroup [i].sortingOrder = leftOrder;
 		}
 	}
 }

@@ -220,10 +220,10 @@ public class ButtonMakeupItem : MonoBehaviour
         }
     }
 
-    private string FixName(string nameUpName)
+    private string FixName(string makeupName)
     {
-        if (nameUpName.Contains("_")) return nameUpName.Replace("MAKEUP_", string.Empty).Replace("_", " ");
-        else return nameUpName.Replace("Color ", string.Empty).ToUpper();
+        if (makeupName.Contains("_")) return makeupName.Replace("MAKEUP_", string.Empty).Replace("_", " ");
+        else return makeupName.Replace("Color ", string.Empty).ToUpper();
     }
 
 

@@ -114,12 +114,12 @@ public class ClosetItemsExpander : MonoBehaviour
         gridLayoutGroup.constraintCount = (int)(width / DefaultItemsWidth());
     }
 
-	private void EnableSaveButton(bool flag)
+	private void EnableSaveButton(bool enable)
     {
         if (ButtonSave != null)
         {
-            ButtonSave.GetComponent<CanvasGroup>().alpha = flag ? 1 : 0;
-            ButtonSave.GetComponent<Button>().interactable = flag;
+            ButtonSave.GetComponent<CanvasGroup>().alpha = enable ? 1 : 0;
+            ButtonSave.GetComponent<Button>().interactable = enable;
         }
     }
 
@@ -133,7 +133,6 @@ public class ClosetItemsExpander : MonoBehaviour
         Debug.Log("Canvas width: " + CanvasRectTransform.sizeDelta.x + ". Loop rect width: " + LoopScrollRect.GetComponent<RectTransform>().anchoredPosition.x);
         Debug.Log("Home btn size: " + ButtonHomeRectTransform.sizeDelta.x);
 
-        var width = CanvasRectTransform.sizeDelta.x + LoopScrollRect.GetComponent<RectTransform>().anchoredPosition.x - ButtonHomeRectTransform.sizeDelta.x * 1.5f;
-        return width;
+        return CanvasRectTransform.sizeDelta.x + LoopScrollRect.GetComponent<RectTransform>().anchoredPosition.x - ButtonHomeRectTransform.sizeDelta.x * 1.5f;
     }
 }

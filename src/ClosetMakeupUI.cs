@@ -102,8 +102,8 @@ public class ClosetMakeupUI : MonoBehaviour
 
                 if (UserController.Instance.User.Wardrobe.Makeup.Makeup.ContainsKey(assetId))
                 {
-                    var dictionary = UserController.Instance.User.Wardrobe.Makeup.Makeup[assetId];
-                    if (dictionary.ContainsKey(colorVersion.ToString()))
+                    var ownedVersions = UserController.Instance.User.Wardrobe.Makeup.Makeup[assetId];
+                    if (ownedVersions.ContainsKey(colorVersion.ToString()))
                     {
                         isUnlocked = true;
                     }

@@ -89,8 +89,8 @@ public class ClosetUI : MonoBehaviour
         AvatarDressing.DressUpAvatar(UserController.Instance.User.Avatar);
 
         ButtonUndressSelectedSetState(false);
-        LoopVerticalScrollRect comp = LoopScrollRect.GetComponent<LoopVerticalScrollRect>();
-        comp.OnCellCreatedAction = OnItemCellCreated;
+        LoopVerticalScrollRect scrollRect = LoopScrollRect.GetComponent<LoopVerticalScrollRect>();
+        scrollRect.OnCellCreatedAction = OnItemCellCreated;
         CanvasGroupItems.alpha = 0;
     }
 
@@ -404,9 +404,9 @@ public class ClosetUI : MonoBehaviour
                 Items = itemsBySubCat.Intersect(ClosetData.Instance.Items).Reverse().ToList();
 			}
 
-			LoopVerticalScrollRect comp = LoopScrollRect.GetComponent<LoopVerticalScrollRect>();
-			comp.totalCount = Items.Count;
-            comp.RefillCells();
+			LoopVerticalScrollRect scrollRect = LoopScrollRect.GetComponent<LoopVerticalScrollRect>();
+			scrollRect.totalCount = Items.Count;
+            scrollRect.RefillCells();
             ItemsSetState(true);
             StopCoroutine("CreateSubCategoryButtons");
         }
@@ -547,8 +547,8 @@ public class ClosetUI : MonoBehaviour
                 break;
             case ClosetButton.SubCategory:
                 buttonComp.onClick.AddListener(onClickCallback);
-                Image imgComp2 = buttonObject.GetComponentInChildren<Image>();
-                ApplySubCategoryIcon(imgComp2, text);
+                Image subCategoryImage = buttonObject.GetComponentInChildren<Image>();
+                ApplySubCategoryIcon(subCategoryImage, text);
                 break;
             case ClosetButton.Item:
                 break;

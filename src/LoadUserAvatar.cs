@@ -10,7 +10,7 @@ public class LoadUserAvatar : MonoBehaviour
 
 	void Start()
 	{
-		var userAvatar = CatalogController.Instance.GetItems (UserController.Instance.User.Avatar.Items);
+		var avatarItems = CatalogController.Instance.GetItems (UserController.Instance.User.Avatar.Items);
 
 		UserMakeUp = new Dictionary< string, long > ();
 		foreach (var makeup in UserController.Instance.User.Avatar.Makeup) {
@@ -19,7 +19,7 @@ public class LoadUserAvatar : MonoBehaviour
 				this.UserMakeUp.Add (makeup.Key, version);
 		}
 
-		foreach (var item in userAvatar)
+		foreach (var item in avatarItems)
 			DressingController.ApplyItem(item.Value, null);
 	}
 }

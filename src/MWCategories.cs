@@ -83,14 +83,14 @@ public static class MWCategories
         }
     }
 
-    public static ItemSubCategory StringIdToSubCategory(int subCategoryString)
+    public static ItemSubCategory StringIdToSubCategory(int subCategoryId)
     {
-        return (ItemSubCategory)subCategoryString;
+        return (ItemSubCategory)subCategoryId;
     }
 
-    public static string StringIdToSubCategoryName(int subCategoryString)
+    public static string StringIdToSubCategoryName(int subCategoryId)
     {
-        return StringIdToSubCategory(subCategoryString).ToString();
+        return StringIdToSubCategory(subCategoryId).ToString();
     }
 
     public static string SubCategoryToStringId(ItemSubCategory subCategory)

@@ -43,16 +43,16 @@ public class UIEyesColorPicker : MonoBehaviour {
                 string hex = GameController.Instance.GetMakeupCatalogValue(MakeupCatalogKey.HEX_COLOR_103, i);
                 if (!string.IsNullOrEmpty(hex)) {
                     // INSTANTIATE GAME OBJECT
-                    GameObject gameObject = Instantiate(this.ButtonPrefab);
-                    RectTransform rectTransform = gameObject.GetComponent<RectTransform>();
-                    Button button = gameObject.GetComponent<Button>();
-                    Image image = gameObject.GetComponent<Image>();
+                    GameObject buttonObject = Instantiate(this.ButtonPrefab);
+                    RectTransform rectTransform = buttonObject.GetComponent<RectTransform>();
+                    Button button = buttonObject.GetComponent<Button>();
+                    Image image = buttonObject.GetComponent<Image>();
                     rectTransform.SetParent(this.ButtonsParent);
                     rectTransform.anchoredPosition = Vector3.zero;
                     rectTransform.localScale = Vector3.one;
                     image.color = SpriteHelper.HexToColor(hex);
                     button.onClick.AddListener(() => { ClosetUI.Instance.SetEyesColor(index); });
-                    this.Buttons.Add(gameObject);
+                    this.Buttons.Add(buttonObject);
                 }
             }
         }

@@ -63,8 +63,8 @@ public class UIHairColorPicker : MonoBehaviour {
     void InstantiateAllColors() {
         int count = GameController.Instance.GetMakeupCatalogValues(MakeupCatalogKey.MOBILE_ASSET_URL_104).Count;
         for (int i = 0; i < count; i++) {
-            GameObject gameObject = Instantiate(this.ButtonPrefab);
-            UIHairColorPickerButton uiHairColorPickerButton = gameObject.GetComponent<UIHairColorPickerButton>();
+            GameObject buttonObject = Instantiate(this.ButtonPrefab);
+            UIHairColorPickerButton uiHairColorPickerButton = buttonObject.GetComponent<UIHairColorPickerButton>();
             uiHairColorPickerButton.Initialize(GameController.Instance.GetMakeupCatalogValue(MakeupCatalogKey.NAME_104, i), this.ButtonsParent);
             uiHairColorPickerButton.GameObject.SetActive(false);
             this.Buttons.Add(uiHairColorPickerButton);

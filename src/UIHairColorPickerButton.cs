@@ -74,11 +74,11 @@ public class UIHairColorPickerButton : MonoBehaviour {
     private void PreviewAndBuy() {
         // PREVIEW
         Ralleno.Entities.Catalog.Item item = ClosetUI.Instance.LastSelectedHairItem;
-        AvatarDressingController adc = AvatarPreview.Instance.GetTemporaryAvatar();
-        adc.PlayerInfoAddMakeUp(item.Id.ToString(), this.Version);
-        adc.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR).ToString()] = this.Version;
-        adc.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR_BACK).ToString()] = this.Version;
-        adc.ApplyItem(item, null);
+        AvatarDressingController previewDressing = AvatarPreview.Instance.GetTemporaryAvatar();
+        previewDressing.PlayerInfoAddMakeUp(item.Id.ToString(), this.Version);
+        previewDressing.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR).ToString()] = this.Version;
+        previewDressing.AVATAR_MAKEUP[((int)AvatarSubBoneType.HAIR_BACK).ToString()] = this.Version;
+        previewDressing.ApplyItem(item, null);
 
         // BUY AND APPLY
         if (!item.HairVersionInfo.ContainsKey(this.Version.ToString())) {
