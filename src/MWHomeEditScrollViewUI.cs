@@ -337,6 +337,10 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
             (storeItem.IndexInShelf+1).ToString());
         DataItems[storeItem.Item.Id] = storeItem.Item;
 
+        // The stock on the shelves comes back once, when the last slot holding the item is emptied
+        if (StoreController.Instance.Store.Goods.Values.Any(goods => goods != null && goods.ContainsValue(storeItem.Item.Id)))
+            return;
+
         if (!ItemsLists[ItemSubCategory.INVENTORY].ContainsKey(storeItem.Item.Id))
         {
             ItemsLists[ItemSubCategory.INVENTORY].Add(storeItem.Item.Id, storeItem.Quantity);
@@ -345,8 +349,7 @@ public class MWHomeEditScrollViewUI : MonoBehaviour
         {
             ItemsLists[ItemSubCategory.INVENTORY][storeItem.Item.Id] += storeItem.Quantity;
         }
-        if (!StoreController.Instance.Store.Goods.Values.Any(goods => goods != null && goods.ContainsValue(storeItem.Item.Id)))
-            StoreController.Instance.Store.Merchandise.Remove(storeItem.Item.Id.ToString());
+        StoreController.Instance.Store.Merchandise.Remove(storeItem.Item.Id.ToString());
 
         if (ActiveSubCategory == ItemSubCategory.INVENTORY)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Ralleno.Controllers;
 using Ralleno.Entities.Catalog;
 using UnityEngine;
@@ -234,6 +235,11 @@ public class MWStockroomActions : MonoBehaviour
         MWStore.Instance.AddGoodIdentifier(item.Id, shelf.StoreIdentifier, newIndex.ToString());
         MWStoreItem storeItem = shelf.SetItem(item, newIndex);
         storeItem.Quantity = MWHomeEditScrollViewUI.Instance.FromStockroomIntoStore(item, shelf.StoreIdentifier, newIndex.ToString());
+        // Every slot holding the item shares its stock on the shelves, as the store loads it
+        MWStoreItem[] sameGoods = FindObjectsOfType<MWStoreItem>().Where(good => good.ID == item.Id).ToArray();
+        storeItem.Quantity += sameGoods.Where(good => good != storeItem).Select(good => good.Quantity).FirstOrDefault();
+        foreach (MWStoreItem sameGood in sameGoods)
+            sameGood.Quantity = storeItem.Quantity;
         if (UserController.Instance.Tutorial)
         {
             if (TutorialManager.Step == 24) // place from inventory

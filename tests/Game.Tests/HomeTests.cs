@@ -230,6 +230,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGoodInTwoSlotsComesBackOnceTheLastIsEmptied()
+        {
+            using (var game = AtHome())
+            {
+                Floor(game).Goods["1"]["2"] = 2002; // a Striped Tee on the shelf and on the rack, their stock of 2 shared
+                Floor(game).Goods["2"]["2"] = 2002;
+                Floor(game).Merchandise["2002"] = 2;
+                game.ServerPlayer.Stockroom.Deliveries.Add(new Ralleno.Entities.Delivery { ItemId = 2001, Quantity = 1, Time = "2020-01-01T00:00:00Z", Eta = 300 });
+                game.NewStart();
+                game.RunUntilScene("Home");
+                OpenList(game, "ButtonStockroom", "INVENTORY");
+                game.Click("[4, 6] : Wall/Striped Tee");
+                game.Click("ButtonReturnStoreItem");
+                Assert.False(game.ServerPlayer.Stockroom.Inventory.ContainsKey(2002));
+                Assert.Null(game.Find("2002"));
+
+                game.Click("Striped Tee");
+                game.Click("ButtonReturnStoreItem");
+                Assert.Equal(2, game.ServerPlayer.Stockroom.Inventory[2002]);
+                Assert.Equal("x2", game.Find("2002/Tag/TextTag").GetComponent<UnityEngine.UI.Text>().text);
+
+                // Put in two slots in this run: the 5 Floral Blouses, then the one delivered
+                Drag(game, "2001", "[5, 8] : Wall");
+                Tap(game, "[DELIVERY]");
+                Tap(game, "[INVENTORY]");
+                Drag(game, "2001", "[5, 9] : Wall");
+                game.Click("Floral Blouse");
+                game.Click("ButtonReturnStoreItem");
+                Assert.Null(game.Find("2001"));
+                game.Click("Floral Blouse");
+                game.Click("ButtonReturnStoreItem");
+                Assert.Equal(6, game.ServerPlayer.Stockroom.Inventory[2001]);
+                Assert.Equal("x6", game.Find("2001/Tag/TextTag").GetComponent<UnityEngine.UI.Text>().text);
+            }
+        }
+
+        [Fact]
         public void AMovedShelfKeepsTheGoodsPutOnItAndTheStockOfAnItemStillOnIt()
         {
             using (var game = AtHome())
